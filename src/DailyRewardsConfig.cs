@@ -1,0 +1,10 @@
+using SimpleJSON;
+using UnityEngine;
+
+public class DailyRewardsConfig : ScriptableObject
+{
+    public DailyRewardsConfig()
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public enum GalaxyDialogueTrigger
+{
+    SectorStart,
+    AfterBoss,
+    MegaBossVictory,
+    MegaBossDefeat
+}

@@ -1,0 +1,16 @@
+using System;
+
+[Serializable]
+public enum IAPType
+{
+    None = -1,
+    Shard,
+    Set,
+    Bundle,
+    Pile,
+    Cache,
+    Trove,
+    NoAds,
+    Drone,
+    Total
+}

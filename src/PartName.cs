@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public enum PartName
+{
+    Head,
+    Body,
+    Wing,
+    Turret
+}

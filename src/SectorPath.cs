@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SectorPath : MonoBehaviour
+{
+    public void DrawPath()
+    {
+    }
+}
