@@ -26,5 +26,7 @@ public enum AchievementType
     DataCollector,
 
     Total,
-    LoyalAdViewer
+    COUNT = Total,
+    LoyalAdViewer,
+    ClickUntilOvercharge, PrestigeTimes, FireMissileSalvoTimes
 }

@@ -10,5 +10,6 @@ public enum ActualUIState
     InGame,
     Menu,
 
-    Total
+    Total,
+    Playing = InGame
 }

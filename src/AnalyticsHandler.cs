@@ -49,7 +49,7 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>
 
     #region Event Logging
 
-    public void RaiseAnalyticsEvent(string eventName, float? eventValue, bool writeToPlayFab = false)
+    public void RaiseAnalyticsEvent(string eventName, float? eventValue = null, bool writeToPlayFab = false)
     {
         // Simulated play never produces events, queued or sent.
         if (Singleton<SimulationManager>.Instance.IsSimulated) return;

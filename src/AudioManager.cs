@@ -1,5 +1,6 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using Sirenix.OdinInspector;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

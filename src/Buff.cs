@@ -1,5 +1,6 @@
 using UnityEngine;
 using CodeStage.AntiCheat;
+using ObscuredTypes = CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Temporarily raises critical damage multiplier and attack speed; the stat is the crit damage

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using CodeStage.AntiCheat;
+using ObscuredTypes = CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Raises critical rate by the levelled percentage and damage dealt to bosses by a fixed percentage

@@ -555,13 +555,13 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
         {
             case EnemyType.Normal:
             case EnemyType.GoldenEnemy:
-                boostMultiplier += Mathf.Max(Config.NormalHPMultiplier, 0f);
+                boostMultiplier += Mathf.Max((float)Config.NormalHPMultiplier, 0f);
                 break;
 
             case EnemyType.MiniBoss:
             case EnemyType.MegaBoss:
                 boostMultiplier +=
-                    Config.BossHPMultiplier[LevelData.BossesDestroyedThisGalaxy % Config.BossHPMultiplier.Length];
+                    (float)Config.BossHPMultiplier[LevelData.BossesDestroyedThisGalaxy % Config.BossHPMultiplier.Length];
                 break;
             case EnemyType.DailyBoss:
                 boostMultiplier += Config.DailyBeastHPMultiplier;
@@ -609,7 +609,7 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
 
     #region Damage Calculation
 
-    public void TakeDamage(double damage, DamageType type, Vector3 pos, bool isCrit, SwarmObject swarmObj = null)
+    public void TakeDamage(double damage, DamageType type, Vector3 pos, bool isCrit = false, SwarmObject swarmObj = null)
     {
         if (!canTakeDamage) return; //this also checks if the ship has spawned
 
@@ -1383,7 +1383,7 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
 
     public float GetBossMultiplier(int bossIndex, int galaxyLevel)
     {
-        var galaxyBossMultiplier = Config.BossGoldMultiplier[bossIndex % Config.BossGoldMultiplier.Length];
+        var galaxyBossMultiplier = (float)Config.BossGoldMultiplier[bossIndex % Config.BossGoldMultiplier.Length];
         return galaxyBossMultiplier;
     }
 

@@ -12,5 +12,6 @@ public enum EnemyType
     MiniBoss,
     MegaBoss,
     DailyBoss,
-    Total
+    Total,
+    OneShip, EnemyShip, Trash
 }

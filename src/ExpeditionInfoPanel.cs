@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using DG.Tweening;
 using UnityEngine.UI;
 using System;
 using PathologicalGames;

@@ -144,7 +144,7 @@ public class ExpeditionPanel : UIWindow
 		Singleton<AudioManager>.Instance.PlaySFX(AudioConstants.UI_SETTINGS_CLOSE);
 	}
 
-	public void ContractAllStrips(ExpeditionStrip strip)
+	public void ContractAllStrips(ExpeditionStrip strip = null)
 	{
 		for (int i = 0; i < ExpeditionStrips.Count; i++)
 		{

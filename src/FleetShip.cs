@@ -420,11 +420,11 @@ public class FleetShip : BaseShip
         // The rate is capped at 1 in GetTotalCriticalRate, so at full rate every shot is critical.
         if(GetTotalCriticalRate() >= UnityEngine.Random.Range(0f, 1.0f))
         {
-            ShootingData.Shoot(transform.localScale.x, GetCurrentLevelDamage() * GetShipCriticalDamageMultiplier(), isCritizongal: true);
+            ShootingData.Shoot(transform.localScale.x, GetCurrentLevelDamage() * GetShipCriticalDamageMultiplier(), isCrit: true);
         }
         else
         {
-            ShootingData.Shoot(transform.localScale.x, GetCurrentLevelDamage(), isCritizongal: false);
+            ShootingData.Shoot(transform.localScale.x, GetCurrentLevelDamage(), isCrit: false);
         }
         
         TriggerCooldown();

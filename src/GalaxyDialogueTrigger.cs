@@ -7,5 +7,6 @@ public enum GalaxyDialogueTrigger
     SectorStart,
     AfterBoss,
     MegaBossVictory,
-    MegaBossDefeat
+    MegaBossDefeat,
+    OnClose
 }

@@ -67,7 +67,7 @@ public class ProcessingScreen : MonoBehaviour
         GameManager.Instance.RequestPause(this);
     }
 
-    public void Hide(bool isSuccessful)
+    public void Hide(bool isSuccessful = true)
     {
         if (autoHideRoutine != null)
         {

@@ -324,7 +324,7 @@ public class QTEManager : Singleton<QTEManager>, ISaveable
 		switch (PremiumType)
 		{
 		case PremiumQTEType.GoldBurst:
-			Singleton<ShopManager>.Instance.ShopItems.Find((ShopItem item) => item.Type == ShopItemType.GoldBurst).UseItem(autoUse: true, playSound: false);
+			Singleton<ShopManager>.Instance.ShopItems.Find((ShopItem item) => item.Type == ShopItemType.GoldBurst).UseItem(isFree: true);
 			break;
 		case PremiumQTEType.AbilityUse:
 			for (int i = 0; i < Singleton<AbilityManager>.Instance.Abilities.Count; i++)
@@ -333,7 +333,7 @@ public class QTEManager : Singleton<QTEManager>, ISaveable
 			}
 			break;
 		case PremiumQTEType.AutoTapper:
-			Singleton<ShopManager>.Instance.ShopItems.Find((ShopItem item) => item.Type == ShopItemType.AutoTapper).UseItem(autoUse: true, playSound: false);
+			Singleton<ShopManager>.Instance.ShopItems.Find((ShopItem item) => item.Type == ShopItemType.AutoTapper).UseItem(isFree: true);
 			break;
 		}
 	}

@@ -625,7 +625,7 @@ public class SimulationManager : Singleton<SimulationManager>
                 (int) GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel >=
                 (int) AbilityManager.Instance.Abilities[i].UnlockLevel)
             {
-                if (AbilityManager.Instance.Abilities[i].CurrentAbilityState == AbilityStateType.Locked)
+                if (AbilityManager.Instance.Abilities[i].CurrentAbilityState == AbilityState.Locked)
                 {
                     AbilityUnlockedEvents.Add(new Simulation.AbilityUnlockedEvent(i, cost));
                 }

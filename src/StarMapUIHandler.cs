@@ -8,7 +8,8 @@ public enum SectorState
 {
     Complete,
     OnGoing,
-    Locked
+    Locked,
+    None
 }
 
 public class StarMapUIHandler : UIWindow
@@ -311,7 +312,7 @@ public class StarMapUIHandler : UIWindow
             // The intro dialogue shows only when progress reaches a sector not unlocked before.
             // GalaxyDialogues[0] is a saved flag that keeps it to one showing, and the next ship
             // spawns when the dialogue ends.
-            if (currentSectorIndex >= unlockedSectors && isForced && Config.Items[currentSectorIndex].introMessages.triggerPoint == GalaxyTriggerPoint.OnClose)
+            if (currentSectorIndex >= unlockedSectors && isForced && Config.Items[currentSectorIndex].introMessages.triggerPoint == GalaxyDialogueTrigger.OnClose)
             {
                 if (SaveManager.Instance.WorkingGameData.GalaxyDialogues[0] == 0)
                 {

@@ -509,13 +509,3 @@ public class Technology
     }
     #endregion
 }
-
-#region Data
-[System.Serializable]
-public class TechnologySaveData
-{
-    public TechnologyType Stat;
-    public bool Unlocked;
-    public int curLvl;
-}
-#endregion

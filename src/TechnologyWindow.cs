@@ -201,7 +201,7 @@ public class TechnologyWindow : UIWindow
     /// <summary>
     /// TechnologyIndex must be a valid index into the set's strips; there is no bounds check.
     /// </summary>
-    public void ScrollTo(TechnologySet uiComponent, int TechnologyIndex)
+    public void ScrollTo(TechnologySet uiComponent, int TechnologyIndex = 0)
     {
         // Forces layout first so the target's position reflects the current content before the
         // offset is measured.

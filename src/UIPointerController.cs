@@ -45,7 +45,7 @@ public class UIPointerController : MonoBehaviour
         ClearAllPointers();
     }
 
-    public void PointAt(GameObject targetObj, bool hasOverlay, bool isVerical = false, float xOffset = 0)
+    public void PointAt(GameObject targetObj, bool hasOverlay = true, bool isVerical = false, float xOffset = 0)
     {
         PointAt(targetObj, hasOverlay, 0.65f, isVerical, xOffset);
     }

@@ -2,6 +2,7 @@ using UnityEngine.UI;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
+using PlayerStripState = FleetStripState;
 
 /// <summary>
 /// List strip for the player ship, covering single-tap upgrades, bulk mini/mega upgrades after a

@@ -504,7 +504,7 @@ public class WarpDrive : MonoBehaviour
     /// Handlers fire once on the next fade end and are then removed; passing the same one twice
     /// runs it twice.
     /// </summary>
-    public void RegisterFadeCompleteEvents(FadeCompleteCallback[] events)
+    public void RegisterFadeCompleteEvents(params FadeCompleteCallback[] events)
     {
 
         for (int ii = 0; ii < events.Length; ++ii)
@@ -514,7 +514,7 @@ public class WarpDrive : MonoBehaviour
         }
     }
 
-    public void RegisterWhiteOutEvents(WhiteScreenCallback[] events)
+    public void RegisterWhiteOutEvents(params WhiteScreenCallback[] events)
     {
         for (int ii = 0; ii < events.Length; ++ii)
         {

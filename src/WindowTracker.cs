@@ -89,7 +89,7 @@ public class WindowTracker : MonoBehaviour
 	private void Update()
 	{
 		// Back presses are ignored until the game UI reaches the playing state.
-		if (Singleton<GameManager>.Instance.GameUIState < GameUIState.Playing)
+		if (Singleton<GameManager>.Instance.GameUIState < ActualUIState.Playing)
 		{
 			return;
 		}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Facebook login reminder.
+/// </summary>
+public class FBPopup : UIPopup
+{
+}

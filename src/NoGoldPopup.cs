@@ -1,0 +1,6 @@
+/// <summary>
+/// Shown when gold runs short.
+/// </summary>
+public class NoGoldPopup : UIPopup
+{
+}

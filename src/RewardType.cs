@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public enum RewardType
+{
+	Gold,
+	Crystals,
+	Credits
+}

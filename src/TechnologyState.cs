@@ -1,0 +1,8 @@
+public enum TechnologyState
+{
+	None,
+	Locked,
+	Unlocked,
+	Researched,
+	Max
+}

@@ -1,0 +1,43 @@
+// The host's side of the engine stand-in (not a Unity API): scenes, frame steps, input, pause/quit, the log and the reset between tests.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        public static List<string> Log => Debug.Lines;
+
+        public static void RegisterScene(string name, Action buildRoots) => Engine.s_Scenes[name] = buildRoots;
+
+        public static void LoadScene(string name) => Engine.LoadScene(name);
+
+        public static void Step(float dt = 1f / 60f) => Engine.Step(dt);
+
+        public static void Run(float seconds, float dt = 1f / 60f)
+        {
+            for (int i = (int)Math.Ceiling(seconds / dt - 1e-4); i > 0; i--)
+            {
+                Engine.Step(dt);
+            }
+        }
+
+        public static void Tap(Vector3 screenPos) => Input.HostPress(screenPos);
+
+        public static void PressKey(KeyCode key) => Input.HostKey(key);
+
+        public static void Pause(bool paused) => Engine.Broadcast(false, paused);
+
+        public static void Quit() => Engine.Broadcast(true, false);
+
+        public static void Reset(string prefsFolder = null)
+        {
+            Engine.Reset();
+            Time.Reset();
+            Application.SetPersistentDataPath(prefsFolder);
+            PlayerPrefs.Reload();
+            Debug.Lines.Clear();
+            EngineHooks.FireReset();
+        }
+    }
+}

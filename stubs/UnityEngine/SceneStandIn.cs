@@ -1,0 +1,232 @@
+// Stand-in for Unity's scenes, prefabs and config assets: data/<Type>.json values (and a component's m_Enabled) and placeholder objects for unset fields.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    internal static class SceneStandIn
+    {
+        private const int MaxDepth = 8;
+        private const int MaxNesting = 7;
+        private static readonly Assembly s_Engine = typeof(Object).Assembly;
+        private static readonly Dictionary<Type, FieldInfo[]> s_Serialized = new Dictionary<Type, FieldInfo[]>();
+        private static readonly Dictionary<Type, string> s_Json = new Dictionary<Type, string>();
+        private static readonly Dictionary<Type, ScriptableObject> s_Configs = new Dictionary<Type, ScriptableObject>();
+        private static string s_DataDir;
+        private static int s_Depth;
+
+        internal static void Prepare(Object target)
+        {
+            Overwrite(target);
+            s_Depth++;
+            try
+            {
+                Fill(target, 0);
+            }
+            finally
+            {
+                s_Depth--;
+            }
+        }
+
+        internal static int Suspend()
+        {
+            int depth = s_Depth;
+            s_Depth = 0;
+            return depth;
+        }
+
+        internal static void Resume(int depth) => s_Depth = depth;
+
+        internal static ScriptableObject Config(Type t)
+        {
+            if (!s_Configs.TryGetValue(t, out ScriptableObject config))
+            {
+                s_Configs[t] = config = ScriptableObject.CreateInstance(t);
+                config.name = t.Name;
+                int depth = Suspend();
+                Prepare(config);
+                Resume(depth);
+            }
+            return config;
+        }
+
+        internal static GameObject Placeholder(string name) =>
+            new GameObject(name, typeof(RectTransform)) { m_Placeholder = true };
+
+        internal static void Reset()
+        {
+            foreach (ScriptableObject config in s_Configs.Values)
+            {
+                config.m_Destroyed = true;
+            }
+            s_Configs.Clear();
+            s_Json.Clear();
+            s_Depth = 0;
+        }
+
+        private static void Overwrite(Object target)
+        {
+            Type t = target.GetType();
+            if (!s_Json.TryGetValue(t, out string json))
+            {
+                string path = Path.Combine(DataDir() ?? "", t.Name + ".json");
+                s_Json[t] = json = DataDir() != null && File.Exists(path) ? File.ReadAllText(path) : null;
+            }
+            if (json == null)
+            {
+                return;
+            }
+            try
+            {
+                JsonUtility.FromJsonOverwrite(json, target);
+                using JsonDocument doc = JsonDocument.Parse(json);
+                if (target is Behaviour b && doc.RootElement.TryGetProperty("m_Enabled", out JsonElement on))
+                {
+                    b.m_Enabled = on.GetBoolean();
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        private static string DataDir()
+        {
+            if (s_DataDir == null)
+            {
+                string dir = Path.Combine(AppContext.BaseDirectory, "data");
+                for (var d = new DirectoryInfo(Directory.GetCurrentDirectory()); !Directory.Exists(dir) && d != null; d = d.Parent)
+                {
+                    dir = Path.Combine(d.FullName, "data");
+                }
+                s_DataDir = Directory.Exists(dir) ? dir : "";
+            }
+            return s_DataDir.Length > 0 ? s_DataDir : null;
+        }
+
+        private static FieldInfo[] Serialized(Type type)
+        {
+            if (!s_Serialized.TryGetValue(type, out FieldInfo[] fields))
+            {
+                var list = new List<FieldInfo>();
+                for (Type t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (JsonUtility.IsSerializedField(f))
+                        {
+                            list.Add(f);
+                        }
+                    }
+                }
+                s_Serialized[type] = fields = list.ToArray();
+            }
+            return fields;
+        }
+
+        // Each serialized field still null gets what Unity or the scene would give it.
+        private static void Fill(object target, int nesting)
+        {
+            foreach (FieldInfo f in Serialized(target.GetType()))
+            {
+                object v = f.GetValue(target);
+                if (v == null)
+                {
+                    v = Make(f.FieldType, f.Name, nesting);
+                    if (v != null)
+                    {
+                        f.SetValue(target, v);
+                    }
+                }
+                else if (nesting < MaxNesting && v is not Object && v is not string && !v.GetType().IsValueType)
+                {
+                    if (v is IList list)
+                    {
+                        foreach (object item in list)
+                        {
+                            if (item != null && IsPlainClass(item.GetType()))
+                            {
+                                Fill(item, nesting + 1);
+                            }
+                        }
+                    }
+                    else if (IsPlainClass(v.GetType()))
+                    {
+                        Fill(v, nesting + 1);
+                    }
+                }
+            }
+        }
+
+        private static bool IsPlainClass(Type t) =>
+            t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) &&
+            t.IsDefined(typeof(SerializableAttribute), false);
+
+        private static object Make(Type t, string name, int nesting)
+        {
+            if (t == typeof(string))
+            {
+                return "";
+            }
+            if (t.IsArray)
+            {
+                return t.GetArrayRank() == 1 ? Array.CreateInstance(t.GetElementType(), 0) : null;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return Activator.CreateInstance(t);
+            }
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                return t.IsAbstract ? null : MakeObject(t, name);
+            }
+            if (nesting < MaxNesting && IsPlainClass(t))
+            {
+                object o = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(t, true)
+                    : RuntimeHelpers.GetUninitializedObject(t);
+                Fill(o, nesting + 1);
+                return o;
+            }
+            return null;
+        }
+
+        private static Object MakeObject(Type t, string name)
+        {
+            if (typeof(ScriptableObject).IsAssignableFrom(t))
+            {
+                return Config(t);
+            }
+            if (t.Assembly != s_Engine && typeof(MonoBehaviour).IsAssignableFrom(t) && Object.FindObjectOfType(t) is Object live)
+            {
+                return live;
+            }
+            if (s_Depth > MaxDepth)
+            {
+                return null;
+            }
+            if (t == typeof(GameObject))
+            {
+                return Placeholder(name);
+            }
+            if (typeof(Transform).IsAssignableFrom(t))
+            {
+                return Placeholder(name).m_Transform;
+            }
+            if (typeof(Component).IsAssignableFrom(t))
+            {
+                return Placeholder(name).AddComponent(t);
+            }
+            var blank = (Object)Activator.CreateInstance(t, true);
+            blank.name = name;
+            return blank;
+        }
+    }
+}
