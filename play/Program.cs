@@ -9,9 +9,8 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        Host.RegisterScene("Splash", () => new GameObject("SceneLoader", typeof(RectTransform), typeof(UnityEngine.UI.CanvasScaler)).AddComponent<SceneLoader>());
-        Host.RegisterScene("Base", () => new GameObject("GameManager", typeof(RectTransform)).AddComponent<GameManager>());
-        Host.LoadScene("Splash");
+        Scenes.Register();
+        Host.LoadScene(Scenes.First);
         if (args.Length > 0)
         {
             Host.Run(float.Parse(args[0], CultureInfo.InvariantCulture));

@@ -1,4 +1,4 @@
-// Stand-in for Unity's scenes, prefabs and config assets: data/<Type>.json values (and a component's m_Enabled) and placeholder objects for unset fields.
+// Stand-in for Unity's scenes, prefabs and config assets: data/<Type>.json values (and a component's m_Enabled, a scene object's m_IsActive) and placeholder objects for unset fields.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -70,30 +70,43 @@ namespace UnityEngine
             s_Depth = 0;
         }
 
+        // data/<Type>.json of each of the target's own types, base first, as a prefab and its variants would give them.
         private static void Overwrite(Object target)
         {
-            Type t = target.GetType();
-            if (!s_Json.TryGetValue(t, out string json))
+            var types = new List<Type>();
+            for (Type t = target.GetType(); t != null && t.Assembly != s_Engine; t = t.BaseType)
             {
-                string path = Path.Combine(DataDir() ?? "", t.Name + ".json");
-                s_Json[t] = json = DataDir() != null && File.Exists(path) ? File.ReadAllText(path) : null;
+                types.Insert(0, t);
             }
-            if (json == null)
+            foreach (Type t in types)
             {
-                return;
-            }
-            try
-            {
-                JsonUtility.FromJsonOverwrite(json, target);
-                using JsonDocument doc = JsonDocument.Parse(json);
-                if (target is Behaviour b && doc.RootElement.TryGetProperty("m_Enabled", out JsonElement on))
+                if (!s_Json.TryGetValue(t, out string json))
                 {
-                    b.m_Enabled = on.GetBoolean();
+                    string path = Path.Combine(DataDir() ?? "", t.Name + ".json");
+                    s_Json[t] = json = DataDir() != null && File.Exists(path) ? File.ReadAllText(path) : null;
                 }
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
+                if (json == null)
+                {
+                    continue;
+                }
+                try
+                {
+                    JsonUtility.FromJsonOverwrite(json, target);
+                    using JsonDocument doc = JsonDocument.Parse(json);
+                    if (target is Behaviour b && doc.RootElement.TryGetProperty("m_Enabled", out JsonElement on))
+                    {
+                        b.m_Enabled = on.GetBoolean();
+                    }
+                    // A scene object that starts hidden (a window, a popup) is inactive until shown.
+                    if (target is Component c && c.m_GameObject.m_Placeholder && doc.RootElement.TryGetProperty("m_IsActive", out JsonElement active))
+                    {
+                        c.m_GameObject.m_ActiveSelf = active.GetBoolean();
+                    }
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 
@@ -198,13 +211,29 @@ namespace UnityEngine
             return null;
         }
 
+        // The scene's object of that type, active or not.
+        private static Object Live(Type t)
+        {
+            foreach (GameObject g in Engine.s_Objects)
+            {
+                foreach (Component c in g.m_Components)
+                {
+                    if (!g.m_Destroyed && t.IsInstanceOfType(c))
+                    {
+                        return c;
+                    }
+                }
+            }
+            return null;
+        }
+
         private static Object MakeObject(Type t, string name)
         {
             if (typeof(ScriptableObject).IsAssignableFrom(t))
             {
                 return Config(t);
             }
-            if (t.Assembly != s_Engine && typeof(MonoBehaviour).IsAssignableFrom(t) && Object.FindObjectOfType(t) is Object live)
+            if (t.Assembly != s_Engine && typeof(MonoBehaviour).IsAssignableFrom(t) && Live(t) is Object live)
             {
                 return live;
             }
