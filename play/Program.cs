@@ -47,8 +47,7 @@ public static class Program
                 for (int i = 0; i < count; i++)
                 {
                     Host.Tap(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
-                    Host.Step();
-                    Host.Step();
+                    Host.Run(0.2f);
                 }
                 break;
             case "press":
@@ -72,7 +71,7 @@ public static class Program
         {
             throw new ArgumentException("no type " + typeName);
         }
-        Component live = (Component)UnityEngine.Object.FindObjectOfType(type);
+        Component live = (Component)Host.Find(type);
         if (live == null)
         {
             throw new ArgumentException("no live " + typeName + " in the scene");

@@ -129,6 +129,10 @@ namespace DG.Tweening
     {
         public static void Kill(this Tween t, bool complete = false)
         {
+            if (t == null)
+            {
+                return;
+            }
             if (complete)
             {
                 TweenManager.Complete(t);

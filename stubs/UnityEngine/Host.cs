@@ -22,6 +22,9 @@ namespace UnityEngine
             }
         }
 
+        // The scene's object of that type, active or not, as a button wired in the scene reaches it.
+        public static Object Find(Type type) => SceneStandIn.Live(type);
+
         public static void Tap(Vector3 screenPos) => Input.HostPress(screenPos);
 
         public static void PressKey(KeyCode key) => Input.HostKey(key);

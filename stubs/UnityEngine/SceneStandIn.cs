@@ -93,10 +93,7 @@ namespace UnityEngine
                 {
                     JsonUtility.FromJsonOverwrite(json, target);
                     using JsonDocument doc = JsonDocument.Parse(json);
-                    if (target is Behaviour b && doc.RootElement.TryGetProperty("m_Enabled", out JsonElement on))
-                    {
-                        b.m_Enabled = on.GetBoolean();
-                    }
+                    Apply(target, doc.RootElement);
                     // A scene object that starts hidden (a window, a popup) is inactive until shown.
                     if (target is Component c && c.m_GameObject.m_Placeholder && doc.RootElement.TryGetProperty("m_IsActive", out JsonElement active))
                     {
@@ -108,6 +105,84 @@ namespace UnityEngine
                     Debug.LogException(e);
                 }
             }
+        }
+
+        // A reference that data gives as an object, or a list of them, stands for a scene object under the target:
+        // a placeholder of the field's type with those values written over it before its Awake.
+        private static void Apply(Object target, JsonElement root)
+        {
+            if (target is Behaviour b && root.TryGetProperty("m_Enabled", out JsonElement on))
+            {
+                b.m_Enabled = on.GetBoolean();
+            }
+            // The scene object's children, as many as data says.
+            if (target is Component owner && root.TryGetProperty("m_Children", out JsonElement children))
+            {
+                for (int i = owner.transform.childCount; i < children.GetInt32(); i++)
+                {
+                    Placeholder(owner.name + " " + i).m_Transform.SetParent(owner.transform, false);
+                }
+            }
+            foreach (FieldInfo f in Serialized(target.GetType()))
+            {
+                if (!root.TryGetProperty(f.Name, out JsonElement v))
+                {
+                    continue;
+                }
+                Type t = f.FieldType;
+                Type e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+                if (e != null && typeof(Object).IsAssignableFrom(e) && v.ValueKind == JsonValueKind.Array)
+                {
+                    IList items = t.IsArray ? Array.CreateInstance(e, v.GetArrayLength()) : (IList)Activator.CreateInstance(t);
+                    int i = 0;
+                    foreach (JsonElement item in v.EnumerateArray())
+                    {
+                        Object o = item.ValueKind == JsonValueKind.Object ? SceneObject(e, f.Name, item, target) : null;
+                        if (t.IsArray)
+                        {
+                            items[i++] = o;
+                        }
+                        else
+                        {
+                            items.Add(o);
+                        }
+                    }
+                    f.SetValue(target, items);
+                }
+                else if (typeof(Object).IsAssignableFrom(t) && v.ValueKind == JsonValueKind.Object && !v.TryGetProperty("instanceID", out _))
+                {
+                    f.SetValue(target, SceneObject(t, f.Name, v, target));
+                }
+            }
+        }
+
+        private static Object SceneObject(Type t, string name, JsonElement v, Object owner)
+        {
+            if (t.IsAbstract)
+            {
+                return null;
+            }
+            if (!(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
+            {
+                var blank = (Object)Activator.CreateInstance(t, true);
+                blank.name = name;
+                return blank;
+            }
+            GameObject g = Placeholder(name);
+            g.m_ActiveSelf = false;
+            if (owner is Component c)
+            {
+                g.m_Transform.SetParent(c.transform, false);
+            }
+            Object o = t == typeof(GameObject) ? g : typeof(Transform).IsAssignableFrom(t) ? g.m_Transform : g.AddComponent(t);
+            if (o is Component component && o is not Transform)
+            {
+                JsonUtility.FromJsonOverwrite(v.GetRawText(), component);
+                Apply(component, v);
+                Fill(component, 0);
+            }
+            g.SetActive(!v.TryGetProperty("m_IsActive", out JsonElement active) || active.GetBoolean());
+            return o;
         }
 
         private static string DataDir()
@@ -212,7 +287,7 @@ namespace UnityEngine
         }
 
         // The scene's object of that type, active or not.
-        private static Object Live(Type t)
+        internal static Object Live(Type t)
         {
             foreach (GameObject g in Engine.s_Objects)
             {

@@ -1,0 +1,54 @@
+// Boots the game the way play/ does, each test in a fresh engine with its own save folder.
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+public static class GameBoot
+{
+    public static string Folder { get; private set; }
+
+    // A fresh engine and save folder, the scenes named, the first scene loaded and run until the game is up.
+    public static void Start(float seconds = 20f)
+    {
+        Folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Restart(seconds);
+    }
+
+    // The same save folder, as a second start of the game finds it.
+    public static void Restart(float seconds = 20f)
+    {
+        Host.Reset(Folder);
+        Scenes.Register();
+        Host.LoadScene(Scenes.First);
+        Host.Run(seconds);
+    }
+
+    public static void Tap(int count = 1)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Host.Tap(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+            Host.Run(0.2f);
+        }
+    }
+
+    // A private member of a live object, as the screen or the inspector would show it.
+    public static T Get<T>(object target, string name)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                return (T)f.GetValue(target);
+            }
+            PropertyInfo p = t.GetProperty(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+            if (p != null)
+            {
+                return (T)p.GetValue(target);
+            }
+        }
+        throw new ArgumentException(name);
+    }
+}
