@@ -81,8 +81,9 @@ public static class Program
 
     private static void Press(string target, string[] args)
     {
-        int dot = target.IndexOf('.');
-        Component live = Live(target.Substring(0, dot));
+        int dot = target.LastIndexOf('.');
+        string owner = target.Substring(0, dot);
+        object live = owner.Contains('.') ? Show(owner) : Live(owner);
         string name = target.Substring(dot + 1);
         MethodInfo method = live.GetType().GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length);
         ParameterInfo[] parameters = method.GetParameters();
@@ -102,6 +103,11 @@ public static class Program
         object value = Live(parts[0]);
         foreach (string part in parts.Skip(1))
         {
+            if (int.TryParse(part, out int index) && value is System.Collections.IList list)
+            {
+                value = list[index];
+                continue;
+            }
             Type type = value.GetType();
             FieldInfo field = null;
             PropertyInfo property = null;

@@ -90,7 +90,7 @@ public class Captain
 
     private void CheckForUnlockCondition()
     {
-        if (Singleton<EnemyShipManager>.Instance.HighestGalaxyReached >= Data.UnlockDistance)
+        if (currentState <= CaptainState.Locked && Singleton<EnemyShipManager>.Instance.HighestGalaxyReached >= Data.UnlockDistance)
             Unlock();
     }
 

@@ -124,11 +124,11 @@ public class ExpeditionManager : Singleton<ExpeditionManager>, ISaveable
 			return;
 		}
 
-		// Every captain starts out Locked; only captains linked to a saved expedition are moved to
-		// another state below.
+		// Every captain starts out Locked or, once its galaxy is reached, Available; only captains
+		// linked to a saved expedition are moved to another state below.
 		for (int i = 0; i < CaptainList.Count; i++)
 		{
-			CaptainList[i].currentState = CaptainState.Locked;
+			CaptainList[i].currentState = Singleton<EnemyShipManager>.Instance.HighestGalaxyReached >= CaptainList[i].Data.UnlockDistance ? CaptainState.Available : CaptainState.Locked;
 		}
 
 		foreach (Expedition expedition in ExpeditionList)

@@ -5,7 +5,7 @@ using UnityEngine.Purchasing;
 
 /// <summary>
 /// The in-app store. Each pack is bought through Unity IAP; only a purchase the store completes
-/// pays its crystal reward, and the HyperDrone also removes ads.
+/// pays its crystal reward, and the HyperDrone also removes ads and brings the drone.
 /// </summary>
 public class PurchaseManager : Singleton<PurchaseManager>, IStoreListener
 {
@@ -101,6 +101,11 @@ public class PurchaseManager : Singleton<PurchaseManager>, IStoreListener
             if (iap.Type == IAPType.Drone || iap.Type == IAPType.NoAds)
             {
                 Singleton<ShopManager>.Instance.RemoveAds();
+            }
+            if (iap.Type == IAPType.Drone)
+            {
+                // The drone is the offer's prize: claiming it spawns the drone and takes the offer down.
+                FindObjectOfType<OfferHandler>().ClaimOffer();
             }
             StartCoroutine(ShowCreditVFX(iap.Reward));
         }

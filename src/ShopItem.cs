@@ -32,6 +32,7 @@ public class ShopItem
         itemName = data.ItemName;
         Description = data.Description;
         Type = data.Type;
+        reUseDelay = data.reUseDelay;
         _cost = int.Parse(data.Cost);
     }
 

@@ -501,6 +501,7 @@ public class Technology
     /// </summary>
     private float GetTechnologyAmount(int newLevel)
     {
+        if (newLevel <= 0) return 0;
         var firstExp = (newLevel - 1) * Data.BaseAmount;
         var secondExp = (newLevel - 2) * (newLevel - 1) * Data.ExponentAmount;
         var amount = Data.BaseAmount + firstExp + secondExp;

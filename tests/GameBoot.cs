@@ -24,6 +24,27 @@ public static class GameBoot
         Host.Run(seconds);
     }
 
+    // A first run's way in: the comic's pages tapped through, the star map opened and closed on PLAY.
+    public static void PlayFromHomeScreen()
+    {
+        Tap(25);
+        Host.Run(3f);
+        ((StarMapUIHandler)Host.Find(typeof(StarMapUIHandler))).Show(true);
+        Host.Run(8f);
+        ((StarMapUIHandler)Host.Find(typeof(StarMapUIHandler))).Hide();
+        Host.Run(5f);
+    }
+
+    // Then the first quest's start, as its buttons would: the pointer at PLAY hidden, the name popup continued,
+    // the first dialogue tapped away; the game runs unpaused.
+    public static void PassTutorialStart()
+    {
+        ((UIPointerController)Host.Find(typeof(UIPointerController))).Hide();
+        ((NamePopup)Host.Find(typeof(NamePopup))).ContinueTrigger();
+        Host.Run(2f);
+        Tap(3);
+    }
+
     public static void Tap(int count = 1)
     {
         for (int i = 0; i < count; i++)

@@ -219,6 +219,7 @@ namespace UnityEngine
 
         internal static void ActiveChanged(GameObject g)
         {
+            Array.ForEach(g.GetComponentsInChildren<Animator>(true), a => a.Enter());
             foreach (MonoBehaviour b in g.GetComponentsInChildren<MonoBehaviour>(true))
             {
                 Sync(b);

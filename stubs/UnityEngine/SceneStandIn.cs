@@ -74,7 +74,7 @@ namespace UnityEngine
         private static void Overwrite(Object target)
         {
             var types = new List<Type>();
-            for (Type t = target.GetType(); t != null && t.Assembly != s_Engine; t = t.BaseType)
+            for (Type t = target.GetType(); t != null && (t.Assembly != s_Engine || t == target.GetType()); t = t.BaseType)
             {
                 types.Insert(0, t);
             }
@@ -109,19 +109,18 @@ namespace UnityEngine
 
         // A reference that data gives as an object, or a list of them, stands for a scene object under the target:
         // a placeholder of the field's type with those values written over it before its Awake.
-        private static void Apply(Object target, JsonElement root)
+        private static void Apply(Object target, JsonElement root) => Apply(target, root, target);
+
+        // Also into [Serializable] classes and lists of them: their references belong to the owning scene object.
+        private static void Apply(object target, JsonElement root, Object owner)
         {
             if (target is Behaviour b && root.TryGetProperty("m_Enabled", out JsonElement on))
             {
                 b.m_Enabled = on.GetBoolean();
             }
-            // The scene object's children, as many as data says.
-            if (target is Component owner && root.TryGetProperty("m_Children", out JsonElement children))
+            if (target is Component self && target == owner)
             {
-                for (int i = owner.transform.childCount; i < children.GetInt32(); i++)
-                {
-                    Placeholder(owner.name + " " + i).m_Transform.SetParent(owner.transform, false);
-                }
+                ObjectKeys(self.gameObject, root);
             }
             foreach (FieldInfo f in Serialized(target.GetType()))
             {
@@ -137,7 +136,7 @@ namespace UnityEngine
                     int i = 0;
                     foreach (JsonElement item in v.EnumerateArray())
                     {
-                        Object o = item.ValueKind == JsonValueKind.Object ? SceneObject(e, f.Name, item, target) : null;
+                        Object o = item.ValueKind == JsonValueKind.Object ? SceneObject(e, f.Name, item, owner) : null;
                         if (t.IsArray)
                         {
                             items[i++] = o;
@@ -151,13 +150,75 @@ namespace UnityEngine
                 }
                 else if (typeof(Object).IsAssignableFrom(t) && v.ValueKind == JsonValueKind.Object && !v.TryGetProperty("instanceID", out _))
                 {
-                    f.SetValue(target, SceneObject(t, f.Name, v, target));
+                    f.SetValue(target, SceneObject(t, f.Name, v, owner));
+                }
+                else if (e != null && IsPlainClass(e) && v.ValueKind == JsonValueKind.Array && f.GetValue(target) is IList plain)
+                {
+                    int i = 0;
+                    foreach (JsonElement item in v.EnumerateArray())
+                    {
+                        if (i < plain.Count && plain[i] != null)
+                        {
+                            Apply(plain[i], item, owner);
+                        }
+                        i++;
+                    }
+                }
+                else if (IsPlainClass(t) && v.ValueKind == JsonValueKind.Object && f.GetValue(target) is object inner)
+                {
+                    Apply(inner, v, owner);
                 }
             }
         }
 
+        private static GameObject s_Prefabs;
+
+        // Keys of the object itself: m_Layer (a layer name), m_LocalPosition, m_Children (how many child objects).
+        private static void ObjectKeys(GameObject g, JsonElement v)
+        {
+            if (v.TryGetProperty("m_Layer", out JsonElement layer))
+            {
+                g.layer = LayerMask.NameToLayer(layer.GetString());
+            }
+            if (v.TryGetProperty("m_LocalPosition", out JsonElement pos))
+            {
+                g.m_Transform.localPosition = JsonUtility.FromJson<Vector3>(pos.GetRawText());
+            }
+            if (v.TryGetProperty("m_Children", out JsonElement children))
+            {
+                for (int i = g.m_Transform.childCount; i < children.GetInt32(); i++)
+                {
+                    Placeholder(g.name + " " + i).m_Transform.SetParent(g.m_Transform, false);
+                }
+            }
+        }
+
+        private static Type FindType(string name, Type baseType)
+        {
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = Array.Find(a.GetTypes(), x => x.Name == name && baseType.IsAssignableFrom(x));
+                if (t != null)
+                {
+                    return t;
+                }
+            }
+            return null;
+        }
+
+        // m_Type: the concrete type for an abstract field; m_Self: the owner's own object; m_Prefab: kept out of the scene
+        // (under an inactive root) while its copies are live; m_Complete: no other components are added on demand;
+        // m_Components: the object's other components and their values.
         private static Object SceneObject(Type t, string name, JsonElement v, Object owner)
         {
+            if (v.TryGetProperty("m_Type", out JsonElement concrete))
+            {
+                t = FindType(concrete.GetString(), t) ?? t;
+            }
+            if (owner is Component home && v.TryGetProperty("m_Self", out JsonElement self) && self.GetBoolean())
+            {
+                return home.gameObject.GetComponent(t) ?? home.gameObject.AddComponent(t);
+            }
             if (t.IsAbstract)
             {
                 return null;
@@ -165,14 +226,38 @@ namespace UnityEngine
             if (!(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
             {
                 var blank = (Object)Activator.CreateInstance(t, true);
-                blank.name = name;
+                // An asset (a sprite, a clip) keeps its own name where data gives one.
+                blank.name = v.TryGetProperty("m_Name", out JsonElement assetName) ? assetName.GetString() : name;
                 return blank;
             }
             GameObject g = Placeholder(name);
             g.m_ActiveSelf = false;
-            if (owner is Component c)
+            if (v.TryGetProperty("m_Prefab", out JsonElement prefab) && prefab.GetBoolean())
+            {
+                if (s_Prefabs == null)
+                {
+                    s_Prefabs = new GameObject("Prefabs") { m_ActiveSelf = false };
+                    Object.DontDestroyOnLoad(s_Prefabs);
+                }
+                g.m_Transform.SetParent(s_Prefabs.m_Transform, false);
+            }
+            else if (owner is Component c)
             {
                 g.m_Transform.SetParent(c.transform, false);
+            }
+            ObjectKeys(g, v);
+            if (v.TryGetProperty("m_Complete", out JsonElement complete) && complete.GetBoolean())
+            {
+                g.m_Placeholder = false;
+            }
+            if (v.TryGetProperty("m_Components", out JsonElement components))
+            {
+                foreach (JsonProperty p in components.EnumerateObject())
+                {
+                    Component extra = g.AddComponent(FindType(p.Name, typeof(Component)));
+                    JsonUtility.FromJsonOverwrite(p.Value.GetRawText(), extra);
+                    Apply(extra, p.Value);
+                }
             }
             Object o = t == typeof(GameObject) ? g : typeof(Transform).IsAssignableFrom(t) ? g.m_Transform : g.AddComponent(t);
             if (o is Component component && o is not Transform)
@@ -183,6 +268,12 @@ namespace UnityEngine
             }
             g.SetActive(!v.TryGetProperty("m_IsActive", out JsonElement active) || active.GetBoolean());
             return o;
+        }
+
+        internal static string ReadData(string name)
+        {
+            string path = Path.Combine(DataDir() ?? "", name + ".json");
+            return DataDir() != null && File.Exists(path) ? File.ReadAllText(path) : null;
         }
 
         private static string DataDir()

@@ -83,7 +83,7 @@ namespace UnityEngine
             // The engine's own base classes (Object, Component, MonoBehaviour ...) add no fields.
             for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
             {
-                if (!(IsUnityObject(t) && (t.Namespace ?? "").StartsWith("UnityEngine", StringComparison.Ordinal)))
+                if (t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject))
                 {
                     chain.Insert(0, t);
                 }

@@ -9,7 +9,8 @@ namespace UnityEngine
     {
         public int value;
 
-        // Unity's built-in layers; names the game asks for get the free slots from 8 on.
+        // Unity's built-in layers, then the project's (data/Layers.json: its user layers from 8 on); other names the
+        // game asks for get the free slots after them.
         private static readonly string[] Names = new string[32];
 
         static LayerMask()
@@ -19,6 +20,14 @@ namespace UnityEngine
             Names[2] = "Ignore Raycast";
             Names[4] = "Water";
             Names[5] = "UI";
+            string[] project = JsonUtility.FromJson<Layers>(SceneStandIn.ReadData("Layers") ?? "{}").names ?? new string[0];
+            Array.Copy(project, 0, Names, 8, Math.Min(project.Length, 24));
+        }
+
+        [Serializable]
+        private class Layers
+        {
+            public string[] names;
         }
 
         public static implicit operator int(LayerMask mask) => mask.value;

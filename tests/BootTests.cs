@@ -1,0 +1,31 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Xunit;
+
+public class BootTests
+{
+    // Boots as play/ does, goes through the comic and the star map, and taps until the first kill.
+    [Fact]
+    public void FirstRunPlaysToAKillThatPaysGoldAndSaves()
+    {
+        GameBoot.Start();
+        GameBoot.PlayFromHomeScreen();
+        GameBoot.PassTutorialStart();
+        Assert.Equal(ActualUIState.InGame, Singleton<GameManager>.Instance.GameUIState);
+        Assert.False(Singleton<GameManager>.Instance.IsPaused);
+        Assert.True(Singleton<GameManager>.Instance.PlayerShipObject.gameObject.activeInHierarchy);
+
+        EnemyLevelInfo level = Singleton<EnemyShipManager>.Instance.LevelData;
+        int distance = level.CurrentLevel;
+        for (int i = 0; i < 100 && (int)level.CurrentLevel == distance; i++)
+        {
+            GameBoot.Tap(5);
+        }
+        Assert.Equal(distance + 1, (int)level.CurrentLevel);
+        Host.Run(3f);
+        Assert.True(Singleton<CurrencyManager>.Instance.Gold.Hidden > 0);
+
+        Singleton<SaveManager>.Instance.SaveData();
+        Assert.Contains("\"maxLvl\":" + (distance + 1), ObscuredPrefs.GetString("Cookie"));
+    }
+}
