@@ -1248,6 +1248,12 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
 
     void ShowDailyBossPopup()
     {
+        // YES doubles the streak day's reward for a rewarded video (plain reward when none is ready), NO takes it plain.
+        PopUpManager.Instance.ShowConfirmationPopup("Daily beast defeated! Watch a video to double the reward?", () =>
+        {
+            if (AdsManager.Instance.isAdReady) AdsManager.Instance.ShowRewardedAd(DoubleDailyBossReward, "daily_boss");
+            else DailyBossReward();
+        }, DailyBossReward);
     }
 
     void DailyBossReward()

@@ -94,6 +94,8 @@ public class EventManager : Singleton<EventManager>, ISaveable {
     }
 
     public void Init () {
+        // Kills drop candy while the player is on the running board.
+        Singleton<EnemyShipManager>.Instance.EnemyTypeKilled += (enemy) => { if (IsRegisteredForCurrentLeaderboard) GiveCollectable(enemy); };
     }
 
     public void Save () {

@@ -103,8 +103,10 @@ public class QTEManager : Singleton<QTEManager>, ISaveable
 	[Button(ButtonSizes.Small)]
 	public void SpawnQTE()
 	{
-		// Global spawn-rate gate. A failed roll spawns nothing here, and the next attempt depends
-		// on other scheduling.
+		// The next attempt is timed first, so a failed roll tries again; CreateQTE cancels it.
+		nextQTECall?.Kill();
+		nextQTECall = DOVirtual.DelayedCall(Config.QTEMinimumSpawnTime, TryQTESpawn);
+		// Global spawn-rate gate.
 		if (UnityEngine.Random.Range(0f, 1f) > Singleton<GameManager>.Instance.Variables.QTESpawnRate.Value)
 		{
 			return;

@@ -72,6 +72,7 @@ public class QuestManager : Singleton<QuestManager>
 
         PopulateScriptedQuests();
         PopulateCommonQuests();
+        Singleton<EnemyShipManager>.Instance.LevelData.LevelChangedEvent += CheckForCommonQuests;
 
 
         firstLeveUpQuest = scriptedQuests.Find(item => item.questData.QuestID == 3);
@@ -357,8 +358,7 @@ public class QuestManager : Singleton<QuestManager>
                 return;
             }
             
-                // Unhooks itself once the gate opens, so the check runs only once. This method is
-                // never subscribed in the code shown, only removed.
+                // Unhooks itself once the gate opens, so the check runs only once a session.
                 Singleton<EnemyShipManager>.Instance.LevelData.LevelChangedEvent -= CheckForCommonQuests;
 
             _readyForCQ = true;

@@ -92,7 +92,7 @@ public class SwarmSequence
 
     internal void DistributeDamage(double distributedDamage, DamageType dmgType, Vector3 impactPos)
     {
-        for (int i = 0; i < LiveSwarmObjects.Count; i++)
+        for (int i = LiveSwarmObjects.Count - 1; i >= 0; i--)
         {
             EnemyShipManager.Instance.TakeDamage(distributedDamage, dmgType, impactPos, false, LiveSwarmObjects[i]);
         }

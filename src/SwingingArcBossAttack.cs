@@ -87,7 +87,7 @@ public class SwingingArcBossAttack : BaseBossAttack
 
 				projectile = projectileTransform.GetComponent<EnemyProjectile>();
 				projectiles.Add(projectile);
-				projectile.Spawn(0);
+				projectile.Spawn(1);
 
 				DirectionMovement projMovement = projectileTransform.GetComponent<DirectionMovement>();
 				// Projectiles move along their local down axis, so the rotation above sets the

@@ -19,6 +19,17 @@ public static class GameBoot
     public static void Restart(float seconds = 20f)
     {
         Host.Reset(Folder);
+        // A new start of the game is a new process: no handler of an earlier run stays on the game's static events.
+        foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !t.IsGenericTypeDefinition)
+                {
+                    f.SetValue(null, null);
+                }
+            }
+        }
         Scenes.Register();
         Host.LoadScene(Scenes.First);
         Host.Run(seconds);

@@ -265,6 +265,14 @@ namespace UnityEngine
                 JsonUtility.FromJsonOverwrite(v.GetRawText(), component);
                 Apply(component, v);
                 Fill(component, 0);
+                // A button's clicks wired to methods of the scene object that holds it: "m_OnClick": ["Hide"].
+                if (component is UI.Button button && v.TryGetProperty("m_OnClick", out JsonElement calls))
+                {
+                    foreach (JsonElement call in calls.EnumerateArray())
+                    {
+                        button.onClick.AddPersistentListener(owner, call.GetString());
+                    }
+                }
             }
             g.SetActive(!v.TryGetProperty("m_IsActive", out JsonElement active) || active.GetBoolean());
             return o;

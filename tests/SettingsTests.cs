@@ -1,0 +1,172 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Xunit;
+
+public class SettingsTests
+{
+    private static UIManager UI => Singleton<UIManager>.Instance;
+
+    // Sound, quality, battery and a notification type switched in the settings window are there after a restart.
+    [Fact]
+    public void SettingsAreAppliedStoredAndBackAfterARestart()
+    {
+        GameBoot.Start();
+        SettingsWindow settings = UI.menuWindow.settingsWindow;
+        UI.menuWindow.ShowSettings();
+        Host.Run(1f);
+        settings.ToggleMusic();
+        settings.ToggleSFX();
+        settings.SetQuality(1);
+        settings.SetBatterySetting();
+        settings.ToggleDailyBossNotifications();
+        Assert.Equal(0f, AudioController.GetCategory("BGM").Volume);
+        Assert.Equal(0f, AudioController.GetCategory("SFX").Volume);
+        Assert.Equal(30, Application.targetFrameRate);
+        settings.Hide();
+        Host.Run(1f);
+
+        GameBoot.Restart();
+        Assert.False(Singleton<AudioManager>.Instance.isMusicOn);
+        Assert.False(Singleton<AudioManager>.Instance.isSFXOn);
+        Assert.Equal(0f, AudioController.GetCategory("BGM").Volume);
+        Assert.Equal(QualityMode.Medium, Singleton<GameManager>.Instance.gameQuality);
+        Assert.True(ObscuredPrefs.GetBool("SaveBattery"));
+        Assert.False(Singleton<NotificationHandler>.Instance.IsNotificationShowing(CustomNotificationTypes.DailyBoss));
+        Assert.True(Singleton<NotificationHandler>.Instance.IsNotificationShowing(CustomNotificationTypes.FreeGift));
+    }
+
+    // A language picked in the language panel refreshes the shown texts and is the language of the next start.
+    [Fact]
+    public void LanguageSwitchRefreshesTextsAndLasts()
+    {
+        GameBoot.Start();
+        LanguagePanel panel = UI.menuWindow.languagePanel;
+        panel.Show();
+        LanguageBtn german = GameBoot.Get<System.Collections.Generic.List<LanguageBtn>>(panel, "buttons").Find(b => b.langCode == "DE");
+        german.SetLanguage();
+        panel.SwitchLanguage();
+        Assert.Equal("STUFE 1", ShipLevelText());
+
+        GameBoot.Restart();
+        Assert.Equal(LanguageCode.DE, Language.CurrentLanguage());
+        Assert.Equal("STUFE 1", ShipLevelText());
+    }
+
+    // Notifications are scheduled by type unless the player turned the type off; turning it off cancels it; a resume clears the badge.
+    [Fact]
+    public void NotificationsFollowTheirTypesSwitchesAndAResumeClearsTheBadge()
+    {
+        GameBoot.Start();
+        NotificationHandler handler = Singleton<NotificationHandler>.Instance;
+        UTNotifications.Manager manager = handler.NotificationManager;
+        handler.SetNotification(CustomNotificationTypes.DailyBoss, 600);
+        Assert.Contains(manager.Scheduled, n => n.Id == 1 && n.TriggerInSeconds == 600 && n.Title == "The daily beast is here");
+
+        ExpeditionManager expeditions = Singleton<ExpeditionManager>.Instance;
+        expeditions.ShowExpeditionPanel(expeditions.CaptainList[0]);
+        expeditions.ExpeditionList[0].ActionButtonPressed();
+        Assert.Contains(manager.Scheduled, n => n.Id == 3 && n.TriggerInSeconds >= 659 && n.Text.StartsWith("Captain Nova is back after 10"));
+
+        UI.menuWindow.settingsWindow.ToggleDailyBossNotifications();
+        UI.menuWindow.settingsWindow.ToggleExpedetionNotifications();
+        Assert.DoesNotContain(manager.Scheduled, n => n.Id == 1 || n.Id == 3);
+        handler.SetNotification(CustomNotificationTypes.DailyBoss, 600);
+        handler.SetExpeditionNotification(expeditions.ExpeditionList[0]);
+        Assert.Empty(manager.Scheduled.FindAll(n => n.Id == 1 || n.Id == 3));
+
+        manager.Badge = 2;
+        Host.Pause(true);
+        Host.Pause(false);
+        Assert.Equal(0, manager.Badge);
+    }
+
+    // Rating pays its crystals once whichever way it is done; each follow link pays once and is recorded.
+    [Fact]
+    public void RatingAndFollowingPayOnce()
+    {
+        GameBoot.Start();
+        Currency crystals = Singleton<CurrencyManager>.Instance.Crystals;
+        double start = crystals.Hidden;
+        Singleton<PopUpManager>.Instance.ShowRatingPopup();
+        Host.Run(1f);
+        TwoButtonPopup popup = Object.FindObjectOfType<TwoButtonPopup>();
+        Assert.Equal("POPUP_BTN_RATE  <sprite=0> 25", GameBoot.Get<TMPro.TextMeshProUGUI>(popup, "button1Txt").text);
+        popup.PrimaryButtonTrigger();
+        UI.menuWindow.RateUsPressed();
+        Assert.Equal(start + 25, (double)crystals.Hidden);
+        Assert.True(Singleton<SaveManager>.Instance.WorkingGameData.Settings.RatingDone);
+
+        FollowUsPage follow = new GameObject("FollowUsPage").AddComponent<FollowUsPage>();
+        follow.Show();
+        follow.TwitterPressed();
+        follow.TwitterPressed();
+        follow.YoutubePressed();
+        Assert.Equal(start + 45, (double)crystals.Hidden);
+        Assert.Equal(new[] { 0, 1, 0, 1 }, Singleton<SaveManager>.Instance.WorkingGameData.Settings.followDone);
+        Assert.True(GameBoot.Get<TMPro.TextMeshProUGUI>(UI.menuWindow, "followRewardTxt").gameObject.activeSelf);
+    }
+
+    // The feedback popup comes 30 s after the login, and only once the comic is done.
+    [Fact]
+    public void FeedbackPopupWaitsForThirtySecondsAndTheComic()
+    {
+        GameBoot.Start();
+        Host.Run(25f);
+        FeedbackPopup popup = GameBoot.Get<FeedbackPopup>(Singleton<PopUpManager>.Instance, "feedbackPopup");
+        Assert.False(popup.gameObject.activeSelf);
+        GameBoot.Tap(25);
+        Host.Run(1f);
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.Equal("Enjoying the game?", GameBoot.Get<TMPro.TextMeshProUGUI>(popup, "titleTxt").text);
+    }
+
+    // The back key closes the top popup, then the top window, then the dock, then asks to quit.
+    [Fact]
+    public void BackKeyClosesPopupThenWindowThenDockThenAsksToQuit()
+    {
+        GameBoot.Start();
+        GameBoot.PlayFromHomeScreen();
+        UI.pointerHandler.ClearAllPointers(); // as the player's press on the play button's copy does
+        WindowTracker tracker = UI.windowTracker;
+        UI.menuWindow.Show();
+        Host.Run(1f);
+        Singleton<PopUpManager>.Instance.ShowNoInternet();
+        Host.Run(1f);
+        UIPopup noInternet = tracker.getTopMostPopup;
+        Assert.Equal("No internet", GameBoot.Get<TMPro.TextMeshProUGUI>(noInternet, "titleTxt").text);
+        Back();
+        Assert.False(noInternet.gameObject.activeSelf);
+        Assert.IsType<FeedbackPopup>(tracker.getTopMostPopup);
+        Back();
+        Assert.Equal(0, tracker.activePopupCount);
+        Back();
+        Assert.False(UI.menuWindow.gameObject.activeSelf);
+        Back();
+        Assert.Equal(0, tracker.activeWindowCount);
+
+        UI.bottomPanel.Show();
+        Host.Run(1f);
+        System.Console.WriteLine("open " + Singleton<GameManager>.Instance.GameUIState + BottomPanel.IsOpen + " " + GameBoot.Get<float>(UI.bottomPanel, "dockTransitionTime"));
+        Host.PressKey(KeyCode.Escape);
+        Host.Step();
+        System.Console.WriteLine("stepped " + BottomPanel.IsOpen + " " + DG.Tweening.DOTween.IsTweening(UI.bottomPanel.GetComponent<RectTransform>()));
+        Host.Run(1f);
+        System.Console.WriteLine("open " + BottomPanel.IsOpen + " P " + tracker.activePopupCount + " W " + tracker.activeWindowCount + " ov " + UI.pointerHandler.isOverlayActive + " tint " + UI.AdTintPanel.gameObject.activeInHierarchy);
+        Host.Log.ForEach(l => { if (l.Contains("ERROR") || l.Contains("Dock") || l.Contains("Window")) System.Console.WriteLine(l); });
+        Assert.False(BottomPanel.IsOpen);
+        Back();
+        TwoButtonPopup quit = GameBoot.Get<TwoButtonPopup>(Singleton<PopUpManager>.Instance, "quitPopup");
+        Assert.Same(quit, tracker.getTopMostPopup);
+        quit.PrimaryButtonTrigger();
+        Assert.Contains("Application.Quit", Host.Log[^1]);
+    }
+
+    private static void Back()
+    {
+        Host.PressKey(KeyCode.Escape);
+        Host.Step();
+        Host.Run(1f);
+    }
+
+    private static string ShipLevelText() => GameBoot.Get<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<UpgradePlayerShip>(), "ShipLevel").text;
+}
