@@ -28,13 +28,6 @@ public class AccountTests
         return value;
     }
 
-    static void BanThisDevice()
-    {
-        PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = PlayFabSettings.DeviceUniqueIdentifier, CreateAccount = true }, r =>
-            PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "CheatDetected", FunctionParameter = new Dictionary<string, string> { { "CheatType", "SpeedCheat" } } }, null, null), null);
-        Host.Run(0.1f);
-    }
-
     [Fact]
     public void StartupLogsInByDeviceIdAndCancelledSocialLoginsLeaveTheAccount()
     {
@@ -62,8 +55,10 @@ public class AccountTests
     [Fact]
     public void BannedAccountGetsOnlyTheBanPopup()
     {
+        // Before the game logs in, this device's account is made and banned on the server.
         GameBoot.Start(5f);
-        BanThisDevice();
+        PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = PlayFabSettings.DeviceUniqueIdentifier, CreateAccount = true }, r =>
+            PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "CheatDetected", FunctionParameter = new Dictionary<string, string> { { "CheatType", "SpeedCheat" } } }, null, null), null);
         Host.Run(15f);
         Assert.True(BanPopupShown());
         Assert.False(Singleton<SaveManager>.Instance.HasGameLoaded);

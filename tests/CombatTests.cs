@@ -1,15 +1,16 @@
 using System;
 using System.Linq;
-using UnityEngine;
-using Xunit;
-using Xunit.Abstractions;
 using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
 
 public class CombatTests
 {
-    private readonly ITestOutputHelper o;
-    public CombatTests(ITestOutputHelper o) { this.o = o; }
+    static EnemyShipManager Enemies => EnemyShipManager.Instance;
+    static double Gold => CurrencyManager.Instance.Gold.Hidden;
 
+    // A returning player's start: the tutorial done, at a distance; more() edits the save first.
     private static void StartAt(int distance, Action<GameData> more = null)
     {
         GameBoot.Start(0f);
@@ -26,103 +27,175 @@ public class CombatTests
         Host.Run(14f);
     }
 
-    public static void StartAtPub(int d, Action<GameData> more = null) => StartAt(d, more);
-    void S(string s)
+    private static void TapUntilLevel(int level)
     {
-        var m = EnemyShipManager.Instance;
-        o.WriteLine(Time.time + " " + s + " lvl " + m.LevelData.CurrentLevel + " " + m.CurrentEnemyType + " hp " + m.CurrentHealth + "/" + m.MaximumHealth + " spawned " + m.EnemyShipObject.HasSpawned + " player " + GameManager.Instance.PlayerShipObject.HealthData.CurrentHealth + " paused " + GameManager.Instance.IsPaused + " state " + GameManager.Instance.GameUIState + " gold " + CurrencyManager.Instance.Gold.Hidden + " avoid " + m.AvoidingBoss);
+        for (int i = 0; i < 150 && Enemies.LevelData.CurrentLevel < level; i++)
+        {
+            GameBoot.Tap(2);
+        }
+        Host.Run(3f);
+    }
+
+    // Taps the galaxy dialogue through, as its screen taps do.
+    private static void ReadDialogue()
+    {
+        Assert.True(GalaxyDialogue.isShowing);
+        for (int i = 0; i < 10 && GalaxyDialogue.isShowing; i++)
+        {
+            PopUpManager.Instance.galaxyDialogue.ShowNext();
+            Host.Run(1f);
+        }
+        Host.Run(3f);
     }
 
     [Fact]
-    public void ExploreBoss()
+    public void TapsHitTheEnemyByTheDamageFormulaAndItsKillPaysGoldAndBringsTheNext()
+    {
+        StartAt(3);
+        Assert.Equal(37, (double)Enemies.CurrentHealth);
+        for (int i = 0; i < 20 && Enemies.CurrentHealth == 37; i++)
+        {
+            GameBoot.Tap();
+        }
+        // BaseDamage 10 x (1 + ship level 1 x 2 %); a critical hit (x2) is capped at the swarm unit's 37 / 3.
+        Assert.Contains(Math.Round(37 - Enemies.CurrentHealth, 3), new[] { 10.2, 12.333 });
+
+        TapUntilLevel(4);
+        Assert.Equal(4, (int)Enemies.LevelData.CurrentLevel);
+        Assert.Equal(5, Gold, 6); // max(1, 1.418^0 x 5) x 1
+        Assert.Equal(EnemyType.Normal, Enemies.CurrentEnemyType);
+        Assert.True(Enemies.EnemyShipObject.HasSpawned);
+        Assert.Equal(37, (double)Enemies.CurrentHealth);
+    }
+
+    [Fact]
+    public void FleetShipAndDroneEachKillEnemiesWithoutTaps()
+    {
+        foreach (Action<GameData> owned in new Action<GameData>[] { g => g.Fleet[0].lvl = 1, g => g.GameSave.adsRemoved = true })
+        {
+            StartAt(3, owned);
+            Host.Run(20f);
+            Assert.True(Enemies.LevelData.CurrentLevel >= 4);
+            Assert.True(Gold >= 5);
+        }
+    }
+
+    [Fact]
+    public void EveryTenthLevelIsABossAndTheGalaxysLastBossWarpsToSectorTwo()
+    {
+        StartAt(9, g => g.Player.lvl = 30);
+        TapUntilLevel(10);
+        Assert.Equal(EnemyType.MiniBoss, Enemies.CurrentEnemyType);
+        Assert.Equal(37 * 8, (double)Enemies.CurrentHealth, 6);
+        double gold = Gold;
+        TapUntilLevel(11);
+        Assert.Equal(50, Gold - gold, 6); // 5 x boss gold x10
+        ReadDialogue(); // sector 1's intro comes after its first boss
+        Assert.False(Enemies.IsBossEnemy);
+
+        TapUntilLevel(20);
+        Assert.Equal(EnemyType.MegaBoss, Enemies.CurrentEnemyType);
+        ReadDialogue(); // the mega boss's entry
+        Assert.Equal(37 * 1.536 * 8, (double)Enemies.CurrentHealth, 6);
+        gold = Gold;
+        TapUntilLevel(21);
+        Assert.Equal(Math.Round(5 * 1.418 * 10), Gold - gold, 6); // the balance keeps whole units below 1000
+        ReadDialogue(); // victory, then the warp and the star map
+        Host.Run(10f);
+        Assert.True(UIManager.Instance.starMapHandler.gameObject.activeSelf);
+        UIManager.Instance.starMapHandler.Hide();
+        Host.Run(2f);
+        ReadDialogue(); // sector 2's intro on the map's close, then the next enemy
+
+        Assert.Equal(2, Enemies.LevelData.SectorLevel);
+        Assert.Equal(2, Enemies.HighestGalaxyReached);
+        Assert.Equal(2, GameBoot.Get<int>(SectorLoader.Instance, "currentLoadedSector"));
+        Assert.True(BundleManager.Instance.IsLoaded("sector2") && BundleManager.Instance.IsLoaded("bg2"));
+        Assert.False(BundleManager.Instance.IsLoaded("sector1") || BundleManager.Instance.IsLoaded("bg1"));
+        Assert.False(Enemies.IsBossEnemy);
+        Assert.Equal(37 * 1.536 * 1.536, (double)Enemies.CurrentHealth, 6);
+        Assert.False(GameManager.Instance.IsPaused);
+    }
+
+    [Fact]
+    public void BossShotsDrainTheShieldAtZeroItEscapesAndTheBossButtonTogglesTheFight()
     {
         StartAt(10);
-        S("start");
-        Host.Run(10f); S("10s");
-        Host.Run(30f); S("40s");
-        Host.Run(30f); S("70s");
-        Host.Run(30f); S("100s");
-        Host.Run(5f); S("105s");
-        Host.Run(5f); S("110s");
-        o.WriteLine("pausers " + string.Join(",", GameBoot.Get<System.Collections.Generic.List<object>>(GameManager.Instance, "pausingObjects")));
-        o.WriteLine("bossbtn " + UIManager.Instance.topPanel.BossButton.interactable + " swarm " + EnemyShipManager.Instance.IsSwarm);
-        foreach (var l in Host.Log.Where(l => l.Contains("ERROR") || l.Contains("Exception") || l.Contains("arning"))) o.WriteLine(l.Substring(0, Math.Min(l.Length, 300)));
-    }
-}
+        PlayerHealthInfo shield = GameManager.Instance.PlayerShipObject.HealthData;
+        Host.Run(30f);
+        Assert.InRange((double)shield.CurrentHealth, 1, 95);
+        for (int i = 0; i < 120 && Enemies.CurrentEnemyType == EnemyType.MiniBoss; i++)
+        {
+            Host.Run(1f);
+            Assert.Equal(shield.CurrentHealth <= 20, ShieldController.isCritical);
+        }
+        Host.Run(3f);
+        Assert.False(Enemies.IsBossEnemy); // a normal or golden enemy
+        Assert.True(Enemies.AvoidingBoss);
+        Assert.Equal(10, (int)Enemies.LevelData.CurrentLevel);
+        Assert.True(UIManager.Instance.topPanel.BossButton.interactable);
+        Assert.Equal(100, (double)shield.CurrentHealth);
 
-public class CombatTests2
-{
-    private readonly ITestOutputHelper o;
-    public CombatTests2(ITestOutputHelper o) { this.o = o; }
-    void S(string s)
-    {
-        var m = EnemyShipManager.Instance;
-        o.WriteLine(Time.time + " " + s + " lvl " + m.LevelData.CurrentLevel + " " + m.CurrentEnemyType + " hp " + m.CurrentHealth + "/" + m.MaximumHealth + " spawned " + m.EnemyShipObject.HasSpawned + " player " + GameManager.Instance.PlayerShipObject.HealthData.CurrentHealth + " paused " + GameManager.Instance.IsPaused + " gold " + CurrencyManager.Instance.Gold.Hidden + " avoid " + m.AvoidingBoss + " dmg " + GameManager.Instance.PlayerShipObject.GetCurrentLevelDamage());
+        GameBoot.Get<TechHelpWindow>(PopUpManager.Instance, "fightHelp").Hide(); // the first FIGHT button's help
+        Host.Run(1f);
+        TapUntilLevel(11);
+        Assert.Equal(10, (int)Enemies.LevelData.CurrentLevel); // farming repeats the level
+        Assert.True(Gold >= 5);
+
+        UIManager.Instance.topPanel.BossButtonPressed();
+        Host.Run(4f);
+        Assert.Equal(EnemyType.MiniBoss, Enemies.CurrentEnemyType);
+        Assert.False(Enemies.AvoidingBoss);
+        Assert.Equal(37 * 8, (double)Enemies.CurrentHealth, 6);
+        UIManager.Instance.topPanel.BossButtonPressed();
+        Host.Run(4f);
+        Assert.False(Enemies.IsBossEnemy);
+        Assert.True(Enemies.AvoidingBoss);
     }
-    [Fact]
-    public void ExploreTap()
+
+    private static bool FightButton => GameBoot.Get<Button>(QuestManager.Instance.missionsWindow, "fightBtn").interactable;
+
+    // The fight button's SwitchDailyBoss, a kill, and the reward popup's button (YES doubles by video).
+    private static void FightDailyBoss(bool yes)
     {
-        CombatTests.StartAtPub(3);
-        S("start");
-        for (int i = 0; i < 8; i++) { GameBoot.Tap(1); S("tap"); }
-        Host.Run(3f); S("3s");
+        Enemies.SwitchDailyBoss(true);
+        Host.Run(4f);
+        Assert.Equal(EnemyType.DailyBoss, Enemies.CurrentEnemyType);
+        Assert.False(FightButton);
+        GameBoot.Tap(3);
+        Host.Run(3f);
+        TwoButtonPopup popup = UnityEngine.Object.FindObjectsOfType<TwoButtonPopup>().Single(p => p.name.StartsWith("twoButton"));
+        if (yes) popup.PrimaryButtonTrigger(); else popup.SecondaryButtonTrigger();
+        Host.Run(3f);
     }
+
     [Fact]
-    public void ExploreFleet()
+    public void DailyBossKillPaysTheStreakDaysRewardAndMovesTheStreak()
     {
-        CombatTests.StartAtPub(3, g => { g.Fleet[0].lvl = 1; g.GameSave.adsRemoved = true; });
-        S("start");
-        o.WriteLine("ship " + FleetManager.Instance.Ships[0].HasSpawned + " drone " + FleetManager.Instance.drones[0].HasSpawned + " dps " + FleetManager.Instance.EffectiveDPS);
-        for (int i = 0; i < 6; i++) { Host.Run(5f); S("5s"); }
-        foreach (var l in Host.Log.Where(l => l.Contains("ERROR") || l.Contains("Exception"))) o.WriteLine(l.Substring(0, Math.Min(l.Length, 300)));
-    }
-    void D() { var g = PopUpManager.Instance.galaxyDialogue; o.WriteLine("  dlg showing " + GalaxyDialogue.isShowing + " active " + g.gameObject.activeInHierarchy + " sector " + EnemyShipManager.Instance.LevelData.SectorLevel + " galaxy " + EnemyShipManager.Instance.LevelData.GalaxyLevel + " hg " + EnemyShipManager.Instance.HighestGalaxyReached + " dlgs " + string.Join(",", SaveManager.Instance.WorkingGameData.GalaxyDialogues) + " warping " + GameManager.Instance.WarpDriveObj.isWarping + " unlocked " + UIManager.Instance.starMapHandler.unlockedSectors); }
-    [Fact]
-    public void ExploreTravel()
-    {
-        CombatTests.StartAtPub(10, g => g.Player.lvl = 30);
-        S("start"); D();
-        GameBoot.Tap(3); S("tap3"); D();
-        Host.Run(3f); S("3s"); D();
-        for (int i = 0; i < 5 && GalaxyDialogue.isShowing; i++) { PopUpManager.Instance.galaxyDialogue.ShowNext(); Host.Run(1f); }
-        S("dlg done"); D();
-        for (int i = 0; i < 12 && EnemyShipManager.Instance.LevelData.CurrentLevel < 20; i++) { GameBoot.Tap(3); Host.Run(1.5f); }
-        Host.Run(3f); S("at 20"); D();
-        for (int i = 0; i < 5 && GalaxyDialogue.isShowing; i++) { PopUpManager.Instance.galaxyDialogue.ShowNext(); Host.Run(1f); }
-        Host.Run(3f); S("mega"); D();
-        GameBoot.Tap(10); S("tap10"); D();
-        Host.Run(3f); S("3s"); D();
-        for (int i = 0; i < 5 && GalaxyDialogue.isShowing; i++) { PopUpManager.Instance.galaxyDialogue.ShowNext(); Host.Run(1f); }
-        S("victory done"); D();
-        Host.Run(10f); S("10s"); D();
-        o.WriteLine("starmap " + UIManager.Instance.starMapHandler.gameObject.activeInHierarchy + " paused by " + string.Join(",", GameBoot.Get<System.Collections.Generic.List<object>>(GameManager.Instance, "pausingObjects")));
-        UIManager.Instance.starMapHandler.Hide(); Host.Run(2f); S("map hidden"); D();
-        for (int i = 0; i < 5 && GalaxyDialogue.isShowing; i++) { PopUpManager.Instance.galaxyDialogue.ShowNext(); Host.Run(1f); }
-        Host.Run(3f); S("intro2 done"); D();
-        o.WriteLine("loaded sector " + GameBoot.Get<int>(SectorLoader.Instance, "currentLoadedSector") + " paused by " + string.Join(",", GameBoot.Get<System.Collections.Generic.List<object>>(GameManager.Instance, "pausingObjects")));
-        GameBoot.Tap(3); Host.Run(3f); S("kill in 2");
-        foreach (var l in Host.Log.Where(l => l.Contains("ERROR") || l.Contains("Exception")|| l.Contains("WARN"))) o.WriteLine(l.Substring(0, Math.Min(l.Length, 300)));
-    }
-    [Fact]
-    public void ExploreDaily()
-    {
-        CombatTests.StartAtPub(25, g => { g.Player.lvl = 30; g.GameSave.DBosses = 2; g.GameSave.LastDBossTime = DateTime.UtcNow.Date.AddDays(-1).ToString(); });
-        var mw = QuestManager.Instance.missionsWindow;
-        S("start"); o.WriteLine("fight " + GameBoot.Get<UnityEngine.UI.Button>(mw, "fightBtn").interactable + " streak " + EnemyShipManager.Instance.NumberOfDaysInARow + " server " + TimeManager.Instance.ServerTime);
-        EnemyShipManager.Instance.SwitchDailyBoss(true);
-        Host.Run(4f); S("switched");
-        o.WriteLine("fight " + GameBoot.Get<UnityEngine.UI.Button>(mw, "fightBtn").interactable);
-        GameBoot.Tap(3); S("tapped");
-        Host.Run(3f); S("3s");
-        var pops = UnityEngine.Object.FindObjectsOfType<TwoButtonPopup>();
-        foreach (var p in pops) o.WriteLine("popup " + p.name + " " + GameBoot.Get<TMPro.TextMeshProUGUI>(p, "descriptionTxt").text);
-        pops.First(p => GameBoot.Get<TMPro.TextMeshProUGUI>(p, "descriptionTxt").text.Contains("Daily")).SecondaryButtonTrigger();
-        Host.Run(3f); S("paid");
-        o.WriteLine("streak " + EnemyShipManager.Instance.NumberOfDaysInARow + " crystals " + CurrencyManager.Instance.Crystals.Hidden + " data " + CurrencyManager.Instance.Data.Hidden);
-        pops = UnityEngine.Object.FindObjectsOfType<TwoButtonPopup>();
-        foreach (var p in pops) o.WriteLine("popup " + p.name + " " + GameBoot.Get<TMPro.TextMeshProUGUI>(p, "descriptionTxt").text);
+        DateTime today = DateTime.UtcNow.Date;
+        StartAt(25, g => { g.Player.lvl = 30; g.GameSave.DBosses = 2; g.GameSave.LastDBossTime = today.AddDays(-1).ToString(); });
+        Assert.True(FightButton);
+        FightDailyBoss(false);
+        Assert.Equal(200, Gold, 6); // dailyRewards[2]: 200 gold
+        Assert.Equal(3, (int)Enemies.NumberOfDaysInARow);
+        Assert.False(Enemies.IsBossEnemy);
         SaveManager.Instance.SaveData();
-        o.WriteLine(SaveManager.Instance.WorkingGameData.GameSave.DBosses + " " + SaveManager.Instance.WorkingGameData.GameSave.LastDBossTime);
-        foreach (var l in Host.Log.Where(l => l.Contains("ERROR") || l.Contains("Exception")|| l.Contains("WARN"))) o.WriteLine(l.Substring(0, Math.Min(l.Length, 300)));
+        Assert.Equal(3, SaveManager.Instance.WorkingGameData.GameSave.DBosses);
+        Assert.Equal(today, DateTime.Parse(SaveManager.Instance.WorkingGameData.GameSave.LastDBossTime));
+        GameBoot.Restart(14f);
+        Assert.False(FightButton); // once a day
+    }
+
+    [Fact]
+    public void DailyBossStreakRestartsAfterAMissedDayAndNeedsTheDistance()
+    {
+        StartAt(25, g => { g.Player.lvl = 30; g.GameSave.DBosses = 4; g.GameSave.LastDBossTime = DateTime.UtcNow.Date.AddDays(-3).ToString(); });
+        Assert.Equal(0, (int)Enemies.NumberOfDaysInARow);
+        FightDailyBoss(true);
+        Assert.Equal(200, Gold, 6); // dailyRewards[0]: 100 gold, doubled
+        Assert.Equal(1, (int)Enemies.NumberOfDaysInARow);
+
+        StartAt(20, g => g.GameSave.LastDBossTime = DateTime.UtcNow.Date.AddDays(-1).ToString());
+        Assert.False(FightButton);
     }
 }

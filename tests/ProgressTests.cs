@@ -1,15 +1,11 @@
 using System;
-using System.Linq;
+using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class ProgressTests
 {
-    private readonly ITestOutputHelper o;
-    public ProgressTests(ITestOutputHelper o) { this.o = o; }
-
     // A returning player's save, the tutorial quests done, as the game would have written it; then the boot.
     private static void StartWith(Action<GameData> edit)
     {
@@ -27,71 +23,6 @@ public class ProgressTests
         Host.Run(14f);
     }
 
-    [Fact]
-    public void ExpeditionRunsOnServerTimeAndPaysDoubledOnResend()
-    {
-        GameBoot.Start();
-        GameBoot.PlayFromHomeScreen();
-        GameBoot.PassTutorialStart();
-        ExpeditionManager em = ExpeditionManager.Instance;
-        Captain nova = em.CaptainList[0];
-        Expedition scout = em.ExpeditionList[0];
-        Currency gold = CurrencyManager.Instance.Gold, crystals = CurrencyManager.Instance.Crystals;
-        o.WriteLine(string.Join(",", em.CaptainList.Select(c => c.currentState)));
-        nova.UIComponent.ActionButtonTrigger();
-        scout.UIComponent.ActionButtonTrigger();
-        Host.Run(1f);
-        o.WriteLine($"{scout.CurrentState} {scout.TimeLeft} {nova.currentState} notif {string.Join(",", UTNotifications.Manager.Instance.Scheduled.Select(n => n.Id + ":" + n.TriggerInSeconds))}");
-        o.WriteLine(ObscuredPrefs.GetString("Cookie"));
-        Host.Run(600f);
-        o.WriteLine($"{scout.CurrentState} {scout.TimeLeft} {nova.currentState}");
-        double g0 = gold.Hidden, c0 = crystals.Hidden, value = EnemyShipManager.Instance.GetEnemyShipGoldValue();
-        nova.UIComponent.ActionButtonTrigger();
-        Host.Run(1f);
-        em.InfoPanelObject.DoubleReward();
-        Host.Run(1f);
-        em.InfoPanelObject.Resend();
-        Host.Run(3f);
-        o.WriteLine($"gold {gold.Hidden - g0} value {value} cr {crystals.Hidden - c0} {scout.CurrentState} {scout.TimeLeft} {nova.currentState} info {em.InfoPanelObject.gameObject.activeSelf}");
-        GameBoot.Restart();
-        em = ExpeditionManager.Instance;
-        o.WriteLine($"after restart {string.Join(",", em.CaptainList.Select(c => c.currentState))} {em.ExpeditionList[0].CurrentState} {em.ExpeditionList[0].TimeLeft} {em.ExpeditionList[0].LinkedCaptain?.Data.Name}");
-        foreach (var l in Host.Log.Where(l => l.Contains("ERROR"))) o.WriteLine(l);
-    }
-
-    [Fact]
-    public void CaptainsUnlockByGalaxyAndTheirPerksShortenOrRaise()
-    {
-        StartWith(save => save.Enemy.lvl = save.Enemy.maxLvl = 41);
-        ExpeditionManager em = ExpeditionManager.Instance;
-        o.WriteLine("galaxy " + EnemyShipManager.Instance.HighestGalaxyReached + " " + string.Join(",", em.CaptainList.Select(c => c.currentState)) + " ui " + GameManager.Instance.GameUIState + " paused " + GameManager.Instance.IsPaused);
-        Captain vega = em.CaptainList[1], orion = em.CaptainList[2];
-        vega.UIComponent.ActionButtonTrigger();
-        em.ExpeditionList[1].UIComponent.ActionButtonTrigger();
-        orion.UIComponent.ActionButtonTrigger();
-        em.ExpeditionList[0].UIComponent.ActionButtonTrigger();
-        Host.Run(1f);
-        o.WriteLine($"vega {em.ExpeditionList[1].TimeLeft} orion {em.ExpeditionList[0].TimeLeft}");
-        Host.Run(600f);
-        Currency gold = CurrencyManager.Instance.Gold;
-        double g0 = gold.Hidden, value = EnemyShipManager.Instance.GetEnemyShipGoldValue();
-        orion.UIComponent.ActionButtonTrigger();
-        Host.Run(1f);
-        em.InfoPanelObject.CollectReward();
-        Host.Run(3f);
-        o.WriteLine($"gold {gold.Hidden - g0} value {value} orion {orion.currentState} {em.ExpeditionList[0].CurrentState}");
-        foreach (var l in Host.Log.Where(l => l.Contains("ERROR"))) o.WriteLine(l);
-    }
-
-    private static QuestBase Quest(int id) => GameBoot.Get<System.Collections.Generic.List<QuestBase>>(QuestManager.Instance, "scriptedQuests").Find(q => q.questData.QuestID == id);
-
-    // The open dialogue's button (SHOW or CLAIM), as the player presses it.
-    private static void PressDialogue()
-    {
-        PopUpManager.Instance.dialogueHandler.activeCritcalDialogue.ActionButtonTrigger();
-        Host.Run(1f);
-    }
-
     private static void KillOne()
     {
         EnemyLevelInfo level = EnemyShipManager.Instance.LevelData;
@@ -102,6 +33,81 @@ public class ProgressTests
         }
     }
 
+    // Nova is sent on the scout run; after its 600 s on the server clock the reward is doubled by the ad and the run resent.
+    [Fact]
+    public void ExpeditionRunsOnServerTimeAndPaysDoubledOnResend()
+    {
+        GameBoot.Start();
+        GameBoot.PlayFromHomeScreen();
+        GameBoot.PassTutorialStart();
+        ExpeditionManager em = ExpeditionManager.Instance;
+        Captain nova = em.CaptainList[0];
+        Expedition scout = em.ExpeditionList[0];
+        Assert.Equal(CaptainState.Locked, em.CaptainList[1].currentState);
+        nova.UIComponent.ActionButtonTrigger();
+        scout.UIComponent.ActionButtonTrigger();
+        Host.Run(1f);
+        Assert.Equal(CaptainState.InProgress, nova.currentState);
+        Assert.InRange(scout.TimeLeft, 598f, 600f);
+        Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.Id == 3 && n.TriggerInSeconds == 660);
+        Assert.Contains("\"Expeditions\":[{\"id\":0,\"State\":2,\"capID\":0", ObscuredPrefs.GetString("Cookie"));
+
+        Host.Run(600f);
+        Assert.Equal(ExpeditionState.Completed, scout.CurrentState);
+        Currency gold = CurrencyManager.Instance.Gold, crystals = CurrencyManager.Instance.Crystals;
+        double g0 = gold.Hidden, c0 = crystals.Hidden;
+        nova.UIComponent.ActionButtonTrigger();
+        Host.Run(1f);
+        em.InfoPanelObject.DoubleReward();
+        Host.Run(1f);
+        em.InfoPanelObject.Resend();
+        Assert.Equal(1.5 * 10 * EnemyShipManager.Instance.GetEnemyShipGoldValue(), gold.Hidden - g0);
+        Assert.Equal(2d, crystals.Hidden - c0);
+        Assert.Equal(ExpeditionState.InProgress, scout.CurrentState);
+
+        GameBoot.Restart();
+        em = ExpeditionManager.Instance;
+        Assert.Equal(ExpeditionState.InProgress, em.ExpeditionList[0].CurrentState);
+        Assert.Equal(CaptainState.InProgress, em.CaptainList[0].currentState);
+    }
+
+    // At galaxy 3 every captain is free after a load; Vega's perk cuts 25% off the time, Orion's adds 20% to the gold.
+    [Fact]
+    public void CaptainsUnlockByGalaxyAndTheirPerksShortenOrRaise()
+    {
+        StartWith(save => save.Enemy.lvl = save.Enemy.maxLvl = 41);
+        ExpeditionManager em = ExpeditionManager.Instance;
+        Assert.All(em.CaptainList, c => Assert.Equal(CaptainState.Available, c.currentState));
+        Captain vega = em.CaptainList[1], orion = em.CaptainList[2];
+        vega.UIComponent.ActionButtonTrigger();
+        em.ExpeditionList[1].UIComponent.ActionButtonTrigger();
+        orion.UIComponent.ActionButtonTrigger();
+        em.ExpeditionList[0].UIComponent.ActionButtonTrigger();
+        Host.Run(1f);
+        Assert.InRange(em.ExpeditionList[1].TimeLeft, 2698f, 2700f);
+        Assert.InRange(em.ExpeditionList[0].TimeLeft, 598f, 600f);
+
+        Host.Run(600f);
+        Currency gold = CurrencyManager.Instance.Gold;
+        double g0 = gold.Hidden;
+        orion.UIComponent.ActionButtonTrigger();
+        Host.Run(1f);
+        em.InfoPanelObject.CollectReward();
+        Assert.Equal(1.2 * 10 * EnemyShipManager.Instance.GetEnemyShipGoldValue(), gold.Hidden - g0, 0);
+        Assert.Equal(CaptainState.Available, orion.currentState);
+        Assert.Equal(ExpeditionState.Available, em.ExpeditionList[0].CurrentState);
+    }
+
+    private static QuestBase Quest(int id) => GameBoot.Get<List<QuestBase>>(QuestManager.Instance, "scriptedQuests").Find(q => q.questData.QuestID == id);
+
+    // The open dialogue's button (SHOW or CLAIM), as the player presses it.
+    private static void PressDialogue()
+    {
+        PopUpManager.Instance.dialogueHandler.activeCritcalDialogue.ActionButtonTrigger();
+        Host.Run(1f);
+    }
+
+    // Quest 1 (a kill) is started and claimed on its dialogues' buttons; quest 2 (5 kills) follows and is claimed on its strip.
     [Fact]
     public void TutorialQuestsRunInTurnAndPayTheirRewards()
     {
@@ -111,85 +117,127 @@ public class ProgressTests
         ((NamePopup)Host.Find(typeof(NamePopup))).ContinueTrigger();
         Host.Run(2f);
         QuestBase tap = Quest(1), kill = Quest(2);
-        o.WriteLine($"{tap.CurrentState} {kill.CurrentState} {PopUpManager.Instance.dialogueHandler.activeCritcalDialogue?.assigneeName.text}");
+        Assert.Equal(QuestState.Intro, tap.CurrentState);
         PressDialogue();
-        o.WriteLine($"{tap.CurrentState} {kill.CurrentState}");
+        Assert.Equal(QuestState.Active, tap.CurrentState);
+        Assert.Equal(QuestState.Listening, kill.CurrentState);
         KillOne();
-        o.WriteLine($"{tap.CurrentState} {kill.CurrentState}");
+        Assert.Equal(QuestState.Completed, tap.CurrentState);
         Currency gold = CurrencyManager.Instance.Gold;
         double g0 = gold.Hidden;
         PressDialogue();
-        o.WriteLine($"claim {gold.Hidden - g0} {tap.CurrentState} {kill.CurrentState}");
+        Assert.Equal(10d, gold.Hidden - g0);
         PressDialogue();
-        o.WriteLine($"{tap.CurrentState} {kill.CurrentState} strip {kill.UIComponent != null}");
-        for (int i = 0; i < 5; i++) KillOne();
-        o.WriteLine($"{tap.CurrentState} {kill.CurrentState} {kill.progressAmount} strip {kill.UIComponent != null}");
+        Assert.Equal(QuestState.Active, kill.CurrentState);
+
+        for (int i = 0; i < 5; i++)
+        {
+            KillOne();
+        }
+        Assert.Equal(QuestState.Completed, kill.CurrentState);
         g0 = gold.Hidden;
         kill.UIComponent.ActionButtonTrigger();
-        o.WriteLine($"claim {gold.Hidden - g0} {tap.CurrentState} {kill.CurrentState} {Quest(3).CurrentState}");
+        Assert.Equal(20d, gold.Hidden - g0);
         SaveManager.Instance.SaveData();
-        o.WriteLine(string.Join(",", SaveManager.Instance.WorkingGameData.Quest.ScriptedQ.Select(q => q.ID + ":" + q.State + ":" + q.Done)));
-        foreach (var l in Host.Log.Where(l => l.Contains("ERROR"))) o.WriteLine(l);
+        List<QuestSaveData> saved = SaveManager.Instance.WorkingGameData.Quest.ScriptedQ;
+        Assert.True(saved.Find(q => q.ID == 1).Done && saved.Find(q => q.ID == 2).Done);
+        Assert.Equal(QuestState.Discarded, saved.Find(q => q.ID == 2).State);
     }
 
-    void Drive(string tag)
-    {
-        for (int i = 0; i < 10 && PopUpManager.Instance.dialogueHandler.activeCritcalDialogue != null; i++) PressDialogue();
-        ((UIPointerController)Host.Find(typeof(UIPointerController))).Hide();
-        Host.Run(1f);
-        for (int i = 0; i < 10 && PopUpManager.Instance.dialogueHandler.activeCritcalDialogue != null; i++) PressDialogue();
-        var list = GameBoot.Get<System.Collections.Generic.List<QuestBase>>(QuestManager.Instance, "scriptedQuests");
-        o.WriteLine(tag + " " + string.Join(" ", list.Select(q => q.questData.QuestID + ":" + q.CurrentState)) + " gold " + CurrencyManager.Instance.Gold.Hidden + " cr " + CurrencyManager.Instance.Crystals.Hidden + " paused " + string.Join(",", GameBoot.Get<System.Collections.Generic.List<object>>(GameManager.Instance, "pausingObjects")) + " spawned " + GameManager.Instance.PlayerShipObject.HasSpawned + " ui " + GameManager.Instance.GameUIState);
-    }
-
+    // Past the tutorial, two missions of different kinds start once a research is done; without one (below 151) none do.
     [Fact]
-    public void ExploreChain()
+    public void CommonMissionsStartOnceResearchOrDistanceAllows()
+    {
+        StartWith(save => save.Player.lvl = 150);
+        KillOne();
+        Assert.Equal(2, (int)EnemyShipManager.Instance.LevelData.CurrentLevel);
+        Assert.Empty(GameBoot.Get<List<QuestBase>>(QuestManager.Instance, "activeCQ"));
+
+        StartWith(save => save.Research.lvl = 1);
+        List<QuestBase> active = GameBoot.Get<List<QuestBase>>(QuestManager.Instance, "activeCQ");
+        Assert.Equal(2, active.Count);
+        Assert.NotEqual(active[0].GetType(), active[1].GetType());
+        Assert.All(active, q => Assert.Equal(QuestState.Active, q.CurrentState));
+        Assert.All(active, q => Assert.NotNull(q.UIComponent));
+    }
+
+    // A first run opens on the comic; taps turn its pages to the end, the home screen returns and comicDone is saved.
+    [Fact]
+    public void FirstRunComicEndsOnTheHomeScreenOnce()
+    {
+        GameBoot.Start();
+        ComicPanel comic = (ComicPanel)Host.Find(typeof(ComicPanel));
+        Assert.Equal(ActualUIState.Intro, GameManager.Instance.GameUIState);
+        Assert.True(comic.gameObject.activeSelf);
+        GameBoot.Tap(25);
+        Assert.Equal(ActualUIState.HomeScreen, GameManager.Instance.GameUIState);
+        Assert.False(comic.gameObject.activeSelf);
+        Assert.True(UIManager.Instance.introManager.gameObject.activeSelf);
+        SaveManager.Instance.SaveData();
+        Assert.Contains("\"comicDone\":true", ObscuredPrefs.GetString("Cookie"));
+
+        GameBoot.Restart();
+        Assert.Equal(ActualUIState.HomeScreen, GameManager.Instance.GameUIState);
+        Assert.False(((ComicPanel)Host.Find(typeof(ComicPanel))).gameObject.activeSelf);
+    }
+
+    // The first boss down, galaxy 1's story dialogue shows (the game paused) and its flag is set; a tap ends it.
+    [Fact]
+    public void GalaxyDialogueShowsAfterTheFirstBossAndSetsItsFlag()
+    {
+        StartWith(save => { save.Enemy.lvl = save.Enemy.maxLvl = 10; save.Player.lvl = 150; });
+        int[] flags = SaveManager.Instance.WorkingGameData.GalaxyDialogues;
+        Assert.Equal(0, flags[0]);
+        KillOne();
+        Host.Run(3f);
+        Assert.True(GalaxyDialogue.isShowing);
+        Assert.True(GameManager.Instance.IsPaused);
+        Assert.Equal(1, flags[0]);
+        GalaxyDialogue dialogue = PopUpManager.Instance.galaxyDialogue;
+        Assert.Equal("Commander", GameBoot.Get<TMPro.TextMeshProUGUI>(dialogue, "left_char_name").text);
+        dialogue.ShowNext();
+        Assert.False(GalaxyDialogue.isShowing);
+        Assert.False(GameManager.Instance.IsPaused);
+    }
+
+    // 500 taps reach the Tapper's first tier; its strip's claim pays 5 crystals and moves it to the next tier, saved.
+    [Fact]
+    public void TapsReachAnAchievementWhoseClaimPaysCrystals()
     {
         GameBoot.Start();
         GameBoot.PlayFromHomeScreen();
-        ((UIPointerController)Host.Find(typeof(UIPointerController))).Hide();
-        ((NamePopup)Host.Find(typeof(NamePopup))).ContinueTrigger();
-        Host.Run(2f);
-        Drive("start");
-        KillOne(); Drive("k1");
-        for (int i = 0; i < 5; i++) KillOne();
-        Drive("k5");
-        var c = CurrencyManager.Instance.Gold; c.IncrementHidden(100000); c.Sync(); Host.Run(1); Drive("gold");
-        GameManager.Instance.PlayerShipObject.uiComponent.OnActionButtonPressed(); Host.Run(1); Drive("ship");
-        FleetManager.Instance.Ships[0].UIComponent.OnActionButtonPressed(); Host.Run(1); Drive("fleet0");
-        FleetManager.Instance.Ships[1].UIComponent.OnActionButtonPressed(); Host.Run(1); Drive("fleet1");
-        var ship = GameManager.Instance.PlayerShipObject;
-        for (int i = 0; i < 30 && ship.LevelData.CurrentLevel < AbilityManager.Instance.LaserAbility.UnlockLevel; i++) { ship.uiComponent.OnActionButtonPressed(); Host.Run(1f); }
-        Drive("shiplvl " + ship.LevelData.CurrentLevel + " laser at " + AbilityManager.Instance.LaserAbility.UnlockLevel);
-        AbilityManager.Instance.LaserAbility.UpgradeStrip.OnActionButtonPressed(); Host.Run(1); Drive("laser");
-        AbilityManager.Instance.LaserAbility.ButtonPanel.TriggerAbility(); Host.Run(1); Drive("uselaser");
-        var em = ExpeditionManager.Instance;
-        em.CaptainList[0].UIComponent.ActionButtonTrigger(); em.ExpeditionList[0].UIComponent.ActionButtonTrigger(); Host.Run(1); Drive("send");
-        Host.Run(600); Drive("back");
-        em.CaptainList[0].UIComponent.ActionButtonTrigger(); Host.Run(1); em.InfoPanelObject.CollectReward(); Host.Run(2); Drive("collect");
-        EnemyShipManager.Instance.JumpToLevel(41, true); Host.Run(5f); Drive("g3");
-        ResearchStrip strip = (ResearchStrip)Host.Find(typeof(ResearchStrip));
-        strip.ShowResearchWindow(); Host.Run(1); ResearchHandler.Instance.PerformResearch(); Host.Run(1f); ResearchHandler.Instance.PerformResearch(); Host.Run(12f); Drive("research " + ResearchHandler.Instance.ResearchLevel);
-        var tech = TechnologyHandler.Instance.TechnologyList[0];
-        tech.UIComponent.ActionButtonPressed(); tech.UIComponent.ActionButtonPressed(); Host.Run(1); Drive("tech " + tech.CurrentTechState + " data " + CurrencyManager.Instance.Data.Hidden);
-        for (int i = 0; i < 3; i++) { KillOne(); Drive("kill lvl " + EnemyShipManager.Instance.LevelData.CurrentLevel + " req " + ShopManager.Instance.Config.GoldShipmentDistanceRequirement); }
-        ShopManager.Instance.GetItem(ShopItemType.GoldBurst).UIComponent.ActionButtonTrigger(); Host.Run(0.5f); ShopManager.Instance.shopWindow.popup.PurchaseTrigger(); Host.Run(4f); Drive("ship");
-        foreach (var l in Host.Log.Where(l => l.Contains("ERROR") || l.Contains("Exception"))) o.WriteLine(l);
+        SpaceTitanAchievement tapper = AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.Tapper);
+        GameBoot.Tap(500 - (int)(double)tapper.Progress);
+        Assert.True(tapper.completed);
+        double c0 = CurrencyManager.Instance.Crystals.Hidden;
+        tapper.uiStrip.ClaimTrigger();
+        Assert.Equal(5d, CurrencyManager.Instance.Crystals.Hidden - c0);
+        Assert.Equal(1, (int)tapper.Level);
+        Assert.False(tapper.completed);
+        tapper.uiStrip.ClaimTrigger();
+        Assert.Equal(5d, CurrencyManager.Instance.Crystals.Hidden - c0);
+        SaveManager.Instance.SaveData();
+        Assert.Contains("{\"Type\":5,\"lvl\":1,", ObscuredPrefs.GetString("Cookie"));
     }
 
+    // The repeatable ad viewer: 5 ads reach it, and its claim starts it over from nothing.
     [Fact]
-    public void ExploreGalaxy()
+    public void AdViewerAchievementStartsOverWhenClaimed()
     {
-        StartWith(save => { save.Enemy.lvl = save.Enemy.maxLvl = 10; save.Player.lvl = 150; });
-        var m = EnemyShipManager.Instance;
-        o.WriteLine($"lvl {m.LevelData.CurrentLevel} type {m.CurrentEnemyType} hp {m.CurrentHealth} flags {string.Join(",", SaveManager.Instance.WorkingGameData.GalaxyDialogues)} ui {GameManager.Instance.GameUIState} paused {GameManager.Instance.IsPaused}");
-        KillOne();
-        o.WriteLine($"lvl {m.LevelData.CurrentLevel} type {m.CurrentEnemyType} showing {GalaxyDialogue.isShowing} flags {string.Join(",", SaveManager.Instance.WorkingGameData.GalaxyDialogues)} paused {GameManager.Instance.IsPaused}");
-        Host.Run(3f);
-        o.WriteLine($"lvl {m.LevelData.CurrentLevel} type {m.CurrentEnemyType} showing {GalaxyDialogue.isShowing} flags {string.Join(",", SaveManager.Instance.WorkingGameData.GalaxyDialogues)} paused {GameManager.Instance.IsPaused}");
-        var gd = PopUpManager.Instance.galaxyDialogue;
-        for (int i = 0; i < 6 && GalaxyDialogue.isShowing; i++) { gd.ShowNext(); Host.Run(1f); o.WriteLine(" text " + GameBoot.Get<TypewriterText>(gd, "leftMsg").GetComponent<TMPro.TextMeshProUGUI>().text + "|" + GameBoot.Get<TMPro.TextMeshProUGUI>(gd, "left_char_name").text); }
-        o.WriteLine($"lvl {m.LevelData.CurrentLevel} showing {GalaxyDialogue.isShowing} paused {GameManager.Instance.IsPaused}");
-        foreach (var l in Host.Log.Where(l => l.Contains("ERROR") || l.Contains("Exception"))) o.WriteLine(l);
+        GameBoot.Start();
+        GameBoot.PlayFromHomeScreen();
+        SpaceTitanAchievement viewer = AchievementManager.Instance.RepeatableAchievement;
+        for (int i = 0; i < 5; i++)
+        {
+            AdsManager.Instance.ShowRewardedAd(() => { }, "test");
+            Host.Run(1f);
+        }
+        Assert.True(viewer.completed);
+        double c0 = CurrencyManager.Instance.Crystals.Hidden;
+        viewer.uiStrip.ClaimTrigger();
+        Assert.Equal(5d, CurrencyManager.Instance.Crystals.Hidden - c0);
+        Assert.Equal(0, (int)viewer.Level);
+        Assert.Equal(0d, (double)viewer.Progress);
+        Assert.False(viewer.completed);
     }
 }

@@ -141,24 +141,45 @@ public class SettingsTests
         Assert.Equal(0, tracker.activePopupCount);
         Back();
         Assert.False(UI.menuWindow.gameObject.activeSelf);
+        Assert.Same(UI.namePopup, tracker.getTopmostWindow);
         Back();
         Assert.Equal(0, tracker.activeWindowCount);
+        Assert.IsType<CricticalDialogueBox>(tracker.getTopMostPopup); // the tutorial goes on once the name popup closes
+        Back();
+        Assert.Equal(0, tracker.activePopupCount);
 
         UI.bottomPanel.Show();
         Host.Run(1f);
-        System.Console.WriteLine("open " + Singleton<GameManager>.Instance.GameUIState + BottomPanel.IsOpen + " " + GameBoot.Get<float>(UI.bottomPanel, "dockTransitionTime"));
-        Host.PressKey(KeyCode.Escape);
-        Host.Step();
-        System.Console.WriteLine("stepped " + BottomPanel.IsOpen + " " + DG.Tweening.DOTween.IsTweening(UI.bottomPanel.GetComponent<RectTransform>()));
-        Host.Run(1f);
-        System.Console.WriteLine("open " + BottomPanel.IsOpen + " P " + tracker.activePopupCount + " W " + tracker.activeWindowCount + " ov " + UI.pointerHandler.isOverlayActive + " tint " + UI.AdTintPanel.gameObject.activeInHierarchy);
-        Host.Log.ForEach(l => { if (l.Contains("ERROR") || l.Contains("Dock") || l.Contains("Window")) System.Console.WriteLine(l); });
+        Assert.True(BottomPanel.IsOpen);
+        Back();
         Assert.False(BottomPanel.IsOpen);
         Back();
         TwoButtonPopup quit = GameBoot.Get<TwoButtonPopup>(Singleton<PopUpManager>.Instance, "quitPopup");
         Assert.Same(quit, tracker.getTopMostPopup);
         quit.PrimaryButtonTrigger();
         Assert.Contains("Application.Quit", Host.Log[^1]);
+    }
+
+    // A newer version in the title data stops the login at the force-update popup: the game is never set up.
+    [Fact]
+    public void NewerVersionOnTheServerShowsTheForceUpdatePopup()
+    {
+        GameBoot.Start(0f);
+        SetTitleData("android_version", "1.0.1");
+        Host.Run(20f);
+        OneButtonPopup popup = Object.FindObjectOfType<OneButtonPopup>();
+        Assert.Equal("Update needed", GameBoot.Get<TMPro.TextMeshProUGUI>(popup, "titleTxt").text);
+        Assert.False(Singleton<SaveManager>.Instance.HasGameLoaded);
+        popup.PrimaryButtonTrigger();
+        Assert.Contains("Application.OpenURL: market://", Host.Log[^1]);
+    }
+
+    // What a test gives the server's title data before the login reads it.
+    private static void SetTitleData(string key, string value)
+    {
+        System.Type server = typeof(PlayFab.PlayFabClientAPI).Assembly.GetType("PlayFab.PlayFabServer");
+        object current = server.GetProperty("Current", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        GameBoot.Get<System.Collections.Generic.Dictionary<string, string>>(current, "titleData")[key] = value;
     }
 
     private static void Back()

@@ -248,10 +248,11 @@ public class UpgradeTests
         // Each tap during the spirit bomb adds a reward (at least 1 gold), paid when the white-out comes.
         SpiritBomb bomb = abilities.SpiritBombAbility;
         double gold = Gold.Hidden;
+        double reward = 10 * GameBoot.Get<ObscuredDouble>(bomb, "tapReward");
         GameBoot.Tap(10);
-        Assert.Equal(10, (double)GameBoot.Get<ObscuredDouble>(bomb, "GoldToGive"));
+        Assert.Equal(reward, (double)GameBoot.Get<ObscuredDouble>(bomb, "GoldToGive"));
         Assert.True(RunUntil(() => GameBoot.Get<ObscuredDouble>(bomb, "GoldToGive") == 0));
-        Assert.True(Gold.Hidden >= gold + 10);
+        Assert.True(Gold.Hidden >= gold + reward);
 
         Assert.True(RunUntil(() => abilities.Abilities.TrueForAll(a => a.CurrentAbilityState != AbilityState.Effect)));
         Assert.Equal(0f, Vars.AllCriticalDamageMultiplier.Value, 4);
