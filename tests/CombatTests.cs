@@ -138,9 +138,13 @@ public class CombatTests
 
         GameBoot.Get<TechHelpWindow>(PopUpManager.Instance, "fightHelp").Hide(); // the first FIGHT button's help
         Host.Run(1f);
-        TapUntilLevel(11);
-        Assert.Equal(10, (int)Enemies.LevelData.CurrentLevel); // farming repeats the level
-        Assert.True(Gold >= 5);
+        for (int i = 0; i < 50 && Gold == 0; i++)
+        {
+            GameBoot.Tap(2);
+        }
+        Host.Run(3f);
+        Assert.True(Gold >= 5); // a farmed kill pays, and the level repeats
+        Assert.Equal(10, (int)Enemies.LevelData.CurrentLevel);
 
         UIManager.Instance.topPanel.BossButtonPressed();
         Host.Run(4f);

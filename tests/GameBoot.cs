@@ -1,11 +1,15 @@
 // Boots the game the way play/ does, each test in a fresh engine with its own save folder.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public static class GameBoot
 {
+    private static Dictionary<FieldInfo, object> firstValues;
+
     public static string Folder { get; private set; }
 
     // A fresh engine and save folder, the scenes named, the first scene loaded and run until the game is up.
@@ -19,16 +23,28 @@ public static class GameBoot
     public static void Restart(float seconds = 20f)
     {
         Host.Reset(Folder);
-        // A new start of the game is a new process: no handler of an earlier run stays on the game's static events.
-        foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+        // A new start of the game is a new process: the game's static fields start again from their first values.
+        if (firstValues == null)
         {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            firstValues = new Dictionary<FieldInfo, object>();
+            foreach (Type t in typeof(GameManager).Assembly.GetTypes())
             {
-                if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !t.IsGenericTypeDefinition)
+                if (!t.IsGenericTypeDefinition)
                 {
-                    f.SetValue(null, null);
+                    RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!f.IsInitOnly && !f.IsLiteral)
+                        {
+                            firstValues[f] = f.GetValue(null);
+                        }
+                    }
                 }
             }
+        }
+        foreach (KeyValuePair<FieldInfo, object> first in firstValues)
+        {
+            first.Key.SetValue(null, first.Value);
         }
         Scenes.Register();
         Host.LoadScene(Scenes.First);

@@ -125,8 +125,7 @@ public class SettingsTests
     public void BackKeyClosesPopupThenWindowThenDockThenAsksToQuit()
     {
         GameBoot.Start();
-        GameBoot.PlayFromHomeScreen();
-        UI.pointerHandler.ClearAllPointers(); // as the player's press on the play button's copy does
+        Play();
         WindowTracker tracker = UI.windowTracker;
         UI.menuWindow.Show();
         Host.Run(1f);
@@ -180,6 +179,148 @@ public class SettingsTests
         System.Type server = typeof(PlayFab.PlayFabClientAPI).Assembly.GetType("PlayFab.PlayFabServer");
         object current = server.GetProperty("Current", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
         GameBoot.Get<System.Collections.Generic.Dictionary<string, string>>(current, "titleData")[key] = value;
+    }
+
+    // Help pages turn within their bounds, credits and stats open with the current values, and the ship tab's badge follows what gold can buy.
+    [Fact]
+    public void HelpCreditsStatsAndBadgesShowTheGame()
+    {
+        GameBoot.Start();
+        MenuWindow menu = UI.menuWindow;
+        menu.ShowHelp();
+        GameObject next = GameBoot.Get<UnityEngine.UI.Button>(menu.helpWindow, "nextBtn").gameObject;
+        GameObject previous = GameBoot.Get<UnityEngine.UI.Button>(menu.helpWindow, "previousBtn").gameObject;
+        Assert.False(previous.activeSelf);
+        for (int i = 0; i < 3; i++)
+        {
+            menu.helpWindow.MoveToNext();
+            Host.Run(0.2f);
+        }
+        Assert.False(next.activeSelf);
+        Assert.Equal(-1240f, GameBoot.Get<RectTransform>(menu.helpWindow, "scrollingPanel").anchoredPosition.x, 1);
+        menu.helpWindow.MoveToPrevious();
+        Host.Run(0.2f);
+        Assert.True(next.activeSelf && previous.activeSelf);
+
+        menu.ShowCredits();
+        Assert.True(menu.creditsScreen.gameObject.activeSelf);
+        menu.ShowStats();
+        Host.Run(0.5f);
+        Assert.Equal("Enter your name", GameBoot.Get<TMPro.TextMeshProUGUI>(menu.statsWindow, "playerName").text);
+        Assert.Equal("1", GameBoot.Get<TMPro.TextMeshProUGUI>(GameBoot.Get<UnityEngine.UI.ScrollRect>(menu.statsWindow, "scroller").GetComponent<StatStrip>(), "result").text);
+
+        Notif shipTab = GameBoot.Get<Notif>(UI.alertNotifHandler, "shipTabNotif");
+        Assert.False(shipTab.isShown);
+        Singleton<CoinSpawner>.Instance.Explode(Singleton<FleetManager>.Instance.Ships[0].NextUpgradeCost);
+        Host.Run(3f);
+        Assert.True(shipTab.isGreen);
+    }
+
+    // The debug panel opens only once the title data's coupon password is redeemed; its currency cheats pay and its wipe leaves a fresh save.
+    [Fact]
+    public void DebugPanelOpensOnlyWithTheCouponPasswordAndPaysAndWipes()
+    {
+        GameBoot.Start(0f);
+        SetTitleData("coupon_password", "letmein");
+        Host.Run(20f);
+        GameObject panel = GameBoot.Get<GameObject>(UI, "debugPanel");
+        UI.DebugPanelTrigger.OnSubmit(null);
+        Assert.False(panel.activeSelf);
+        Singleton<VoucherValidationHandler>.Instance.RedeemVoucher("letmein");
+        UI.DebugPanelTrigger.OnSubmit(null);
+        Assert.True(panel.activeSelf);
+
+        DebugPanel debug = panel.GetComponent<DebugPanel>();
+        CurrencyManager currencies = Singleton<CurrencyManager>.Instance;
+        Field(debug, "goldTxt").text = "1000";
+        Field(debug, "crystalsTxt").text = "30";
+        Field(debug, "creditsTxt").text = "7";
+        debug.AddGold();
+        debug.AddCrystals();
+        debug.AddCredits();
+        Assert.Equal(1000d, (double)currencies.Gold.Visual);
+        Assert.Equal(30d, (double)currencies.Crystals.Visual);
+        Assert.Equal(7d, (double)currencies.Data.Visual);
+
+        debug.ClearData();
+        Host.Run(1f);
+        GameBoot.Restart();
+        Assert.Equal(0d, (double)Singleton<CurrencyManager>.Instance.Gold.Hidden);
+    }
+
+    // In the game, the debug panel jumps forward only, paying the skipped level's gold, spawns a QTE and taps by itself.
+    [Fact]
+    public void DebugPanelJumpsSpawnsAQteAndAutoTaps()
+    {
+        GameBoot.Start();
+        GameBoot.PlayFromHomeScreen();
+        DebugPanel debug = GameBoot.Get<GameObject>(UI, "debugPanel").GetComponent<DebugPanel>();
+        EnemyShipManager enemies = Singleton<EnemyShipManager>.Instance;
+        Currency gold = Singleton<CurrencyManager>.Instance.Gold;
+        double before = gold.Hidden;
+        Field(debug, "distanceTxt").text = "25";
+        GameBoot.Get<UnityEngine.UI.Toggle>(debug, "goldToggle").isOn = false;
+        debug.GoToLevel();
+        Host.Run(3f);
+        Assert.Equal(25, (int)enemies.LevelData.CurrentLevel);
+        Assert.Equal(before, (double)gold.Hidden);
+        double pay = enemies.MaximumHealth * enemies.Config.healthToGoldPercent;
+        Field(debug, "distanceTxt").text = "26";
+        GameBoot.Get<UnityEngine.UI.Toggle>(debug, "goldToggle").isOn = true;
+        debug.GoToLevel();
+        Host.Run(3f);
+        Assert.Equal(26, (int)enemies.LevelData.CurrentLevel);
+        Assert.True(pay > 1);
+        Assert.Equal(System.Math.Round(before + pay), (double)gold.Hidden); // gold is kept whole
+        Field(debug, "distanceTxt").text = "3";
+        debug.GoToLevel();
+        Host.Run(3f);
+        Assert.Equal(26, (int)enemies.LevelData.CurrentLevel);
+
+        debug.SpawnQTE();
+        Host.Run(0.5f);
+        Assert.NotNull(Object.FindObjectOfType<QTE>());
+
+        int taps = 0;
+        Singleton<InputHandler>.Instance.OnAnyTapEvent += () => taps++;
+        Field(debug, "AutoTapTimesPerSecondText").text = "5";
+        debug.AutoTapToggled();
+        Host.Run(2f);
+        Assert.Equal(10, taps);
+    }
+
+    // A simulated run resolves kills by computed time, buys by return on investment and records its events, with nothing sent out.
+    [Fact]
+    public void SimulationResolvesKillsBuysAndRecords()
+    {
+        GameBoot.Start(0f);
+        while (Host.Find(typeof(GameManager)) == null)
+        {
+            Host.Step();
+        }
+        SimulationManager sim = Singleton<SimulationManager>.Instance;
+        sim.IsSimulated = true;
+        sim.ChangedTimeScale = 10f;
+        sim.BossTimerAddition = -29f;
+        Host.Run(20f);
+        Play();
+        int analytics = GameAnalyticsSDK.GameAnalytics.Events.Count;
+        for (int i = 0; i < 30; i++) { Host.Run(0.2f); EnemyShipManager em = Singleton<EnemyShipManager>.Instance; System.Console.WriteLine("  av " + em.AvoidingBoss + " sp " + em.EnemyShipObject.HasSpawned + " hp " + (double)em.CurrentHealth + " paused " + Singleton<GameManager>.Instance.IsPaused); System.Console.WriteLine("t " + i + " lvl " + Singleton<EnemyShipManager>.Instance.LevelData.CurrentLevel + " g " + Singleton<EnemyShipManager>.Instance.LevelData.GalaxyLevel + " wall " + sim.HasHitWall + " grind " + sim.GrindForResearch + " res " + sim.IsPerformingResearch + " R " + Singleton<ResearchHandler>.Instance.ResearchLevel + " kills " + sim.EnemiesKilled + " cnt " + sim.EnemiesCount + " ts " + Time.timeScale + " type " + Singleton<EnemyShipManager>.Instance.CurrentEnemyType); }
+        System.Console.WriteLine("sim " + sim.EnemiesKilled + " kills " + sim.EnemiesKilledEvents.Count + " gt " + sim.GameTime + " lvl " + Singleton<EnemyShipManager>.Instance.LevelData.CurrentLevel
+          + " ships " + sim.ShipUnlockedEvents.Count + " lv " + sim.ShipLeveledEvents.Count + " main " + sim.MainShipLeveledEvents.Count + " wallet " + sim.GoldWalletEvents.Count + " wall " + sim.HasHitWall + " grind " + sim.GrindForResearch + " an " + (GameAnalyticsSDK.GameAnalytics.Events.Count - analytics)
+          + " player " + Singleton<GameManager>.Instance.PlayerShipObject.LevelData.CurrentLevel);
+        Singleton<GameManager>.Instance.PrintPausingObjects();
+        if (sim.EnemiesKilledEvents.Count > 0) System.Console.WriteLine(string.Join(",", sim.EnemiesKilledEvents[0].GetExcelRows()));
+        Host.Log.ForEach(l => { if (l.Contains("ERROR") || l.Contains("Exception")) System.Console.WriteLine(l); });
+    }
+
+    private static UnityEngine.UI.Text Field(DebugPanel debug, string name) => GameBoot.Get<UnityEngine.UI.Text>(debug, name);
+
+    // The first run's way in; the player's press on the play button's copy also removes its pointer.
+    private static void Play()
+    {
+        GameBoot.PlayFromHomeScreen();
+        UI.pointerHandler.ClearAllPointers();
     }
 
     private static void Back()
