@@ -65,6 +65,18 @@ public class AccountTests
     }
 
     [Fact]
+    public void LoginFailingWithoutANetworkStartsTheGameOffline()
+    {
+        GameBoot.Start(0f);
+        Host.SetNetwork(false);
+        Host.Run(15f);
+        Assert.False(PlayFabClientAPI.IsClientLoggedIn());
+        Assert.False(Singleton<SaveManager>.Instance.IsCloudSaveEnabled);
+        Assert.True(Singleton<SaveManager>.Instance.HasGameLoaded);
+        Assert.Equal(ActualUIState.Intro, Singleton<GameManager>.Instance.GameUIState);
+    }
+
+    [Fact]
     public void ProfileNameIsScreenedAndSentWithThePortrait()
     {
         GameBoot.Start();

@@ -1,6 +1,7 @@
 // Stand-in for PlayFab's client API: each call is answered by the in-process title (PlayFabServer) on a later frame.
 using System;
 using PlayFab.ClientModels;
+using UnityEngine;
 
 namespace PlayFab
 {
@@ -16,6 +17,11 @@ namespace PlayFab
             ServiceLoop.Later(() =>
             {
                 T result;
+                if (Application.internetReachability == NetworkReachability.NotReachable)
+                {
+                    errorCallback?.Invoke(new PlayFabError { Error = PlayFabErrorCode.ServiceUnavailable, ErrorMessage = "Cannot reach the server" });
+                    return;
+                }
                 try
                 {
                     result = call(PlayFabServer.Current);

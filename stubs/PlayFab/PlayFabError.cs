@@ -18,6 +18,7 @@ namespace PlayFab
         CouponAlreadyRedeemed,
         ItemNotFound,
         CloudScriptNotFound,
+        ServiceUnavailable,
     }
 
     public class PlayFabError

@@ -29,6 +29,9 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) => Input.HostKey(key);
 
+        // The device's network: without it the internet is not reachable and no server answers.
+        public static void SetNetwork(bool reachable) => Application.s_Offline = !reachable;
+
         public static void Pause(bool paused) => Engine.Broadcast(false, paused);
 
         public static void Quit() => Engine.Broadcast(true, false);

@@ -32,7 +32,9 @@ namespace UnityEngine
         public static string streamingAssetsPath => Path.GetFullPath("StreamingAssets");
         public static string version => "1.0.0";
         public static bool isEditor => false;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        internal static bool s_Offline;
+
+        public static NetworkReachability internetReachability => s_Offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);

@@ -13,6 +13,7 @@ namespace UnityEngine
                 Input.Reset();
                 Screen.SetResolution(1080, 1920, true);
                 Application.targetFrameRate = -1;
+                Application.s_Offline = false;
                 QualitySettings.Level = 2;
             };
         }
