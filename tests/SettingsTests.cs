@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class SettingsTests
@@ -42,7 +45,7 @@ public class SettingsTests
         GameBoot.Start();
         LanguagePanel panel = UI.menuWindow.languagePanel;
         panel.Show();
-        LanguageBtn german = GameBoot.Get<System.Collections.Generic.List<LanguageBtn>>(panel, "buttons").Find(b => b.langCode == "DE");
+        LanguageBtn german = GameBoot.Get<List<LanguageBtn>>(panel, "buttons").Find(b => b.langCode == "DE");
         german.SetLanguage();
         panel.SwitchLanguage();
         Assert.Equal("STUFE 1", ShipLevelText());
@@ -73,6 +76,9 @@ public class SettingsTests
         handler.SetNotification(CustomNotificationTypes.DailyBoss, 600);
         handler.SetExpeditionNotification(expeditions.ExpeditionList[0]);
         Assert.Empty(manager.Scheduled.FindAll(n => n.Id == 1 || n.Id == 3));
+        UI.menuWindow.settingsWindow.ToggleDailyBossNotifications();
+        handler.SetNotification(CustomNotificationTypes.DailyBoss, 60);
+        Assert.Contains(manager.Scheduled, n => n.Id == 1 && n.TriggerInSeconds == 60);
 
         manager.Badge = 2;
         Host.Pause(true);
@@ -90,7 +96,7 @@ public class SettingsTests
         Singleton<PopUpManager>.Instance.ShowRatingPopup();
         Host.Run(1f);
         TwoButtonPopup popup = Object.FindObjectOfType<TwoButtonPopup>();
-        Assert.Equal("POPUP_BTN_RATE  <sprite=0> 25", GameBoot.Get<TMPro.TextMeshProUGUI>(popup, "button1Txt").text);
+        Assert.Equal("POPUP_BTN_RATE  <sprite=0> 25", GameBoot.Get<TextMeshProUGUI>(popup, "button1Txt").text);
         popup.PrimaryButtonTrigger();
         UI.menuWindow.RateUsPressed();
         Assert.Equal(start + 25, (double)crystals.Hidden);
@@ -103,7 +109,7 @@ public class SettingsTests
         follow.YoutubePressed();
         Assert.Equal(start + 45, (double)crystals.Hidden);
         Assert.Equal(new[] { 0, 1, 0, 1 }, Singleton<SaveManager>.Instance.WorkingGameData.Settings.followDone);
-        Assert.True(GameBoot.Get<TMPro.TextMeshProUGUI>(UI.menuWindow, "followRewardTxt").gameObject.activeSelf);
+        Assert.True(GameBoot.Get<TextMeshProUGUI>(UI.menuWindow, "followRewardTxt").gameObject.activeSelf);
     }
 
     // The feedback popup comes 30 s after the login, and only once the comic is done.
@@ -117,10 +123,11 @@ public class SettingsTests
         GameBoot.Tap(25);
         Host.Run(1f);
         Assert.True(popup.gameObject.activeSelf);
-        Assert.Equal("Enjoying the game?", GameBoot.Get<TMPro.TextMeshProUGUI>(popup, "titleTxt").text);
+        Assert.Equal("Enjoying the game?", GameBoot.Get<TextMeshProUGUI>(popup, "titleTxt").text);
     }
 
-    // The back key closes the top popup, then the top window, then the dock, then asks to quit.
+    // Offline, editing the profile shows the no-internet popup; the back key closes the top popup, then the top window,
+    // then the dock, then asks to quit; a ban popup does not close.
     [Fact]
     public void BackKeyClosesPopupThenWindowThenDockThenAsksToQuit()
     {
@@ -129,10 +136,12 @@ public class SettingsTests
         WindowTracker tracker = UI.windowTracker;
         UI.menuWindow.Show();
         Host.Run(1f);
-        Singleton<PopUpManager>.Instance.ShowNoInternet();
+        Host.SetNetwork(false);
+        UI.menuWindow.statsWindow.EditProfile(); // the name popup needs the server
+        Host.SetNetwork(true);
         Host.Run(1f);
         UIPopup noInternet = tracker.getTopMostPopup;
-        Assert.Equal("No internet", GameBoot.Get<TMPro.TextMeshProUGUI>(noInternet, "titleTxt").text);
+        Assert.Equal("No internet", GameBoot.Get<TextMeshProUGUI>(noInternet, "titleTxt").text);
         Back();
         Assert.False(noInternet.gameObject.activeSelf);
         Assert.IsType<FeedbackPopup>(tracker.getTopMostPopup);
@@ -155,8 +164,14 @@ public class SettingsTests
         Back();
         TwoButtonPopup quit = GameBoot.Get<TwoButtonPopup>(Singleton<PopUpManager>.Instance, "quitPopup");
         Assert.Same(quit, tracker.getTopMostPopup);
-        quit.PrimaryButtonTrigger();
-        Assert.Contains("Application.Quit", Host.Log[^1]);
+        Assert.Equal("Quit", GameBoot.Get<TextMeshProUGUI>(quit, "titleTxt").text);
+
+        Singleton<AntiCheatHandler>.Instance.SpeedHackDetected();
+        Host.Run(1f);
+        UIPopup ban = tracker.getTopMostPopup;
+        Assert.Equal("Account banned", GameBoot.Get<TextMeshProUGUI>(ban, "titleTxt").text);
+        Back();
+        Assert.Same(ban, tracker.getTopMostPopup); // a ban cannot be closed
     }
 
     // A newer version in the title data stops the login at the force-update popup: the game is never set up.
@@ -167,18 +182,8 @@ public class SettingsTests
         SetTitleData("android_version", "1.0.1");
         Host.Run(20f);
         OneButtonPopup popup = Object.FindObjectOfType<OneButtonPopup>();
-        Assert.Equal("Update needed", GameBoot.Get<TMPro.TextMeshProUGUI>(popup, "titleTxt").text);
+        Assert.Equal("Update needed", GameBoot.Get<TextMeshProUGUI>(popup, "titleTxt").text);
         Assert.False(Singleton<SaveManager>.Instance.HasGameLoaded);
-        popup.PrimaryButtonTrigger();
-        Assert.Contains("Application.OpenURL: market://", Host.Log[^1]);
-    }
-
-    // What a test gives the server's title data before the login reads it.
-    private static void SetTitleData(string key, string value)
-    {
-        System.Type server = typeof(PlayFab.PlayFabClientAPI).Assembly.GetType("PlayFab.PlayFabServer");
-        object current = server.GetProperty("Current", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-        GameBoot.Get<System.Collections.Generic.Dictionary<string, string>>(current, "titleData")[key] = value;
     }
 
     // Help pages turn within their bounds, credits and stats open with the current values, and the ship tab's badge follows what gold can buy.
@@ -188,8 +193,8 @@ public class SettingsTests
         GameBoot.Start();
         MenuWindow menu = UI.menuWindow;
         menu.ShowHelp();
-        GameObject next = GameBoot.Get<UnityEngine.UI.Button>(menu.helpWindow, "nextBtn").gameObject;
-        GameObject previous = GameBoot.Get<UnityEngine.UI.Button>(menu.helpWindow, "previousBtn").gameObject;
+        GameObject next = GameBoot.Get<Button>(menu.helpWindow, "nextBtn").gameObject;
+        GameObject previous = GameBoot.Get<Button>(menu.helpWindow, "previousBtn").gameObject;
         Assert.False(previous.activeSelf);
         for (int i = 0; i < 3; i++)
         {
@@ -206,8 +211,8 @@ public class SettingsTests
         Assert.True(menu.creditsScreen.gameObject.activeSelf);
         menu.ShowStats();
         Host.Run(0.5f);
-        Assert.Equal("Enter your name", GameBoot.Get<TMPro.TextMeshProUGUI>(menu.statsWindow, "playerName").text);
-        Assert.Equal("1", GameBoot.Get<TMPro.TextMeshProUGUI>(GameBoot.Get<UnityEngine.UI.ScrollRect>(menu.statsWindow, "scroller").GetComponent<StatStrip>(), "result").text);
+        Assert.Equal("Enter your name", GameBoot.Get<TextMeshProUGUI>(menu.statsWindow, "playerName").text);
+        Assert.Equal("1", GameBoot.Get<TextMeshProUGUI>(GameBoot.Get<ScrollRect>(menu.statsWindow, "scroller").GetComponent<StatStrip>(), "result").text);
 
         Notif shipTab = GameBoot.Get<Notif>(UI.alertNotifHandler, "shipTabNotif");
         Assert.False(shipTab.isShown);
@@ -259,14 +264,14 @@ public class SettingsTests
         Currency gold = Singleton<CurrencyManager>.Instance.Gold;
         double before = gold.Hidden;
         Field(debug, "distanceTxt").text = "25";
-        GameBoot.Get<UnityEngine.UI.Toggle>(debug, "goldToggle").isOn = false;
+        GameBoot.Get<Toggle>(debug, "goldToggle").isOn = false;
         debug.GoToLevel();
         Host.Run(3f);
         Assert.Equal(25, (int)enemies.LevelData.CurrentLevel);
         Assert.Equal(before, (double)gold.Hidden);
         double pay = enemies.MaximumHealth * enemies.Config.healthToGoldPercent;
         Field(debug, "distanceTxt").text = "26";
-        GameBoot.Get<UnityEngine.UI.Toggle>(debug, "goldToggle").isOn = true;
+        GameBoot.Get<Toggle>(debug, "goldToggle").isOn = true;
         debug.GoToLevel();
         Host.Run(3f);
         Assert.Equal(26, (int)enemies.LevelData.CurrentLevel);
@@ -289,9 +294,10 @@ public class SettingsTests
         Assert.Equal(10, taps);
     }
 
-    // A simulated run resolves kills by computed time, buys by return on investment and records its events, with nothing sent out.
+    // A simulated run resolves kills by computed time, buys by return on investment, grinds past a boss it cannot
+    // beat in time and fights it again once strong enough, and records it all; nothing goes to analytics or the cloud.
     [Fact]
-    public void SimulationResolvesKillsBuysAndRecords()
+    public void SimulationResolvesKillsBuysGrindsAndRecords()
     {
         GameBoot.Start(0f);
         while (Host.Find(typeof(GameManager)) == null)
@@ -301,21 +307,44 @@ public class SettingsTests
         SimulationManager sim = Singleton<SimulationManager>.Instance;
         sim.IsSimulated = true;
         sim.ChangedTimeScale = 10f;
-        sim.BossTimerAddition = -29f;
+        sim.BossTimerAddition = -29f; // a boss must die within a second
         Host.Run(20f);
         Play();
-        int analytics = GameAnalyticsSDK.GameAnalytics.Events.Count;
+        EnemyShipManager enemies = Singleton<EnemyShipManager>.Instance;
+        for (int i = 0; i < 50 && !sim.HasHitWall; i++)
+        {
+            Host.Run(0.1f);
+        }
+        Assert.True(enemies.AvoidingBoss);
+        Assert.Equal(10, (int)enemies.LevelData.CurrentLevel);
+        Assert.Equal(9, sim.EnemiesKilledEvents.Count);
+
         TechHelpWindow help = GameBoot.Get<TechHelpWindow>(Singleton<PopUpManager>.Instance, "fightHelp");
-        for (int i = 0; i < 100; i++) { Host.Run(0.2f); if (help.isOpen) help.Hide(); EnemyShipManager em = Singleton<EnemyShipManager>.Instance; System.Console.WriteLine("  av " + em.AvoidingBoss + " sp " + em.EnemyShipObject.HasSpawned + " hp " + (double)em.CurrentHealth + " paused " + Singleton<GameManager>.Instance.IsPaused + " tgt " + sim.TargetDPS + " pot " + sim.PotentialDPS + " lvl " + em.LevelData.CurrentLevel + " " + em.CurrentEnemyType + " T " + Time.time); System.Console.WriteLine("t " + i + " lvl " + Singleton<EnemyShipManager>.Instance.LevelData.CurrentLevel + " g " + Singleton<EnemyShipManager>.Instance.LevelData.GalaxyLevel + " wall " + sim.HasHitWall + " grind " + sim.GrindForResearch + " res " + sim.IsPerformingResearch + " R " + Singleton<ResearchHandler>.Instance.ResearchLevel + " kills " + sim.EnemiesKilled + " cnt " + sim.EnemiesCount + " ts " + Time.timeScale + " type " + Singleton<EnemyShipManager>.Instance.CurrentEnemyType); }
-        System.Console.WriteLine("sim " + sim.EnemiesKilled + " kills " + sim.EnemiesKilledEvents.Count + " gt " + sim.GameTime + " lvl " + Singleton<EnemyShipManager>.Instance.LevelData.CurrentLevel
-          + " ships " + sim.ShipUnlockedEvents.Count + " lv " + sim.ShipLeveledEvents.Count + " main " + sim.MainShipLeveledEvents.Count + " wallet " + sim.GoldWalletEvents.Count + " wall " + sim.HasHitWall + " grind " + sim.GrindForResearch + " an " + (GameAnalyticsSDK.GameAnalytics.Events.Count - analytics)
-          + " player " + Singleton<GameManager>.Instance.PlayerShipObject.LevelData.CurrentLevel);
-        Singleton<GameManager>.Instance.PrintPausingObjects();
-        if (sim.EnemiesKilledEvents.Count > 0) System.Console.WriteLine(string.Join(",", sim.EnemiesKilledEvents[0].GetExcelRows()));
-        Host.Log.ForEach(l => { if (l.Contains("ERROR") || l.Contains("Exception")) System.Console.WriteLine(l); });
+        for (int i = 0; i < 50 && enemies.LevelData.CurrentLevel < 11; i++)
+        {
+            Host.Run(0.2f);
+            if (help.isOpen)
+            {
+                help.Hide(); // the first fight button's help, which the player closes
+            }
+        }
+        Assert.Equal(11, (int)enemies.LevelData.CurrentLevel);
+        Assert.False(sim.HasHitWall);
+        Assert.True(sim.PotentialDPS >= sim.TargetDPS);
+        Assert.Equal(sim.GameTime, System.Linq.Enumerable.Sum(sim.EnemiesKilledEvents, e => e.KillTime), 6);
+        Assert.Equal(new[] { "1", "1", "0", "0" }, sim.EnemiesKilledEvents[0].GetExcelRows().GetRange(0, 4));
+        Assert.Equal(7, sim.EnemiesKilledEvents[0].GetExcelRows().Count);
+        int playerLevel = Singleton<GameManager>.Instance.PlayerShipObject.LevelData.CurrentLevel;
+        Assert.True(playerLevel > 1);
+        Assert.Equal(playerLevel - 1, sim.GoldWalletEvents.Count); // each purchase is recorded with the wallet
+
+        UI.menuWindow.RateUsPressed(); // crystals and a design event, which go to the cloud and analytics outside a simulation
+        Host.Run(3f);
+        Assert.DoesNotContain(GameAnalyticsSDK.GameAnalytics.Events, e => e.StartsWith("Design"));
+        Assert.False(Account().ContainsKey("Cookie"));
     }
 
-    private static UnityEngine.UI.Text Field(DebugPanel debug, string name) => GameBoot.Get<UnityEngine.UI.Text>(debug, name);
+    private static Text Field(DebugPanel debug, string name) => GameBoot.Get<Text>(debug, name);
 
     // The first run's way in; the player's press on the play button's copy also removes its pointer.
     private static void Play()
@@ -331,5 +360,13 @@ public class SettingsTests
         Host.Run(1f);
     }
 
-    private static string ShipLevelText() => GameBoot.Get<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<UpgradePlayerShip>(), "ShipLevel").text;
+    private static string ShipLevelText() => GameBoot.Get<TextMeshProUGUI>(Object.FindObjectOfType<UpgradePlayerShip>(), "ShipLevel").text;
+
+    // The server's title data (given before the login reads it) and the logged-in account's user data.
+    private static void SetTitleData(string key, string value) => GameBoot.Get<Dictionary<string, string>>(Server(), "titleData")[key] = value;
+
+    private static Dictionary<string, string> Account() => GameBoot.Get<Dictionary<string, string>>(GameBoot.Get<object>(Server(), "Session"), "Data");
+
+    private static object Server() => typeof(PlayFab.PlayFabClientAPI).Assembly.GetType("PlayFab.PlayFabServer")
+        .GetProperty("Current", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 }

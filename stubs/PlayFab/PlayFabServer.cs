@@ -32,11 +32,9 @@ namespace PlayFab
     internal sealed class PlayFabServer
     {
         static PlayFabServer current;
-        static DateTime latest;
 
-        // The clock starts at the real time when the server is made (never before a time it has already told, so a
-        // new start of the game comes after the last one) and then follows the game's unscaled time.
-        readonly DateTime start = (DateTime.UtcNow > latest ? DateTime.UtcNow : latest).AddSeconds(-Time.unscaledTime);
+        // The clock starts at the real time when the server is made and then follows the game's unscaled time.
+        readonly DateTime start = DateTime.UtcNow.AddSeconds(-Time.unscaledTime);
         readonly List<PlayFabAccount> accounts = new List<PlayFabAccount>();
         readonly Dictionary<string, PlayFabAccount> logins = new Dictionary<string, PlayFabAccount>();
         readonly Dictionary<string, string> titleData = LoadTitleData();
@@ -55,7 +53,7 @@ namespace PlayFab
 
         DateTime Now
         {
-            get { return latest = start.AddSeconds(Time.unscaledTime); }
+            get { return start.AddSeconds(Time.unscaledTime); }
         }
 
         internal DateTime GetTime()
