@@ -10,23 +10,6 @@ public class CombatTests
     static EnemyShipManager Enemies => EnemyShipManager.Instance;
     static double Gold => CurrencyManager.Instance.Gold.Hidden;
 
-    // A returning player's start: the tutorial done, at a distance; more() edits the save first.
-    private static void StartAt(int distance, Action<GameData> more = null)
-    {
-        GameBoot.Start(0f);
-        GameData save = new GameData { version = "1.0" };
-        foreach (QuestData q in QuestManager.Instance.config._scriptedQuests)
-        {
-            save.Quest.ScriptedQ.Add(new QuestSaveData { ID = q.QuestID, Target = q.target, Done = true });
-        }
-        save.GameSave.comicDone = true;
-        save.Enemy.lvl = save.Enemy.maxLvl = distance;
-        save.GameSave.LastSaveTime = DateTime.UtcNow.ToString();
-        more?.Invoke(save);
-        ObscuredPrefs.SetString("Cookie", JsonUtility.ToJson(save));
-        Host.Run(14f);
-    }
-
     private static void TapUntilLevel(int level)
     {
         for (int i = 0; i < 150 && Enemies.LevelData.CurrentLevel < level; i++)
@@ -51,7 +34,7 @@ public class CombatTests
     [Fact]
     public void TapsHitTheEnemyByTheDamageFormulaAndItsKillPaysGoldAndBringsTheNext()
     {
-        StartAt(3);
+        GameBoot.StartReturning(3);
         Assert.Equal(37, (double)Enemies.CurrentHealth);
         for (int i = 0; i < 20 && Enemies.CurrentHealth == 37; i++)
         {
@@ -73,7 +56,7 @@ public class CombatTests
     {
         foreach (Action<GameData> owned in new Action<GameData>[] { g => g.Fleet[0].lvl = 1, g => g.GameSave.adsRemoved = true })
         {
-            StartAt(3, owned);
+            GameBoot.StartReturning(3, owned);
             Host.Run(20f);
             Assert.True(Enemies.LevelData.CurrentLevel >= 4);
             Assert.True(Gold >= 5);
@@ -83,7 +66,7 @@ public class CombatTests
     [Fact]
     public void EveryTenthLevelIsABossAndTheGalaxysLastBossWarpsToSectorTwo()
     {
-        StartAt(9, g => g.Player.lvl = 30);
+        GameBoot.StartReturning(9, g => g.Player.lvl = 30);
         TapUntilLevel(10);
         Assert.Equal(EnemyType.MiniBoss, Enemies.CurrentEnemyType);
         Assert.Equal(37 * 8, (double)Enemies.CurrentHealth, 6);
@@ -120,7 +103,7 @@ public class CombatTests
     [Fact]
     public void BossShotsDrainTheShieldAtZeroItEscapesAndTheBossButtonTogglesTheFight()
     {
-        StartAt(10);
+        GameBoot.StartReturning(10);
         PlayerHealthInfo shield = GameManager.Instance.PlayerShipObject.HealthData;
         Host.Run(30f);
         Assert.InRange((double)shield.CurrentHealth, 1, 95);
@@ -177,7 +160,7 @@ public class CombatTests
     public void DailyBossKillPaysTheStreakDaysRewardAndMovesTheStreak()
     {
         DateTime today = DateTime.UtcNow.Date;
-        StartAt(25, g => { g.Player.lvl = 30; g.GameSave.DBosses = 2; g.GameSave.LastDBossTime = today.AddDays(-1).ToString(); });
+        GameBoot.StartReturning(25, g => { g.Player.lvl = 30; g.GameSave.DBosses = 2; g.GameSave.LastDBossTime = today.AddDays(-1).ToString(); });
         Assert.True(FightButton);
         FightDailyBoss(false);
         Assert.Equal(200, Gold, 6); // dailyRewards[2]: 200 gold
@@ -193,13 +176,13 @@ public class CombatTests
     [Fact]
     public void DailyBossStreakRestartsAfterAMissedDayAndNeedsTheDistance()
     {
-        StartAt(25, g => { g.Player.lvl = 30; g.GameSave.DBosses = 4; g.GameSave.LastDBossTime = DateTime.UtcNow.Date.AddDays(-3).ToString(); });
+        GameBoot.StartReturning(25, g => { g.Player.lvl = 30; g.GameSave.DBosses = 4; g.GameSave.LastDBossTime = DateTime.UtcNow.Date.AddDays(-3).ToString(); });
         Assert.Equal(0, (int)Enemies.NumberOfDaysInARow);
         FightDailyBoss(true);
         Assert.Equal(200, Gold, 6); // dailyRewards[0]: 100 gold, doubled
         Assert.Equal(1, (int)Enemies.NumberOfDaysInARow);
 
-        StartAt(20, g => g.GameSave.LastDBossTime = DateTime.UtcNow.Date.AddDays(-1).ToString());
+        GameBoot.StartReturning(20, g => g.GameSave.LastDBossTime = DateTime.UtcNow.Date.AddDays(-1).ToString());
         Assert.False(FightButton);
     }
 }

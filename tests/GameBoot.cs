@@ -51,6 +51,23 @@ public static class GameBoot
         Host.Run(seconds);
     }
 
+    // A returning player's start: a save with the tutorial quests done, at a distance, saved now; more() edits it first.
+    public static void StartReturning(int distance, Action<GameData> more = null)
+    {
+        Start(0f);
+        GameData save = new GameData { version = "1.0" };
+        foreach (QuestData q in QuestManager.Instance.config._scriptedQuests)
+        {
+            save.Quest.ScriptedQ.Add(new QuestSaveData { ID = q.QuestID, Target = q.target, Done = true });
+        }
+        save.GameSave.comicDone = true;
+        save.Enemy.lvl = save.Enemy.maxLvl = distance;
+        save.GameSave.LastSaveTime = DateTime.UtcNow.ToString();
+        more?.Invoke(save);
+        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Cookie", JsonUtility.ToJson(save));
+        Host.Run(14f);
+    }
+
     // A first run's way in: the comic's pages tapped through, the star map opened and closed on PLAY.
     public static void PlayFromHomeScreen()
     {

@@ -6,22 +6,6 @@ using Xunit;
 
 public class IdleTests
 {
-    // A returning player's start: a save with the tutorial quests done, at a distance, last saved some hours ago.
-    private static void StartReturning(int distance, double hoursAway = 0)
-    {
-        GameBoot.Start(0f);
-        GameData save = new GameData { version = "1.0" };
-        foreach (QuestData q in QuestManager.Instance.config._scriptedQuests)
-        {
-            save.Quest.ScriptedQ.Add(new QuestSaveData { ID = q.QuestID, Target = q.target, Done = true });
-        }
-        save.GameSave.comicDone = true;
-        save.Enemy.lvl = save.Enemy.maxLvl = distance;
-        save.GameSave.LastSaveTime = DateTime.UtcNow.AddHours(-hoursAway).ToString();
-        ObscuredPrefs.SetString("Cookie", JsonUtility.ToJson(save));
-        Host.Run(14f);
-    }
-
     // The app sent to the background and brought back after that many seconds.
     private static void AwayFor(float seconds)
     {
@@ -42,7 +26,7 @@ public class IdleTests
     [Fact]
     public void OfflineGoldOnStartIsCappedByTheIdleHoursAndDoubledAfterTheVideo()
     {
-        StartReturning(31, hoursAway: 3);
+        GameBoot.StartReturning(31, g => g.GameSave.LastSaveTime = DateTime.UtcNow.AddHours(-3).ToString());
         CurrencyManager cm = CurrencyManager.Instance;
         IdleGoldWindow window = UIManager.Instance.idleGoldWindow;
         // Enemy gold x IdleGoldModifier 0.1 x the 2 idle hours of the cap, not the 3 hours away.
@@ -69,7 +53,7 @@ public class IdleTests
         AwayFor(600f);
         Assert.Equal(0, (double)CurrencyManager.Instance.UncollectedOfflineGold);
 
-        StartReturning(11);
+        GameBoot.StartReturning(11);
         CurrencyManager cm = CurrencyManager.Instance;
         IdleGoldWindow window = UIManager.Instance.idleGoldWindow;
         AwayFor(110f);
@@ -88,7 +72,7 @@ public class IdleTests
     [Fact]
     public void QTEPastDistanceTenPaysTapGoldThenTheAdGoldAfterTheVideo()
     {
-        StartReturning(11);
+        GameBoot.StartReturning(11);
         Currency gold = CurrencyManager.Instance.Gold;
         double enemyGold = EnemyShipManager.Instance.GetEnemyShipGoldValue();
         Host.Run(61f, 0.1f);
@@ -107,7 +91,7 @@ public class IdleTests
     [Fact]
     public void QTESpawningHoldsAtThreeAndGoesOnAfterAMissedRoll()
     {
-        StartReturning(11);
+        GameBoot.StartReturning(11);
         QTEManager qm = QTEManager.Instance;
         GameManager.Instance.Variables.QTESpawnRate.SetBase(0f);
         // Three flying when the first roll is due (60 s after the ship came in): no fourth.
@@ -129,7 +113,7 @@ public class IdleTests
     [Fact]
     public void PremiumQTEChargesItsDiscountedCostWhenAffordableAndHoldsItsCooldown()
     {
-        StartReturning(31);
+        GameBoot.StartReturning(31);
         CurrencyManager cm = CurrencyManager.Instance;
         QTEManager qm = QTEManager.Instance;
         qm.Config.QTEPremiumChance = 1f;
@@ -158,7 +142,7 @@ public class IdleTests
     [Fact]
     public void RewardedVideoPaysItsCallbackAndInterstitialsKeepTheirSpacing()
     {
-        StartReturning(11);
+        GameBoot.StartReturning(11);
         int paid = 0;
         AdsManager.Instance.ShowRewardedAd(() => paid++, "test");
         Host.Run(0.5f);
