@@ -23,7 +23,7 @@ namespace UnityEngine
         }
 
         // The scene's object of that type, active or not, as a button wired in the scene reaches it.
-        public static Object Find(Type type) => SceneStandIn.Live(type);
+        public static Object Find(Type type) => Object.FindObjectOfType(type, true);
 
         public static void Tap(Vector3 screenPos) => Input.HostPress(screenPos);
 

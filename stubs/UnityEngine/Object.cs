@@ -69,11 +69,13 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
-        public static Object FindObjectOfType(Type type)
+        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
+
+        public static Object FindObjectOfType(Type type, bool includeInactive)
         {
             foreach (GameObject g in Engine.s_Objects)
             {
-                if (!g.m_Destroyed && g.activeInHierarchy)
+                if (!g.m_Destroyed && (includeInactive || g.activeInHierarchy))
                 {
                     foreach (Component c in g.m_Components)
                     {

@@ -15,7 +15,7 @@ namespace UnityEngine
         private const int MaxNesting = 7;
         private static readonly Assembly s_Engine = typeof(Object).Assembly;
         private static readonly Dictionary<Type, FieldInfo[]> s_Serialized = new Dictionary<Type, FieldInfo[]>();
-        private static readonly Dictionary<Type, string> s_Json = new Dictionary<Type, string>();
+        private static readonly Dictionary<Type, JsonElement?> s_Json = new Dictionary<Type, JsonElement?>();
         private static readonly Dictionary<Type, ScriptableObject> s_Configs = new Dictionary<Type, ScriptableObject>();
         private static string s_DataDir;
         private static int s_Depth;
@@ -80,22 +80,21 @@ namespace UnityEngine
             }
             foreach (Type t in types)
             {
-                if (!s_Json.TryGetValue(t, out string json))
-                {
-                    string path = Path.Combine(DataDir() ?? "", t.Name + ".json");
-                    s_Json[t] = json = DataDir() != null && File.Exists(path) ? File.ReadAllText(path) : null;
-                }
-                if (json == null)
-                {
-                    continue;
-                }
                 try
                 {
-                    JsonUtility.FromJsonOverwrite(json, target);
-                    using JsonDocument doc = JsonDocument.Parse(json);
-                    Apply(target, doc.RootElement);
+                    if (!s_Json.TryGetValue(t, out JsonElement? data))
+                    {
+                        string text = ReadData(t.Name);
+                        s_Json[t] = data = text != null ? JsonUtility.Parse(text) : null;
+                    }
+                    if (data is not JsonElement json)
+                    {
+                        continue;
+                    }
+                    JsonUtility.Overwrite(json, target);
+                    Apply(target, json);
                     // A scene object that starts hidden (a window, a popup) is inactive until shown.
-                    if (target is Component c && c.m_GameObject.m_Placeholder && doc.RootElement.TryGetProperty("m_IsActive", out JsonElement active))
+                    if (target is Component c && c.m_GameObject.m_Placeholder && json.TryGetProperty("m_IsActive", out JsonElement active))
                     {
                         c.m_GameObject.m_ActiveSelf = active.GetBoolean();
                     }
@@ -225,10 +224,8 @@ namespace UnityEngine
             }
             if (!(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
             {
-                var blank = (Object)Activator.CreateInstance(t, true);
                 // An asset (a sprite, a clip) keeps its own name where data gives one.
-                blank.name = v.TryGetProperty("m_Name", out JsonElement assetName) ? assetName.GetString() : name;
-                return blank;
+                return Blank(t, v.TryGetProperty("m_Name", out JsonElement assetName) ? assetName.GetString() : name);
             }
             GameObject g = Placeholder(name);
             g.m_ActiveSelf = false;
@@ -255,14 +252,14 @@ namespace UnityEngine
                 foreach (JsonProperty p in components.EnumerateObject())
                 {
                     Component extra = g.AddComponent(FindType(p.Name, typeof(Component)));
-                    JsonUtility.FromJsonOverwrite(p.Value.GetRawText(), extra);
+                    JsonUtility.Overwrite(p.Value, extra);
                     Apply(extra, p.Value);
                 }
             }
             Object o = t == typeof(GameObject) ? g : typeof(Transform).IsAssignableFrom(t) ? g.m_Transform : g.AddComponent(t);
             if (o is Component component && o is not Transform)
             {
-                JsonUtility.FromJsonOverwrite(v.GetRawText(), component);
+                JsonUtility.Overwrite(v, component);
                 Apply(component, v);
                 Fill(component, 0);
                 // A button's clicks wired to methods of the scene object that holds it: "m_OnClick": ["Hide"].
@@ -385,29 +382,13 @@ namespace UnityEngine
             return null;
         }
 
-        // The scene's object of that type, active or not.
-        internal static Object Live(Type t)
-        {
-            foreach (GameObject g in Engine.s_Objects)
-            {
-                foreach (Component c in g.m_Components)
-                {
-                    if (!g.m_Destroyed && t.IsInstanceOfType(c))
-                    {
-                        return c;
-                    }
-                }
-            }
-            return null;
-        }
-
         private static Object MakeObject(Type t, string name)
         {
             if (typeof(ScriptableObject).IsAssignableFrom(t))
             {
                 return Config(t);
             }
-            if (t.Assembly != s_Engine && typeof(MonoBehaviour).IsAssignableFrom(t) && Live(t) is Object live)
+            if (t.Assembly != s_Engine && typeof(MonoBehaviour).IsAssignableFrom(t) && Object.FindObjectOfType(t, true) is Object live)
             {
                 return live;
             }
@@ -427,6 +408,11 @@ namespace UnityEngine
             {
                 return Placeholder(name).AddComponent(t);
             }
+            return Blank(t, name);
+        }
+
+        private static Object Blank(Type t, string name)
+        {
             var blank = (Object)Activator.CreateInstance(t, true);
             blank.name = name;
             return blank;

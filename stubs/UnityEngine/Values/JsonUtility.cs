@@ -55,16 +55,20 @@ namespace UnityEngine
             }
             if (!string.IsNullOrWhiteSpace(json))
             {
-                ReadObject(Parse(json), objectToOverwrite, objectToOverwrite.GetType(), 0);
+                Overwrite(Parse(json), objectToOverwrite);
             }
         }
+
+        // FromJsonOverwrite from JSON already parsed (the scene stand-in keeps each data file parsed).
+        internal static void Overwrite(JsonElement json, object objectToOverwrite) =>
+            ReadObject(json, objectToOverwrite, objectToOverwrite.GetType(), 0);
 
         // Unity's field rule: public or [SerializeField]; not static, const, readonly or [NonSerialized].
         internal static bool IsSerializedField(FieldInfo f) =>
             !f.IsStatic && !f.IsLiteral && !f.IsInitOnly && !f.IsNotSerialized
             && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 
-        private static JsonElement Parse(string json)
+        internal static JsonElement Parse(string json)
         {
             try
             {
