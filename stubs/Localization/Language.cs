@@ -1,7 +1,6 @@
 // Stand-in for the localisation asset's Language API: terms per language from data/Localization.json, the key itself where there is none.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 using UnityEngine;
@@ -34,14 +33,9 @@ public static class Language
         {
             return;
         }
-        // data/ next to the program, else the nearest one up from the current folder (as the engine looks for data).
-        string path = Path.Combine(AppContext.BaseDirectory, "data", "Localization.json");
-        for (var d = new DirectoryInfo(Directory.GetCurrentDirectory()); !File.Exists(path) && d != null; d = d.Parent)
-        {
-            path = Path.Combine(d.FullName, "data", "Localization.json");
-        }
-        terms = File.Exists(path)
-            ? JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(path))
+        string text = SceneStandIn.ReadData("Localization");
+        terms = text != null
+            ? JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(text)
             : new Dictionary<string, Dictionary<string, string>>();
         current = PlayerPrefs.GetString(PrefKey, LanguageCode.EN.ToString());
     }

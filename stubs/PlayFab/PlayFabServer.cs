@@ -1,7 +1,6 @@
 // Stand-in for the game's PlayFab title (the server): accounts and logins, user data, daily statistics and their leaderboards, title data, the clock and the game's cloud-script functions, kept in memory for the run.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 using PlayFab.ClientModels;
@@ -80,12 +79,8 @@ namespace PlayFab
 
         static Dictionary<string, string> LoadTitleData()
         {
-            string file = Path.Combine(AppContext.BaseDirectory, "data", "TitleData.json");
-            for (DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory()); !File.Exists(file) && dir != null; dir = dir.Parent)
-            {
-                file = Path.Combine(dir.FullName, "data", "TitleData.json");
-            }
-            return File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>();
+            string text = SceneStandIn.ReadData("TitleData");
+            return text != null ? JsonSerializer.Deserialize<Dictionary<string, string>>(text) : new Dictionary<string, string>();
         }
 
         static string Key(string kind, string id)
