@@ -4,7 +4,7 @@
 public enum QualityMode
 {
 	Null,
-	Low,
+	High,
 	Medium,
-	High
+	Low
 }

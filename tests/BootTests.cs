@@ -4,11 +4,12 @@ using Xunit;
 
 public class BootTests
 {
-    // Boots as play/ does, goes through the comic and the star map, and taps until the first kill.
+    // Boots as play/ does (the benchmark sets the quality), goes through the comic and the star map, and taps until the first kill.
     [Fact]
     public void FirstRunPlaysToAKillThatPaysGoldAndSaves()
     {
         GameBoot.Start();
+        Assert.Equal(QualityMode.High, Singleton<GameManager>.Instance.gameQuality); // the benchmark's 40 screens
         GameBoot.PlayFromHomeScreen();
         GameBoot.PassTutorialStart();
         Assert.Equal(ActualUIState.InGame, Singleton<GameManager>.Instance.GameUIState);
