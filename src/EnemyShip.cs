@@ -134,7 +134,7 @@ public class EnemyShip : BaseShip
                 SpawnMegaBoss();
             }
         }
-        else if (Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.OneShip)
+        else if (Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.Normal)
         {
             SetSkeleton(currentSectorSkeleton.normalSkeleton);
 
@@ -196,7 +196,7 @@ public class EnemyShip : BaseShip
 
         if (destroy)
         {
-            if (Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.OneShip ||
+            if (Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.Normal ||
                 Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.GoldenEnemy)
             {
                 HideAllParts();

@@ -12,6 +12,5 @@ public enum EnemyType
     MiniBoss,
     MegaBoss,
     DailyBoss,
-    Total,
-    OneShip, EnemyShip, Trash
+    Total
 }

@@ -96,7 +96,7 @@ public class PlayerHealthInfo : HealthInfo
 		double previousHealth = CurrentHealth;
 		CurrentHealth -= damageAmount;
 
-		if(Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.EnemyShip)
+		if(Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.Normal)
 		{
 			// Against a regular enemy ship, health cannot drop below 75% of the maximum, so those
 			// fights never get near critical or death.

@@ -471,7 +471,7 @@ public class PlayerShip : BaseShip
 
         // Regeneration runs between fights and against trash enemies, and it runs even while the
         // game is paused. Only the drone rotation below stops on pause.
-        if (Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.Trash || !Singleton<EnemyShipManager>.Instance.EnemyShipObject.HasSpawned)
+        if (Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.Normal || !Singleton<EnemyShipManager>.Instance.EnemyShipObject.HasSpawned)
         {
             HealthData.Regenerate(_regenRate);
         }

@@ -49,6 +49,14 @@ public class CombatTests
         Assert.Equal(EnemyType.Normal, Enemies.CurrentEnemyType);
         Assert.True(Enemies.EnemyShipObject.HasSpawned);
         Assert.Equal(37, (double)Enemies.CurrentHealth);
+
+        // Idle against a regular enemy, the shield stays at or above 75 % of its maximum.
+        PlayerHealthInfo shield = GameManager.Instance.PlayerShipObject.HealthData;
+        for (int i = 0; i < 60; i++)
+        {
+            Host.Run(1f);
+            Assert.True(shield.CurrentHealth >= shield.MaximumHealth * 0.75);
+        }
     }
 
     [Fact]
