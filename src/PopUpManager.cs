@@ -206,7 +206,7 @@ public class PopUpManager : Singleton<PopUpManager>
 
 	/// <summary>
 	/// Level-increment handler; the amt argument is not used. It unhooks itself once the player has
-	/// rated or seen the popup, or on reaching ratingPopupLevel outside a simulation.
+	/// rated or seen the popup, or on reaching ratingPopupLevel outside a simulation, where it shows the popup.
 	/// </summary>
 	public void CheckForRatingLevel(int amt)
 	{
@@ -219,12 +219,14 @@ public class PopUpManager : Singleton<PopUpManager>
 			if (EnemyShipManager.Instance.LevelData.CurrentLevel >= ratingPopupLevel && !SimulationManager.Instance.IsSimulated)
 			{
 				EnemyShipManager.Instance.LevelData.OnLevelIncrementEvent -= CheckForRatingLevel;
+				ShowRatingPopup ();
 			}
 		}
 	}
 
 	public void ShowFBPopup()
 	{
+		fbPopup.Show ();
 	}
 
 	public void HideFBPopup()

@@ -86,14 +86,19 @@ public class SettingsTests
         Assert.Equal(0, manager.Badge);
     }
 
-    // Rating pays its crystals once whichever way it is done; each follow link pays once and is recorded.
+    // Facebook's popup comes at distance 201, the rating popup at 502; rating pays its crystals once whichever way
+    // it is done; each follow link pays once and is recorded.
     [Fact]
     public void RatingAndFollowingPayOnce()
     {
-        GameBoot.Start();
+        GameBoot.StartReturning(200);
         Currency crystals = Singleton<CurrencyManager>.Instance.Crystals;
         double start = crystals.Hidden;
-        Singleton<PopUpManager>.Instance.ShowRatingPopup();
+        EnemyLevelInfo level = Singleton<EnemyShipManager>.Instance.LevelData;
+        level.IncrementLevel();
+        Assert.True(GameBoot.Get<FBPopup>(Singleton<PopUpManager>.Instance, "fbPopup").gameObject.activeSelf);
+        level.SetLevel(501);
+        level.IncrementLevel();
         Host.Run(1f);
         TwoButtonPopup popup = Object.FindObjectOfType<TwoButtonPopup>();
         Assert.Equal("POPUP_BTN_RATE  <sprite=0> 25", GameBoot.Get<TextMeshProUGUI>(popup, "button1Txt").text);
