@@ -117,7 +117,7 @@ public class SettingsTests
         Assert.True(GameBoot.Get<TextMeshProUGUI>(UI.menuWindow, "followRewardTxt").gameObject.activeSelf);
     }
 
-    // The feedback popup comes 30 s after the login, and only once the comic is done.
+    // The feedback popup comes 30 s after the login, and only once the comic is done; its button mails the title data's support address.
     [Fact]
     public void FeedbackPopupWaitsForThirtySecondsAndTheComic()
     {
@@ -129,6 +129,8 @@ public class SettingsTests
         Host.Run(1f);
         Assert.True(popup.gameObject.activeSelf);
         Assert.Equal("Enjoying the game?", GameBoot.Get<TextMeshProUGUI>(popup, "titleTxt").text);
+        popup.PrimaryButtonTrigger();
+        Assert.Contains(Host.Log, line => line.Contains("mailto:support@example.com?"));
     }
 
     // Offline, editing the profile shows the no-internet popup; the back key closes the top popup, then the top window,
