@@ -407,28 +407,48 @@ public class TopPanel : MonoBehaviour
     }
 
     #region Leaderboard functions
+    /// <summary>
+    /// The event's icon, its timer and its candy counter
+    /// </summary>
+    [SerializeField]
+    private Button leaderboardButton;
+
+    [SerializeField]
+    private GameObject eventTimer;
+
+    [SerializeField]
+    private TextMeshProUGUI collectableCounterTxt;
+
     public void ShowLeaderboardIcon(bool showTimer)
     {
+        leaderboardButton.gameObject.SetActive(true);
+        SetTimerandCounter(showTimer);
     }
 
     public void SetTimerandCounter(bool newState = true)
     {
+        eventTimer.SetActive(newState);
+        collectableCounterTxt.gameObject.SetActive(newState);
     }
 
     public void HideLeaderboardIcon()
     {
+        leaderboardButton.gameObject.SetActive(false);
     }
 
     public void UpdateCollectableCounter()
     {
+        collectableCounterTxt.text = Singleton<CurrencyManager>.Instance.EventCurrency.ToString();
     }
 
     public void DisableLeadboardButton()
     {
+        leaderboardButton.interactable = false;
     }
 
     public void EnableLeadboardButton()
     {
+        leaderboardButton.interactable = true;
     }
 
     #endregion

@@ -213,6 +213,8 @@ public class AccountTests
         ui.eventDetailsWindow.ContinueTrigger();
         Host.Run(1f);
         Assert.True(events.IsRegisteredForCurrentLeaderboard);
+        TextMeshProUGUI counter = GameBoot.Get<TextMeshProUGUI>(Singleton<UIManager>.Instance.topPanel, "collectableCounterTxt");
+        Assert.True(counter.gameObject.activeSelf);
 
         EnemyLevelInfo level = Singleton<EnemyShipManager>.Instance.LevelData;
         for (int i = 0; i < 100 && (int)level.CurrentLevel == 51; i++)
@@ -222,6 +224,7 @@ public class AccountTests
         Host.Run(1f);
         int candy = Singleton<CurrencyManager>.Instance.EventCurrency;
         Assert.True(candy > 0);
+        Assert.Equal(candy.ToString(), counter.text);
 
         ui.LeaderboardButtonCallback();
         Host.Run(1f);
