@@ -22,13 +22,16 @@ public static class HNExtensions
 
     /// <summary>
     /// Sum of GetCompoundedValue over levels 0 to level: baseValue * (c^(level+1) - 1) / (c - 1).
-    /// Level 0 gives baseValue, a negative level gives 0.
+    /// Level 0 gives baseValue, a negative level gives 0. Coefficients come from float data (1.2
+    /// arrives as 1.2000000476837158), so a sum within float precision of a whole number is that
+    /// number: 5 + 6 gives 11, not 11.0000002.
     /// </summary>
     public static double GetCompoundedValueSummated(double baseValue, double coefficient, int level)
     {
         if (level < 0) return 0;
         if (coefficient == 1) return baseValue * (level + 1);
-        return baseValue * (Math.Pow(coefficient, level + 1) - 1) / (coefficient - 1);
+        double sum = baseValue * (Math.Pow(coefficient, level + 1) - 1) / (coefficient - 1);
+        return Math.Abs(sum - Math.Round(sum)) <= Math.Abs(sum) * 1e-6 ? Math.Round(sum) : sum;
     }
 
     /// <summary>

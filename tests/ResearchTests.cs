@@ -75,7 +75,7 @@ public class ResearchTests
         Host.Run(1.5f);
     }
 
-    // Two taps research Tap Damage for 10 Data, the info window levels it, two taps on Extract revoke it.
+    // Two taps research Tap Damage for 10 Data, the info window levels it for 11, two taps on Extract revoke it and refund both.
     [Fact]
     public void TechnologyIsResearchedLevelledAndExtracted()
     {
@@ -98,6 +98,7 @@ public class ResearchTests
         TechnologyInfoWindow info = handler.techWindow.infoWindow;
         Assert.True(info.gameObject.activeSelf);
         double cost = tech.NextUpgradeCost;
+        Assert.Equal(11d, cost);
         info.LevelUp();
         Assert.Equal(2, (int)tech.CurrentTechnologyLevel);
         Assert.Equal(90d - cost, (double)data.Hidden);
