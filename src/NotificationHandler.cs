@@ -104,6 +104,11 @@ public class NotificationHandler : Singleton<NotificationHandler>, ISaveable
         {
             NotificationManager.HideAllNotifications();
             NotificationManager.SetBadge(0);
+            if (state)
+            {
+                SetNotificationForNextFleetShipUnlock();
+                SetNotificationsForExpeditionReturn();
+            }
         }
     }
 

@@ -55,7 +55,8 @@ public class SettingsTests
         Assert.Equal("STUFE 1", ShipLevelText());
     }
 
-    // Notifications are scheduled by type unless the player turned the type off; turning it off cancels it; a resume clears the badge.
+    // Notifications are scheduled by type unless the player turned the type off; turning it off cancels it; going to the
+    // background schedules the expedition's return and the next fleet ship; a resume clears the badge.
     [Fact]
     public void NotificationsFollowTheirTypesSwitchesAndAResumeClearsTheBadge()
     {
@@ -80,8 +81,11 @@ public class SettingsTests
         handler.SetNotification(CustomNotificationTypes.DailyBoss, 60);
         Assert.Contains(manager.Scheduled, n => n.Id == 1 && n.TriggerInSeconds == 60);
 
+        UI.menuWindow.settingsWindow.ToggleExpedetionNotifications();
         manager.Badge = 2;
         Host.Pause(true);
+        Assert.Contains(manager.Scheduled, n => n.Id == 3 && n.TriggerInSeconds >= 659);
+        Assert.Contains(manager.Scheduled, n => n.Id == 2 && n.Title == "New ship ready");
         Host.Pause(false);
         Assert.Equal(0, manager.Badge);
     }
