@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using DG.Tweening;
 using MarchingBytes;
 using Sirenix.OdinInspector;
@@ -761,5 +763,26 @@ public class SimulationManager : Singleton<SimulationManager>
         {
             return;
         }
+
+        WriteEvents(nameof(EnemiesKilledEvents), EnemiesKilledEvents);
+        WriteEvents(nameof(MainShipLeveledEvents), MainShipLeveledEvents);
+        WriteEvents(nameof(ShipUnlockedEvents), ShipUnlockedEvents);
+        WriteEvents(nameof(ShipLeveledEvents), ShipLeveledEvents);
+        WriteEvents(nameof(AbilityUnlockedEvents), AbilityUnlockedEvents);
+        WriteEvents(nameof(AbilityLeveledEvents), AbilityLeveledEvents);
+        WriteEvents(nameof(GoldWalletEvents), GoldWalletEvents);
+        WriteEvents(nameof(ResearchPerformedEvents), ResearchPerformedEvents);
+        WriteEvents(nameof(TechUnlockedEvents), TechUnlockedEvents);
+        WriteEvents(nameof(TechLeveledEvents), TechLeveledEvents);
+    }
+
+    /// <summary>
+    /// One CSV file a list in SaveLocation, named FileName_List.csv, one event a line with the cells
+    /// of its GetExcelRows.
+    /// </summary>
+    void WriteEvents(string listName, IEnumerable<Simulation.EventBase> events)
+    {
+        File.WriteAllLines(Path.Combine(SaveLocation, FileName + "_" + listName + ".csv"),
+            events.Select(item => string.Join(",", item.GetExcelRows())));
     }
 }

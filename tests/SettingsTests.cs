@@ -299,7 +299,8 @@ public class SettingsTests
     }
 
     // A simulated run resolves kills by computed time, buys by return on investment, grinds past a boss it cannot
-    // beat in time and fights it again once strong enough, and records it all; nothing goes to analytics or the cloud.
+    // beat in time and fights it again once strong enough, and records it all, written as CSV on quit;
+    // nothing goes to analytics or the cloud.
     [Fact]
     public void SimulationResolvesKillsBuysGrindsAndRecords()
     {
@@ -312,6 +313,8 @@ public class SettingsTests
         sim.IsSimulated = true;
         sim.ChangedTimeScale = 10f;
         sim.BossTimerAddition = -29f; // a boss must die within a second
+        sim.SaveLocation = GameBoot.Folder;
+        sim.FileName = "Run";
         Host.Run(20f);
         Play();
         EnemyShipManager enemies = Singleton<EnemyShipManager>.Instance;
@@ -336,8 +339,6 @@ public class SettingsTests
         Assert.False(sim.HasHitWall);
         Assert.True(sim.PotentialDPS >= sim.TargetDPS);
         Assert.Equal(sim.GameTime, System.Linq.Enumerable.Sum(sim.EnemiesKilledEvents, e => e.KillTime), 6);
-        Assert.Equal(new[] { "1", "1", "0", "0" }, sim.EnemiesKilledEvents[0].GetExcelRows().GetRange(0, 4));
-        Assert.Equal(7, sim.EnemiesKilledEvents[0].GetExcelRows().Count);
         int playerLevel = Singleton<GameManager>.Instance.PlayerShipObject.LevelData.CurrentLevel;
         Assert.True(playerLevel > 1);
         Assert.Equal(playerLevel - 1, sim.GoldWalletEvents.Count); // each purchase is recorded with the wallet
@@ -346,6 +347,12 @@ public class SettingsTests
         Host.Run(3f);
         Assert.DoesNotContain(GameAnalyticsSDK.GameAnalytics.Events, e => e.StartsWith("Design"));
         Assert.False(Account().ContainsKey("Cookie"));
+
+        Host.Quit(); // each event list is written as a CSV file, one row an event
+        string[] kills = System.IO.File.ReadAllLines(System.IO.Path.Combine(GameBoot.Folder, "Run_EnemiesKilledEvents.csv"));
+        Assert.Equal(sim.EnemiesKilledEvents.Count, kills.Length);
+        Assert.StartsWith("1,1,0,0,", kills[0]);
+        Assert.Equal(7, kills[0].Split(',').Length);
     }
 
     private static Text Field(DebugPanel debug, string name) => GameBoot.Get<Text>(debug, name);
