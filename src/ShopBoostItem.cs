@@ -19,10 +19,30 @@ public class ShopBoostItem : ShopItem
 		this._costPerLevel = ((ShopBoostItemData)data).costPerLevel;
 	}
 
+	/// <summary>
+	/// Each level adds 1 to the bonus of the variable the boost stands for, whether bought or loaded.
+	/// </summary>
 	public void SetLevel(int newLevel)
 	{
+		this.Variable.bonus += newLevel - this.level;
 		this.level = newLevel;
 		this.SetCost(this._baseCost + this._costPerLevel * newLevel);
+	}
+
+	private ModifiableStat Variable
+	{
+		get
+		{
+			switch (this.Type)
+			{
+			case ShopItemType.DamageBoost:
+				return Singleton<GameManager>.Instance.Variables.PremiumDamageMultiplier;
+			case ShopItemType.GoldBoost:
+				return Singleton<GameManager>.Instance.Variables.PremiumGoldMultiplier;
+			default:
+				return Singleton<GameManager>.Instance.Variables.PremiumCreditPayoutMultiplier;
+			}
+		}
 	}
 
 	public override void UseItem(bool isDiscounted = false, bool isFree = false)

@@ -86,16 +86,20 @@ public class ShopTests
         Assert.True(AutoTapper.isActive);
     }
 
+    // A boost level adds 1 to its variable: the first Damage Boost doubles the tap damage; levels and bonus load back.
     [Fact]
     public void BoostLevelsUpForItsCostAndKeepsItsLevel()
     {
         Play(300);
+        double damage = GameManager.Instance.PlayerShipObject.GetCurrentLevelDamage();
         Buy(ShopItemType.DamageBoost);
+        Assert.Equal(2 * damage, GameManager.Instance.PlayerShipObject.GetCurrentLevelDamage(), 6);
         Buy(ShopItemType.DamageBoost);
         Assert.Equal(50, (double)Crystals.Hidden);
         Assert.Equal(200, Shop.GetItem(ShopItemType.DamageBoost).cost);
         GameBoot.Restart();
         Assert.Equal(2, ((ShopBoostItem)Shop.GetItem(ShopItemType.DamageBoost)).level);
+        Assert.Equal(3f, GameManager.Instance.Variables.PremiumDamageMultiplier.Value);
     }
 
     [Fact]
