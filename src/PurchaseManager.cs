@@ -82,10 +82,23 @@ public class PurchaseManager : Singleton<PurchaseManager>, IStoreListener
 
     #region Store callbacks
 
+    /// <summary>
+    /// Each crystal pack shows the store's localised price; the packs Shard to Trove are SKU1 to
+    /// SKU6 in order.
+    /// </summary>
     public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
     {
         storeController = controller;
         storeExtensions = extensions;
+        foreach (IAP iap in IAPList)
+        {
+            iap.Cost = controller.products.WithID(iap.ProductID).metadata.localizedPriceString;
+            if (iap.Type >= IAPType.Shard && iap.Type <= IAPType.Trove)
+            {
+                ((ShopSKUItem)Singleton<ShopManager>.Instance.GetItem(ShopItemType.SKU1 + (int)iap.Type)).SetCost(iap.Cost);
+            }
+        }
+        Singleton<ShopManager>.Instance.ResetParams();
     }
 
     public void OnInitializeFailed(InitializationFailureReason error)

@@ -144,6 +144,7 @@ public class ShopTests
         Play();
         ShopBox shard = Shop.GetItem(ShopItemType.SKU1).UIComponent;
         Assert.Equal("100 crystals", GameBoot.Get<TextMeshProUGUI>(shard, "descriptionTxt").text);
+        Assert.Equal("<b>$0.99</b>", GameBoot.Get<TextMeshProUGUI>(shard, "costTxt").text);
         Assert.Equal("5000 crystals", GameBoot.Get<TextMeshProUGUI>(PopUpManager.Instance.noCrystalsPopup.MaxSKUBar, "descriptionTxt").text);
         ProcessingScreen processing = UIManager.Instance.AdTintPanel;
         shard.ActionButtonTrigger();

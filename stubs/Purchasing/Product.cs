@@ -1,5 +1,6 @@
-// Stand-in for Unity IAP's product and listener types (UnityEngine.Purchasing): products, their definitions, and the store listener's interfaces.
+// Stand-in for Unity IAP's product and listener types (UnityEngine.Purchasing): products, their definitions and prices, and the store listener's interfaces.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
@@ -45,6 +46,7 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreController
     {
+        ProductCollection products { get; }
         void InitiatePurchase(string productId);
     }
 
@@ -74,9 +76,20 @@ namespace UnityEngine.Purchasing
         }
     }
 
+    public class ProductMetadata
+    {
+        public string localizedPriceString { get; }
+
+        internal ProductMetadata(string localizedPriceString)
+        {
+            this.localizedPriceString = localizedPriceString;
+        }
+    }
+
     public class Product
     {
         public ProductDefinition definition { get; }
+        public ProductMetadata metadata { get; }
         public string receipt { get; internal set; }
 
         public bool hasReceipt
@@ -84,9 +97,25 @@ namespace UnityEngine.Purchasing
             get { return receipt != null; }
         }
 
-        internal Product(ProductDefinition definition)
+        internal Product(ProductDefinition definition, string price = "")
         {
             this.definition = definition;
+            metadata = new ProductMetadata(price);
+        }
+    }
+
+    public class ProductCollection
+    {
+        readonly List<Product> products;
+
+        internal ProductCollection(List<Product> products)
+        {
+            this.products = products;
+        }
+
+        public Product WithID(string id)
+        {
+            return products.Find(p => p.definition.id == id);
         }
     }
 

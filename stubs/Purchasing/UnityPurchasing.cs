@@ -1,7 +1,8 @@
-// Stand-in for Unity IAP's store (UnityPurchasing, ConfigurationBuilder, StandardPurchasingModule): it initialises with the configured products on a later frame; every purchase answers unpaid (PaymentDeclined).
+// Stand-in for Unity IAP's store (UnityPurchasing, ConfigurationBuilder, StandardPurchasingModule): it initialises with the configured products on a later frame, each priced from data/StorePrices.json (product id -> price text); every purchase answers unpaid (PaymentDeclined).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
@@ -46,7 +47,9 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            Store store = new Store(listener, builder.Products.Select(d => new Product(d)).ToList());
+            string text = SceneStandIn.ReadData("StorePrices");
+            Dictionary<string, string> prices = text != null ? JsonSerializer.Deserialize<Dictionary<string, string>>(text) : new Dictionary<string, string>();
+            Store store = new Store(listener, builder.Products.Select(d => new Product(d, prices.GetValueOrDefault(d.id, ""))).ToList());
             ServiceLoop.Later(() =>
             {
                 if (builder.Products.Count == 0)
@@ -64,7 +67,8 @@ namespace UnityEngine.Purchasing
     {
         internal static Store Current;
         internal readonly IStoreListener Listener;
-        readonly List<Product> products;
+        public ProductCollection products { get; }
+        readonly List<Product> list;
 
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Register()
@@ -75,12 +79,13 @@ namespace UnityEngine.Purchasing
         internal Store(IStoreListener listener, List<Product> list)
         {
             Listener = listener;
-            products = list;
+            this.list = list;
+            products = new ProductCollection(list);
         }
 
         internal Product Find(string productId)
         {
-            return products.Find(p => p.definition.id == productId);
+            return products.WithID(productId);
         }
 
         public void InitiatePurchase(string productId)
@@ -101,7 +106,7 @@ namespace UnityEngine.Purchasing
         {
             ServiceLoop.Later(() =>
             {
-                foreach (Product owned in products.Where(p => p.hasReceipt && p.definition.type != ProductType.Consumable))
+                foreach (Product owned in list.Where(p => p.hasReceipt && p.definition.type != ProductType.Consumable))
                 {
                     Listener.ProcessPurchase(new PurchaseEventArgs(owned));
                 }
