@@ -53,11 +53,14 @@ public static class Program
             case "press":
                 Press(words[1], words.Skip(2).ToArray());
                 break;
+            case "away":
+                Host.Away(float.Parse(words[1], CultureInfo.InvariantCulture));
+                break;
             case "show":
                 Console.WriteLine("> " + words[1] + " = " + Show(words[1]));
                 break;
             default:
-                Console.WriteLine("> commands: run S | tap N | press Type.Method [args] | show Type.member[.member...]");
+                Console.WriteLine("> commands: run S | tap N | away S | press Type.Method [args] | show Type.member[.member...]");
                 break;
         }
     }

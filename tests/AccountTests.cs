@@ -160,6 +160,18 @@ public class AccountTests
         Assert.Equal(wiped, ObscuredPrefs.GetString("Cookie"));
     }
 
+    // A new device (an empty save folder) on the same server comes back from the account's cloud copy.
+    [Fact]
+    public void AFreshSaveFolderComesBackFromTheCloudCopy()
+    {
+        GameBoot.StartReturning(12);
+        Singleton<SaveManager>.Instance.SaveData(true);
+        Host.Run(3f);
+        System.IO.Directory.Delete(GameBoot.Folder, true);
+        GameBoot.Restart();
+        Assert.Equal(12, (int)Singleton<EnemyShipManager>.Instance.LevelData.CurrentLevel);
+    }
+
     static string Copy(string id, string version, int research, int enemy, int minutesAgo, bool force = false)
     {
         GameData data = new GameData { PlayFabID = id, version = version, ForceOnlineSave = force };
@@ -295,7 +307,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void DetectedCheatBansPausesAndShowsTheBanPopup()
+    public void DetectedCheatBansPausesShowsTheBanPopupAndTheBanLastsToTheNextStart()
     {
         GameBoot.Start();
         Singleton<AntiCheatHandler>.Instance.SpeedHackDetected();
@@ -303,9 +315,8 @@ public class AccountTests
         Assert.True(Singleton<GameManager>.Instance.IsPaused);
         Assert.True(BanPopupShown());
 
-        PlayFabError error = null;
-        PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = PlayFabSettings.DeviceUniqueIdentifier }, null, e => error = e);
-        Host.Run(0.1f);
-        Assert.Equal(PlayFabErrorCode.AccountBanned, error.Error);
+        GameBoot.Restart();
+        Assert.True(BanPopupShown());
+        Assert.False(Singleton<SaveManager>.Instance.HasGameLoaded);
     }
 }

@@ -12,14 +12,16 @@ public static class GameBoot
 
     public static string Folder { get; private set; }
 
-    // A fresh engine and save folder, the scenes named, the first scene loaded and run until the game is up.
+    // A fresh engine, save folder and server, the scenes named, the first scene loaded and run until the game is up.
     public static void Start(float seconds = 20f)
     {
         Folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        // The server's own folder beside it: a Restart finds the same server, a new test a fresh one.
+        Environment.SetEnvironmentVariable("PLAYFAB_DATA_PATH", Folder + "-server");
         Restart(seconds);
     }
 
-    // The same save folder, as a second start of the game finds it.
+    // The same save and server folders, as a second start of the game finds them.
     public static void Restart(float seconds = 20f)
     {
         Host.Reset(Folder);

@@ -46,6 +46,20 @@ public class IdleTests
         Assert.True(SaveManager.Instance.WorkingGameData.GameSave.gotIdleGold);
     }
 
+    // The game quit after its time ran ahead of the real time, and started again an hour later.
+    [Fact]
+    public void OfflineGoldOnTheNextStartCountsTheTimeAwayOnTheServersClock()
+    {
+        GameBoot.StartReturning(31);
+        Host.Run(900f, 0.5f);
+        SaveManager.Instance.SaveData();
+        GameBoot.Restart(0f);
+        Host.Away(3600f);
+        Host.Run(20f);
+        Assert.True(UIManager.Instance.idleGoldWindow.isOnScreen);
+        Assert.Equal("01:00 hrs", Text(UIManager.Instance.idleGoldWindow, "timeTxt"));
+    }
+
     [Fact]
     public void OfflineGoldOnResumeNeedsTheSecondFleetQuestAndOverTwoMinutesAway()
     {

@@ -131,7 +131,7 @@ public class ShopTests
         SaveManager.Instance.SaveData();
         GameBoot.Restart();
         Assert.Equal(1, SaveManager.Instance.WorkingGameData.GameSave.giftIndex);
-        Assert.True(Shop.nextFreeGiftIn.TotalSeconds > 0);
+        Assert.InRange(Shop.nextFreeGiftIn.TotalSeconds, 1, 600);
     }
 
     [Fact]
@@ -183,7 +183,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void VoucherCodeWithoutACouponShowsTheErrorAndOnlyTheTitlePasswordUnlocksDebug()
+    public void VoucherCodePaysItsCouponOnceUnknownCodesShowTheErrorAndOnlyTheTitlePasswordUnlocksDebug()
     {
         Play();
         Button debug = UIManager.Instance.DebugPanelTrigger;
@@ -199,10 +199,20 @@ public class ShopTests
         }
         Assert.Equal(Language.Get("VOUCHER_MSG_1"), GameBoot.Get<TextMeshProUGUI>(popup, "descriptionTxt").text);
 
+        // The server's coupon grants the crystal shard's product: its 100 crystals, once an account.
+        for (int i = 0; i < 2; i++)
+        {
+            GameBoot.Get<TMP_InputField>(popup, "codeInput").text = "WELCOME100";
+            popup.PrimaryButtonTrigger();
+            Host.Run(3f);
+        }
+        Assert.Equal(100, (double)Crystals.Hidden);
+        Assert.Equal(Language.Get("VOUCHER_MSG_2"), GameBoot.Get<TextMeshProUGUI>(popup, "descriptionTxt").text);
+
         LoginHandler.Instance.VoucherPassword = "open";
         GameBoot.Get<TMP_InputField>(popup, "codeInput").text = "open";
         popup.PrimaryButtonTrigger();
         Assert.True(debug.enabled && debug.interactable);
-        Assert.Equal(0, (double)Crystals.Hidden);
+        Assert.Equal(100, (double)Crystals.Hidden);
     }
 }

@@ -1,8 +1,10 @@
-// Stand-in for the game's PlayFab title (the server): accounts and logins, user data, daily statistics and their leaderboards, title data, the clock and the game's cloud-script functions, kept in memory for the run.
+// Stand-in for the game's PlayFab title (the server): accounts and logins, user data, daily statistics and their leaderboards, title data, coupons, the clock and the game's cloud-script functions; its accounts and the time its clock reached last across starts in one file.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using PlayFab.ClientModels;
 using UnityEngine;
 
@@ -20,23 +22,40 @@ namespace PlayFab
 
     internal sealed class PlayFabAccount
     {
-        internal string Id, DisplayName, AvatarUrl, Username, Email, EventStat;
-        internal bool Banned;
-        internal int EventVersion = -1, ClaimedVersion = -1;
-        internal readonly Dictionary<string, string> Data = new Dictionary<string, string>();
-        internal readonly Dictionary<(string Stat, int Version), int> Stats = new Dictionary<(string, int), int>();
-        internal readonly List<(string Name, Dictionary<string, object> Body)> Events = new List<(string, Dictionary<string, object>)>();
+        public string Id, DisplayName, AvatarUrl, Username, Email, EventStat;
+        public bool Banned;
+        public int EventVersion = -1, ClaimedVersion = -1;
+        public Dictionary<string, string> Data = new Dictionary<string, string>();
+        // A statistic's value a leaderboard version, keyed "name/version".
+        public Dictionary<string, int> Stats = new Dictionary<string, int>();
+        // The coupon codes redeemed, and the items granted and not yet consumed (instance id -> item id).
+        public HashSet<string> Coupons = new HashSet<string>();
+        public Dictionary<string, string> Items = new Dictionary<string, string>();
+        [JsonIgnore]
+        public readonly List<(string Name, Dictionary<string, object> Body)> Events = new List<(string, Dictionary<string, object>)>();
+    }
+
+    // What lasts across starts: the accounts, the logins that find them and the time the clock had reached.
+    internal sealed class PlayFabState
+    {
+        public List<PlayFabAccount> Accounts = new List<PlayFabAccount>();
+        public Dictionary<string, PlayFabAccount> Logins = new Dictionary<string, PlayFabAccount>();
+        public DateTime Clock;
     }
 
     internal sealed class PlayFabServer
     {
+        static readonly JsonSerializerOptions StateJson = new JsonSerializerOptions { IncludeFields = true, ReferenceHandler = ReferenceHandler.Preserve };
         static PlayFabServer current;
+        // The real time when this start's unscaled time was 0.
+        static DateTime started;
 
-        // The clock starts at the real time when the server is made and then follows the game's unscaled time.
-        readonly DateTime start = DateTime.UtcNow.AddSeconds(-Time.unscaledTime);
-        readonly List<PlayFabAccount> accounts = new List<PlayFabAccount>();
-        readonly Dictionary<string, PlayFabAccount> logins = new Dictionary<string, PlayFabAccount>();
-        readonly Dictionary<string, string> titleData = LoadTitleData();
+        readonly string file = StateFile;
+        readonly DateTime start;
+        readonly List<PlayFabAccount> accounts;
+        readonly Dictionary<string, PlayFabAccount> logins;
+        readonly Dictionary<string, string> titleData = LoadData("TitleData");
+        readonly Dictionary<string, string> coupons = LoadData("Coupons");
         internal PlayFabAccount Session;
 
         internal static PlayFabServer Current
@@ -47,7 +66,41 @@ namespace PlayFab
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Register()
         {
-            EngineHooks.Reset += () => current = null;
+            // The state is written when a start ends: the process exits, or the host starts the game again.
+            started = DateTime.UtcNow;
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => current?.Save();
+            EngineHooks.Reset += () =>
+            {
+                current?.Save();
+                current = null;
+                started = DateTime.UtcNow;
+            };
+        }
+
+        // The server's own folder (PLAYFAB_DATA_PATH, else server/), apart from the player's save.
+        static string StateFile
+        {
+            get
+            {
+                string folder = Environment.GetEnvironmentVariable("PLAYFAB_DATA_PATH");
+                return Path.Combine(Path.GetFullPath(string.IsNullOrEmpty(folder) ? "server" : folder), "playfab.json");
+            }
+        }
+
+        PlayFabServer()
+        {
+            PlayFabState state = File.Exists(file) ? JsonSerializer.Deserialize<PlayFabState>(File.ReadAllText(file), StateJson) : new PlayFabState();
+            accounts = state.Accounts;
+            logins = state.Logins;
+            // The clock goes on from the later of the real time at this start and the time it had reached, then
+            // follows the game's unscaled time: it never goes back.
+            start = state.Clock > started ? state.Clock : started;
+        }
+
+        void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, JsonSerializer.Serialize(new PlayFabState { Accounts = accounts, Logins = logins, Clock = Now }, StateJson));
         }
 
         DateTime Now
@@ -64,7 +117,7 @@ namespace PlayFab
         // Statistics reset every day at midnight (server time); each day is a new leaderboard version.
         int Version
         {
-            get { return (Now.Date - start.Date).Days; }
+            get { return (Now.Date - DateTime.UnixEpoch).Days; }
         }
 
         PlayFabAccount Me
@@ -77,9 +130,9 @@ namespace PlayFab
             return new PlayFabException(code, message);
         }
 
-        static Dictionary<string, string> LoadTitleData()
+        static Dictionary<string, string> LoadData(string name)
         {
-            string text = SceneStandIn.ReadData("TitleData");
+            string text = SceneStandIn.ReadData(name);
             return text != null ? JsonSerializer.Deserialize<Dictionary<string, string>>(text) : new Dictionary<string, string>();
         }
 
@@ -204,18 +257,29 @@ namespace PlayFab
             return account.Data.Where(p => keys == null || keys.Contains(p.Key)).ToDictionary(p => p.Key, p => new UserDataRecord { Value = p.Value });
         }
 
+        // The coupons of data/Coupons.json (code -> the catalog item it grants), each redeemed once an account.
         internal List<ItemInstance> RedeemCoupon(string code)
         {
-            _ = Me;
-            // No coupon was ever issued on this title.
-            throw Fail(PlayFabErrorCode.CouponCodeNotFound, "Coupon code not found: " + code);
+            PlayFabAccount me = Me;
+            if (!coupons.TryGetValue(code ?? "", out string itemId))
+            {
+                throw Fail(PlayFabErrorCode.CouponCodeNotFound, "Coupon code not found: " + code);
+            }
+            if (!me.Coupons.Add(code))
+            {
+                throw Fail(PlayFabErrorCode.CouponAlreadyRedeemed, "Coupon already redeemed: " + code);
+            }
+            ItemInstance item = new ItemInstance { ItemId = itemId, ItemInstanceId = me.Coupons.Count.ToString("X16") };
+            me.Items[item.ItemInstanceId] = itemId;
+            return new List<ItemInstance> { item };
         }
 
         internal void ConsumeItem(string itemInstanceId)
         {
-            _ = Me;
-            // Inventories stay empty: only coupons grant items and none exist.
-            throw Fail(PlayFabErrorCode.ItemNotFound, "Item not found: " + itemInstanceId);
+            if (!Me.Items.Remove(itemInstanceId ?? ""))
+            {
+                throw Fail(PlayFabErrorCode.ItemNotFound, "Item not found: " + itemInstanceId);
+            }
         }
 
         #endregion
@@ -224,7 +288,12 @@ namespace PlayFab
 
         List<PlayFabAccount> Ranked(string stat, int version)
         {
-            return accounts.Where(a => a.Stats.ContainsKey((stat, version))).OrderByDescending(a => a.Stats[(stat, version)]).ToList();
+            return accounts.Where(a => a.Stats.ContainsKey(Stat(stat, version))).OrderByDescending(a => a.Stats[Stat(stat, version)]).ToList();
+        }
+
+        static string Stat(string name, int version)
+        {
+            return name + "/" + version;
         }
 
         static PlayerLeaderboardEntry Entry(PlayFabAccount account, int position, string stat, int version, PlayerProfileViewConstraints show)
@@ -234,7 +303,7 @@ namespace PlayFab
                 PlayFabId = account.Id,
                 DisplayName = account.DisplayName,
                 Position = position,
-                StatValue = account.Stats.TryGetValue((stat, version), out int value) ? value : 0,
+                StatValue = account.Stats.TryGetValue(Stat(stat, version), out int value) ? value : 0,
                 Profile = Profile(account, show),
             };
         }
@@ -309,7 +378,7 @@ namespace PlayFab
                 case "RegisterForEvent":
                     me.EventStat = Arg(args, "statToChange");
                     me.EventVersion = version;
-                    me.Stats[(me.EventStat, version)] = 0;
+                    me.Stats[Stat(me.EventStat, version)] = 0;
                     Settle(me);
                     return Json("LeaderboardVersion", version);
                 case "RewardHalloweenCandy":
@@ -323,7 +392,7 @@ namespace PlayFab
                     {
                         return "{}";
                     }
-                    return Json("Data", me.Stats[(stat, version)] += count);
+                    return Json("Data", me.Stats[Stat(stat, version)] += count);
                 case "ClaimEventRewards":
                     if (me.EventVersion < 0 || me.EventVersion >= version || me.ClaimedVersion == me.EventVersion)
                     {

@@ -34,16 +34,26 @@ namespace UnityEngine
 
         public static void Pause(bool paused) => Engine.Broadcast(false, paused);
 
+        // The app in the background that long: paused, the real-time clocks (the server's with them) go on with no
+        // frames run, resumed.
+        public static void Away(float seconds)
+        {
+            Pause(true);
+            Time.Pass(seconds);
+            Pause(false);
+        }
+
         public static void Quit() => Engine.Broadcast(true, false);
 
         public static void Reset(string prefsFolder = null)
         {
             Engine.Reset();
-            Time.Reset();
             Application.SetPersistentDataPath(prefsFolder);
             PlayerPrefs.Reload();
             Debug.Lines.Clear();
+            // The clock last: the stand-ins' hooks end the start that ran on it.
             EngineHooks.FireReset();
+            Time.Reset();
         }
     }
 }

@@ -26,6 +26,13 @@ namespace UnityEngine
             frameCount++;
         }
 
+        // Time away from the frame loop: the real-time clocks go on and no frame runs.
+        internal static void Pass(float seconds)
+        {
+            _unscaledTime += seconds;
+            _realtime += seconds;
+        }
+
         internal static void Reset()
         {
             _time = 0;
