@@ -96,7 +96,8 @@ public class AchievementPanel : UIWindow
 
    private void PopulateStripReferences()
    {
-      strips = scroller.content.GetComponentsInChildren<AchievementStrip>();
+      // Show runs this before the window is active, so the hidden strips are included.
+      strips = scroller.content.GetComponentsInChildren<AchievementStrip>(true);
    }
 
    private void UpdateCrystalTxt()

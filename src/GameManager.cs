@@ -24,6 +24,7 @@ public class GameManager : Singleton<GameManager>
     public WarpDrive WarpDriveObj;
     [SerializeField] private OfferHandler offerHandler;
     [SerializeField] private ResearchStrip researchStrip;
+    [SerializeField] private TipsHandler tipsHandler;
 
     /// <summary>
     /// Number of sectors with their own art; galaxies past it reuse them in turn.
@@ -54,6 +55,8 @@ public class GameManager : Singleton<GameManager>
 
     private void Start()
     {
+        // The loading screen's tips rotate while the login and the load run.
+        tipsHandler.ShowRandomTip();
         // The login ends in StartInit, with the remote config online or an empty one offline.
         Singleton<LoginHandler>.Instance.Init();
     }
@@ -155,6 +158,7 @@ public class GameManager : Singleton<GameManager>
         {
             StartGame();
         }
+        tipsHandler.StopTips();
     }
 
     /// <summary>

@@ -298,7 +298,7 @@ public class AccountTests
     public void DetectedCheatBansPausesAndShowsTheBanPopup()
     {
         GameBoot.Start();
-        Singleton<AntiCheatHandler>.Instance.SpeedHackDetected();
+        ((AntiCheatHandler)Host.Find(typeof(AntiCheatHandler))).SpeedHackDetected();
         Host.Run(0.5f);
         Assert.True(Singleton<GameManager>.Instance.IsPaused);
         Assert.True(BanPopupShown());

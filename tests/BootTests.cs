@@ -1,4 +1,5 @@
 using CodeStage.AntiCheat.ObscuredTypes;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -27,5 +28,23 @@ public class BootTests
 
         Singleton<SaveManager>.Instance.SaveData();
         Assert.Contains("\"maxLvl\":" + (distance + 1), ObscuredPrefs.GetString("Cookie"));
+    }
+
+    // The loading screen's tips rotate from GameManager's start while the login and the load run, and stop once it is loaded.
+    [Fact]
+    public void TipsShowWhileTheGameLoadsAndStopAfter()
+    {
+        GameBoot.Start(0f);
+        TipsHandler tips = null;
+        for (int i = 0; i < 1200 && (tips == null || GameBoot.Get<Coroutine>(tips, "tipRoutine") == null); i++)
+        {
+            Host.Step();
+            tips = (TipsHandler)Host.Find(typeof(TipsHandler));
+        }
+        Assert.Matches("^TIP_([1-9]|10)$", GameBoot.Get<TextMeshProUGUI>(tips, "tipsText").text);
+        Assert.False(Singleton<SaveManager>.Instance.HasGameLoaded);
+        Host.Run(10f);
+        Assert.True(Singleton<SaveManager>.Instance.HasGameLoaded);
+        Assert.Null(GameBoot.Get<Coroutine>(tips, "tipRoutine"));
     }
 }

@@ -200,7 +200,8 @@ public class ProgressTests
         Assert.False(GameManager.Instance.IsPaused);
     }
 
-    // 500 taps reach the Tapper's first tier; its strip's claim pays 5 crystals and moves it to the next tier, saved.
+    // 500 taps reach the Tapper's first tier; its strip's claim pays 5 crystals and moves it to the next tier, saved;
+    // the unfinished Titan Killer's claim pays nothing, and the achievements window lists every strip.
     [Fact]
     public void TapsReachAnAchievementWhoseClaimPaysCrystals()
     {
@@ -210,6 +211,8 @@ public class ProgressTests
         GameBoot.Tap(500 - (int)(double)tapper.Progress);
         Assert.True(tapper.completed);
         double c0 = CurrencyManager.Instance.Crystals.Hidden;
+        AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.BossKiller).uiStrip.ClaimTrigger();
+        Assert.Equal(c0, (double)CurrencyManager.Instance.Crystals.Hidden);
         tapper.uiStrip.ClaimTrigger();
         Assert.Equal(5d, CurrencyManager.Instance.Crystals.Hidden - c0);
         Assert.Equal(1, (int)tapper.Level);
@@ -218,6 +221,10 @@ public class ProgressTests
         Assert.Equal(5d, CurrencyManager.Instance.Crystals.Hidden - c0);
         SaveManager.Instance.SaveData();
         Assert.Contains("{\"Type\":5,\"lvl\":1,", ObscuredPrefs.GetString("Cookie"));
+
+        MenuWindow menu = UIManager.Instance.menuWindow;
+        menu.ShowAchievements();
+        Assert.Equal(AchievementManager.Instance.Achievements.Count, GameBoot.Get<AchievementStrip[]>(menu.achievementsWindow, "strips").Length);
     }
 
     // The repeatable ad viewer: 5 ads reach it, and its claim starts it over from nothing.

@@ -102,7 +102,8 @@ public class SettingsTests
         Assert.Equal(start + 25, (double)crystals.Hidden);
         Assert.True(Singleton<SaveManager>.Instance.WorkingGameData.Settings.RatingDone);
 
-        FollowUsPage follow = new GameObject("FollowUsPage").AddComponent<FollowUsPage>();
+        FollowUsPage follow = (FollowUsPage)Host.Find(typeof(FollowUsPage));
+        Assert.False(follow.gameObject.activeSelf); // hidden until the menu's follow button shows it
         follow.Show();
         follow.TwitterPressed();
         follow.TwitterPressed();

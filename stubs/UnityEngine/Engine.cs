@@ -30,6 +30,7 @@ namespace UnityEngine
         private static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
         private static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
         private static string s_PendingScene;
+        internal static bool s_Loading;
         private static int s_Frame;
 
         internal static void Step(float dt)
@@ -448,7 +449,9 @@ namespace UnityEngine
             }
             if (s_Scenes.TryGetValue(name, out Action build))
             {
+                s_Loading = true;
                 build();
+                s_Loading = false;
             }
             else
             {

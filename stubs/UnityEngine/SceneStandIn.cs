@@ -26,7 +26,7 @@ namespace UnityEngine
             s_Depth++;
             try
             {
-                Fill(target, 0);
+                Fill(target, 0, (target as Component)?.m_GameObject);
             }
             finally
             {
@@ -93,8 +93,8 @@ namespace UnityEngine
                     }
                     JsonUtility.Overwrite(json, target);
                     Apply(target, json);
-                    // A scene object that starts hidden (a window, a popup) is inactive until shown.
-                    if (target is Component c && c.m_GameObject.m_Placeholder && json.TryGetProperty("m_IsActive", out JsonElement active))
+                    // A scene object (a placeholder, or one the scene being loaded holds) that starts hidden (a window, a popup) is inactive until shown.
+                    if (target is Component c && (c.m_GameObject.m_Placeholder || Engine.s_Loading) && json.TryGetProperty("m_IsActive", out JsonElement active))
                     {
                         c.m_GameObject.m_ActiveSelf = active.GetBoolean();
                     }
@@ -205,9 +205,9 @@ namespace UnityEngine
             return null;
         }
 
-        // m_Type: the concrete type for an abstract field; m_Self: the owner's own object; m_Prefab: kept out of the scene
-        // (under an inactive root) while its copies are live; m_Complete: no other components are added on demand;
-        // m_Components: the object's other components and their values.
+        // m_Type: the concrete type for an abstract field; m_Self: the owner's own object; m_Name: the object's name, one
+        // object for every reference that gives it; m_Prefab: kept out of the scene (under an inactive root) while its copies
+        // are live; m_Complete: no other components are added on demand; m_Components: the object's other components and their values.
         private static Object SceneObject(Type t, string name, JsonElement v, Object owner)
         {
             if (v.TryGetProperty("m_Type", out JsonElement concrete))
@@ -222,10 +222,17 @@ namespace UnityEngine
             {
                 return null;
             }
+            bool named = v.TryGetProperty("m_Name", out JsonElement given);
+            name = named ? given.GetString() : name;
             if (!(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
             {
                 // An asset (a sprite, a clip) keeps its own name where data gives one.
-                return Blank(t, v.TryGetProperty("m_Name", out JsonElement assetName) ? assetName.GetString() : name);
+                return Blank(t, name);
+            }
+            // Every reference that names a scene object reaches the one object.
+            if (named && Named(name) is GameObject same)
+            {
+                return t == typeof(GameObject) ? same : typeof(Transform).IsAssignableFrom(t) ? same.m_Transform : same.GetComponent(t);
             }
             GameObject g = Placeholder(name);
             g.m_ActiveSelf = false;
@@ -261,7 +268,7 @@ namespace UnityEngine
             {
                 JsonUtility.Overwrite(v, component);
                 Apply(component, v);
-                Fill(component, 0);
+                Fill(component, 0, g);
                 // A button's clicks wired to methods of the scene object that holds it: "m_OnClick": ["Hide"].
                 if (component is UI.Button button && v.TryGetProperty("m_OnClick", out JsonElement calls))
                 {
@@ -274,6 +281,20 @@ namespace UnityEngine
             g.SetActive(!v.TryGetProperty("m_IsActive", out JsonElement active) || active.GetBoolean());
             return o;
         }
+
+        private static bool InPrefab(GameObject g)
+        {
+            for (Transform t = g?.m_Transform; t is not null; t = t.m_Parent)
+            {
+                if (ReferenceEquals(t.m_GameObject, s_Prefabs))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static GameObject Named(string name) => Engine.s_Objects.Find(g => g.m_Placeholder && !g.m_Destroyed && g.name == name);
 
         internal static string ReadData(string name)
         {
@@ -315,15 +336,15 @@ namespace UnityEngine
             return fields;
         }
 
-        // Each serialized field still null gets what Unity or the scene would give it.
-        private static void Fill(object target, int nesting)
+        // Each serialized field still null gets what Unity or the scene would give it; home is the object that holds the target.
+        private static void Fill(object target, int nesting, GameObject home)
         {
             foreach (FieldInfo f in Serialized(target.GetType()))
             {
                 object v = f.GetValue(target);
                 if (v == null)
                 {
-                    v = Make(f.FieldType, f.Name, nesting);
+                    v = Make(f.FieldType, f.Name, nesting, home);
                     if (v != null)
                     {
                         f.SetValue(target, v);
@@ -337,13 +358,13 @@ namespace UnityEngine
                         {
                             if (item != null && IsPlainClass(item.GetType()))
                             {
-                                Fill(item, nesting + 1);
+                                Fill(item, nesting + 1, home);
                             }
                         }
                     }
                     else if (IsPlainClass(v.GetType()))
                     {
-                        Fill(v, nesting + 1);
+                        Fill(v, nesting + 1, home);
                     }
                 }
             }
@@ -353,7 +374,7 @@ namespace UnityEngine
             t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) &&
             t.IsDefined(typeof(SerializableAttribute), false);
 
-        private static object Make(Type t, string name, int nesting)
+        private static object Make(Type t, string name, int nesting, GameObject home)
         {
             if (t == typeof(string))
             {
@@ -369,26 +390,28 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(t))
             {
-                return t.IsAbstract ? null : MakeObject(t, name);
+                return t.IsAbstract ? null : MakeObject(t, name, home);
             }
             if (nesting < MaxNesting && IsPlainClass(t))
             {
                 object o = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
                     ? Activator.CreateInstance(t, true)
                     : RuntimeHelpers.GetUninitializedObject(t);
-                Fill(o, nesting + 1);
+                Fill(o, nesting + 1, home);
                 return o;
             }
             return null;
         }
 
-        private static Object MakeObject(Type t, string name)
+        private static Object MakeObject(Type t, string name, GameObject home)
         {
             if (typeof(ScriptableObject).IsAssignableFrom(t))
             {
                 return Config(t);
             }
-            if (t.Assembly != s_Engine && typeof(MonoBehaviour).IsAssignableFrom(t) && Object.FindObjectOfType(t, true) is Object live)
+            // An object of the game's is the scene's live one, except in a prefab, which points at nothing in the scene.
+            bool prefab = InPrefab(home);
+            if (!prefab && t.Assembly != s_Engine && typeof(MonoBehaviour).IsAssignableFrom(t) && Object.FindObjectOfType(t, true) is Object live)
             {
                 return live;
             }
@@ -396,17 +419,15 @@ namespace UnityEngine
             {
                 return null;
             }
-            if (t == typeof(GameObject))
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                return Placeholder(name);
-            }
-            if (typeof(Transform).IsAssignableFrom(t))
-            {
-                return Placeholder(name).m_Transform;
-            }
-            if (typeof(Component).IsAssignableFrom(t))
-            {
-                return Placeholder(name).AddComponent(t);
+                GameObject part = Placeholder(name);
+                // A prefab's parts are its children, so each copy of it gets its own.
+                if (prefab)
+                {
+                    part.m_Transform.SetParent(home.m_Transform, false);
+                }
+                return t == typeof(GameObject) ? part : typeof(Transform).IsAssignableFrom(t) ? part.m_Transform : part.AddComponent(t);
             }
             return Blank(t, name);
         }
