@@ -1,4 +1,4 @@
-// The host's part of starting the game: it names each scene's roots, loads the first scene and steps frames.
+// The host's part of starting the game: it names each scene's roots, loads the first scene, steps frames and quits as a device does.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -14,6 +14,7 @@ public static class Program
         if (args.Length > 0)
         {
             Host.Run(float.Parse(args[0], CultureInfo.InvariantCulture));
+            Host.Quit();
             return;
         }
         string line;
@@ -33,6 +34,8 @@ public static class Program
                 Console.WriteLine("> " + line + ": " + (e.InnerException ?? e).Message);
             }
         }
+        // The input is over: the game quits as on a device.
+        Host.Quit();
     }
 
     private static void Command(string[] words)
@@ -50,6 +53,13 @@ public static class Program
                     Host.Run(0.2f);
                 }
                 break;
+            case "key":
+                Host.PressKey(Enum.Parse<KeyCode>(words[1]));
+                Host.Run(0.2f);
+                break;
+            case "network":
+                Host.SetNetwork(words[1] == "on");
+                break;
             case "press":
                 Press(words[1], words.Skip(2).ToArray());
                 break;
@@ -57,7 +67,7 @@ public static class Program
                 Console.WriteLine("> " + words[1] + " = " + Show(words[1]));
                 break;
             default:
-                Console.WriteLine("> commands: run S | tap N | press Type.Method [args] | show Type.member[.member...]");
+                Console.WriteLine("> commands: run S | tap N | key NAME | network off|on | press Type.Method [args] | show Type.member[.member...]");
                 break;
         }
     }
