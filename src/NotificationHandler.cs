@@ -202,12 +202,7 @@ public class NotificationHandler : Singleton<NotificationHandler>, ISaveable
 
         for (int i = 0; i < expeditions.Count; i++)
         {
-            var id = 3 + expeditions[i].Data.Index;
-            var title = Language.Get(notification.Data.Header);
-            var body = Language.Get(notification.Data.Body);
-            NotificationManager.CancelNotification(id);
-            NotificationManager.ScheduleNotification((int) expeditions[i].TimeLeft + 60, title, body, id, userdata,
-                "spacetitans", 1);
+            SetExpeditionNotification(expeditions[i]);
         }
     }
 

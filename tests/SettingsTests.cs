@@ -84,7 +84,7 @@ public class SettingsTests
         UI.menuWindow.settingsWindow.ToggleExpedetionNotifications();
         manager.Badge = 2;
         Host.Pause(true);
-        Assert.Contains(manager.Scheduled, n => n.Id == 3 && n.TriggerInSeconds >= 659);
+        Assert.Contains(manager.Scheduled, n => n.Id == 3 && n.TriggerInSeconds >= 659 && n.Text.StartsWith("Captain Nova is back after "));
         Assert.Contains(manager.Scheduled, n => n.Id == 2 && n.Title == "New ship ready");
         Host.Pause(false);
         Assert.Equal(0, manager.Badge);
