@@ -191,15 +191,6 @@ public class NotificationHandler : Singleton<NotificationHandler>, ISaveable
         var expeditions =
             ExpeditionManager.Instance.ExpeditionList.FindAll(item =>
                 item.CurrentState == ExpeditionState.InProgress);
-        if (expeditions.Count == 0)
-            return;
-
-        CustomNotificationData notification =
-            Notifications.Find(item => item.Data.Type == CustomNotificationTypes.Expedetions);
-
-        if (notification.IsSkipped || !AreNotificationsInitialized) return;
-        userdata["notificationType"] = CustomNotificationTypes.Expedetions.ToString();
-
         for (int i = 0; i < expeditions.Count; i++)
         {
             SetExpeditionNotification(expeditions[i]);
