@@ -55,12 +55,12 @@ public class SettingsTests
         Assert.Equal("STUFE 1", ShipLevelText());
     }
 
-    // Notifications are scheduled by type unless the player turned the type off; turning it off cancels it; going to the
-    // background schedules the expedition's return and the next fleet ship; a resume clears the badge.
+    // Notifications are scheduled by type unless the player turned the type off; turning it off cancels its own; going to the
+    // background schedules each expedition's return, under its own id, and the next fleet ship; a resume clears the badge.
     [Fact]
     public void NotificationsFollowTheirTypesSwitchesAndAResumeClearsTheBadge()
     {
-        GameBoot.Start();
+        GameBoot.StartReturning(41);
         NotificationHandler handler = Singleton<NotificationHandler>.Instance;
         UTNotifications.Manager manager = handler.NotificationManager;
         handler.SetNotification(CustomNotificationTypes.DailyBoss, 600);
@@ -69,14 +69,17 @@ public class SettingsTests
         ExpeditionManager expeditions = Singleton<ExpeditionManager>.Instance;
         expeditions.ShowExpeditionPanel(expeditions.CaptainList[0]);
         expeditions.ExpeditionList[0].ActionButtonPressed();
-        Assert.Contains(manager.Scheduled, n => n.Id == 3 && n.TriggerInSeconds >= 659 && n.Text.StartsWith("Captain Nova is back after 10"));
+        expeditions.ShowExpeditionPanel(expeditions.CaptainList[1]);
+        expeditions.ExpeditionList[1].ActionButtonPressed();
+        Assert.Contains(manager.Scheduled, n => n.Id == 6 && n.TriggerInSeconds >= 659 && n.Text.StartsWith("Captain Nova is back after 10"));
 
         UI.menuWindow.settingsWindow.ToggleDailyBossNotifications();
         UI.menuWindow.settingsWindow.ToggleExpedetionNotifications();
-        Assert.DoesNotContain(manager.Scheduled, n => n.Id == 1 || n.Id == 3);
+        Assert.DoesNotContain(manager.Scheduled, n => n.Id == 1);
+        manager.CancelNotification(6);
         handler.SetNotification(CustomNotificationTypes.DailyBoss, 600);
         handler.SetExpeditionNotification(expeditions.ExpeditionList[0]);
-        Assert.Empty(manager.Scheduled.FindAll(n => n.Id == 1 || n.Id == 3));
+        Assert.Empty(manager.Scheduled.FindAll(n => n.Id == 1 || n.Id == 6));
         UI.menuWindow.settingsWindow.ToggleDailyBossNotifications();
         handler.SetNotification(CustomNotificationTypes.DailyBoss, 60);
         Assert.Contains(manager.Scheduled, n => n.Id == 1 && n.TriggerInSeconds == 60);
@@ -84,10 +87,13 @@ public class SettingsTests
         UI.menuWindow.settingsWindow.ToggleExpedetionNotifications();
         manager.Badge = 2;
         Host.Pause(true);
-        Assert.Contains(manager.Scheduled, n => n.Id == 3 && n.TriggerInSeconds >= 659 && n.Text.StartsWith("Captain Nova is back after "));
+        Assert.Contains(manager.Scheduled, n => n.Id == 6 && n.TriggerInSeconds >= 659 && n.Text.StartsWith("Captain Nova is back after "));
         Assert.Contains(manager.Scheduled, n => n.Id == 2 && n.Title == "New ship ready");
         Host.Pause(false);
         Assert.Equal(0, manager.Badge);
+        Host.Run(5f);
+        Assert.Contains(manager.Scheduled, n => n.Id == 7 && n.Text.StartsWith("Captain Vega is back after "));
+        Assert.Contains(manager.Scheduled, n => n.Id == 4 && n.Title == "Gold is waiting");
     }
 
     // Facebook's popup comes at distance 201, the rating popup at 502; rating pays its crystals once whichever way
