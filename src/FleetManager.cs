@@ -206,7 +206,6 @@ public class FleetManager : Singleton<FleetManager>, ISaveable {
                 continue;
             }
             Ships [i].LevelData.PromotionLevel = Singleton<SaveManager>.Instance.WorkingGameData.Fleet [i].promotion;
-            Ships [i].LevelData.SetLevel (level);
             Ships [i].repairStartTime = DateTime.FromBinary (Singleton<SaveManager>.Instance.WorkingGameData.Fleet [i].repairTime);
             for(int j = 0; j < Ships [i].Perks.Count; j++) {
                 // Older saves may hold fewer perk levels than the ship has perks; missing ones are
@@ -216,6 +215,7 @@ public class FleetManager : Singleton<FleetManager>, ISaveable {
                 }
                 Ships [i].Perks [j].Activate (Singleton<SaveManager>.Instance.WorkingGameData.Fleet [i].perkLvl [j]);
             }
+            Ships [i].LevelData.SetLevel (level);
             Ships [i].LevelData.ProcessLevels ();
             Ships [i].CheckState ();
         }

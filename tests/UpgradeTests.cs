@@ -146,10 +146,19 @@ public class UpgradeTests
         // The perk costs the level-10 upgrade (50 * 1.07^10) times 2.
         Assert.Equal(50 * Math.Pow(1.07, 10) * 2, before - Gold.Hidden, 1);
         Assert.Equal(1, Vars.FleetShipBonus[ship].DamageMultiplier.Value);
-        for (int i = 1; i < 4; i++)
+        for (int i = 1; i < 3; i++)
         {
             strip.OnActionButtonPressed();
         }
+        // After a restart the pending perk costs what it cost before.
+        double price = ship.NextMilestoneCost;
+        SaveManager.Instance.SaveData();
+        GameBoot.Restart();
+        ship = FleetManager.Instance.Ships[0];
+        strip = ship.UIComponent;
+        before = Gold.Hidden;
+        strip.OnActionButtonPressed();
+        Assert.Equal(price, before - Gold.Hidden, 1);
         Assert.Equal(0.1f, Vars.FleetShipBonus[ship].AttackSpeed.Value, 4);
         Assert.Equal(0.1f, Vars.GoldDropMultiplier.Value, 4);
         Assert.Equal(1.1f, Vars.AllDamageMultiplier.Value, 4);
