@@ -420,6 +420,12 @@ public class LoginHandler : Singleton<LoginHandler>
             {
                 Singleton<SaveManager>.Instance.LoadOnlineSaveData(string.Empty);
             }
+            // The event record (the board registered for, with its rank and tier once closed) lives
+            // under the "HalloweenEvent" key. An account without it keeps the default.
+            if (result.InfoResultPayload.UserData.ContainsKey("HalloweenEvent"))
+            {
+                Singleton<EventManager>.Instance.UserData = JsonUtility.FromJson<EventUserData>(result.InfoResultPayload.UserData["HalloweenEvent"].Value);
+            }
 
             string configData = string.Empty;
             // Missing remote config passes an empty string, as in the offline path.

@@ -245,6 +245,15 @@ public class AccountTests
         Assert.Equal("1. pumpkin " + candy, Text(mine, "rank") + " " + Text(mine, "playerName") + " " + Text(mine, "collectionCount"));
         board.BackTrigger();
 
+        // A return within the day: the login hands over the registration, so the icon opens the board again.
+        GameBoot.Restart();
+        ui = Singleton<EventManager>.Instance.uiHandler;
+        board = ui.leaderboardWindow;
+        ui.LeaderboardButtonCallback();
+        Host.Run(1f);
+        Assert.True(board.gameObject.activeSelf);
+        board.BackTrigger();
+
         // The day's board closes at the server's midnight; the next press shows the result to collect.
         TimeManager time = Singleton<TimeManager>.Instance;
         Host.Run((float)(time.ServerTime.Date.AddDays(1) - time.ServerTime).TotalSeconds + 400f, 60f);
