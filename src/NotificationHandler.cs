@@ -204,7 +204,7 @@ public class NotificationHandler : Singleton<NotificationHandler>, ISaveable
 
         if (notification.IsSkipped || !AreNotificationsInitialized) return;
         userdata["notificationType"] = CustomNotificationTypes.Expedetions.ToString();
-        var id = (int) CustomNotificationTypes.Total + expedition.Data.Index;
+        var id = (int) CustomNotificationTypes.Expedetions + expedition.Data.Index * (int) CustomNotificationTypes.Total;
         var title = Language.Get(notification.Data.Header);
         var body = Language.Get(notification.Data.Body);
         TimeSpan time = TimeSpan.FromSeconds(expedition.TimeLeft);

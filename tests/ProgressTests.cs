@@ -49,7 +49,7 @@ public class ProgressTests
         Host.Run(1f);
         Assert.Equal(CaptainState.InProgress, nova.currentState);
         Assert.InRange(scout.TimeLeft, 598f, 600f);
-        Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.Id == 6 && n.TriggerInSeconds == 660);
+        Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.Id == 3 && n.TriggerInSeconds == 660);
         Assert.Contains("\"Expeditions\":[{\"id\":0,\"State\":2,\"capID\":0", ObscuredPrefs.GetString("Cookie"));
 
         Host.Run(600f);

@@ -55,8 +55,9 @@ public class SettingsTests
         Assert.Equal("STUFE 1", ShipLevelText());
     }
 
-    // Notifications are scheduled by type unless the player turned the type off; turning it off cancels its own; going to the
-    // background schedules each expedition's return, under its own id, and the next fleet ship; a resume clears the badge.
+    // Notifications are scheduled by type unless the player turned the type off; turning it off cancels its own, and the
+    // first expedition's return, which has the type's id; going to the background schedules each expedition's return,
+    // under its own id, and the next fleet ship; a resume clears the badge.
     [Fact]
     public void NotificationsFollowTheirTypesSwitchesAndAResumeClearsTheBadge()
     {
@@ -71,15 +72,14 @@ public class SettingsTests
         expeditions.ExpeditionList[0].ActionButtonPressed();
         expeditions.ShowExpeditionPanel(expeditions.CaptainList[1]);
         expeditions.ExpeditionList[1].ActionButtonPressed();
-        Assert.Contains(manager.Scheduled, n => n.Id == 6 && n.TriggerInSeconds >= 659 && n.Text.StartsWith("Captain Nova is back after 10"));
+        Assert.Contains(manager.Scheduled, n => n.Id == 3 && n.TriggerInSeconds >= 659 && n.Text.StartsWith("Captain Nova is back after 10"));
 
         UI.menuWindow.settingsWindow.ToggleDailyBossNotifications();
         UI.menuWindow.settingsWindow.ToggleExpedetionNotifications();
-        Assert.DoesNotContain(manager.Scheduled, n => n.Id == 1);
-        manager.CancelNotification(6);
+        Assert.DoesNotContain(manager.Scheduled, n => n.Id == 1 || n.Id == 3);
         handler.SetNotification(CustomNotificationTypes.DailyBoss, 600);
         handler.SetExpeditionNotification(expeditions.ExpeditionList[0]);
-        Assert.Empty(manager.Scheduled.FindAll(n => n.Id == 1 || n.Id == 6));
+        Assert.Empty(manager.Scheduled.FindAll(n => n.Id == 1 || n.Id == 3));
         UI.menuWindow.settingsWindow.ToggleDailyBossNotifications();
         handler.SetNotification(CustomNotificationTypes.DailyBoss, 60);
         Assert.Contains(manager.Scheduled, n => n.Id == 1 && n.TriggerInSeconds == 60);
@@ -87,12 +87,12 @@ public class SettingsTests
         UI.menuWindow.settingsWindow.ToggleExpedetionNotifications();
         manager.Badge = 2;
         Host.Pause(true);
-        Assert.Contains(manager.Scheduled, n => n.Id == 6 && n.TriggerInSeconds >= 659 && n.Text.StartsWith("Captain Nova is back after "));
+        Assert.Contains(manager.Scheduled, n => n.Id == 3 && n.TriggerInSeconds >= 659 && n.Text.StartsWith("Captain Nova is back after "));
         Assert.Contains(manager.Scheduled, n => n.Id == 2 && n.Title == "New ship ready");
         Host.Pause(false);
         Assert.Equal(0, manager.Badge);
         Host.Run(5f);
-        Assert.Contains(manager.Scheduled, n => n.Id == 7 && n.Text.StartsWith("Captain Vega is back after "));
+        Assert.Contains(manager.Scheduled, n => n.Id == 9 && n.Text.StartsWith("Captain Vega is back after "));
         Assert.Contains(manager.Scheduled, n => n.Id == 4 && n.Title == "Gold is waiting");
     }
 
