@@ -107,9 +107,11 @@ public class AbilityManager : Singleton<AbilityManager>, ISaveable
             // order of WorkingGameData.Ability.
             int level = Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].lvl;
             float cooldownTime = Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].Cooldown;
-            // DateTime.Parse uses the current culture and throws on an unparseable string. It must
-            // read back the ToString form written by Save.
-            System.DateTime triggerTime = System.DateTime.Parse(Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].TriggerTime);
+            // DateTime.TryParse uses the current culture and reads back the ToString form written by
+            // Save. A string it cannot parse, such as one saved under another culture, gives
+            // DateTime.MinValue.
+            System.DateTime triggerTime;
+            System.DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].TriggerTime, out triggerTime);
             Abilities[i].Load(level, cooldownTime, triggerTime);
 
         }
