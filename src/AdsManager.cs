@@ -30,6 +30,7 @@ public class AdsManager : Singleton<AdsManager>
     private int adsShownThisSession;
 
     private bool adAvailable;
+    private bool adTintShown;
 
     // Start is called before the first frame update
     void Start()
@@ -85,9 +86,10 @@ public class AdsManager : Singleton<AdsManager>
 
     public void ShowRewardedAd(Action successCallback, string placement)
     {
-        // The tint is shown before the ad and hidden only by the rewarded or show-failed handler.
-        // A close without a reward leaves it up.
+        // The tint is shown before the ad and hidden by the rewarded or show-failed handler, or by
+        // the closed handler when neither came before it.
         Singleton<UIManager>.Instance.AdTintPanel.Show();
+        adTintShown = true;
         IronSource.Agent.showRewardedVideo(placement);
         // The callback is stored after the show call, which matters only if the SDK reports the
         // reward synchronously inside showRewardedVideo.
@@ -135,6 +137,11 @@ public class AdsManager : Singleton<AdsManager>
     void RewardedVideoAdClosedEvent()
     {
         Debug.Log("Ad closed");
+        if (adTintShown)
+        {
+            adTintShown = false;
+            Singleton<UIManager>.Instance.AdTintPanel.Hide(false);
+        }
     }
 
     void RewardedVideoAvailabilityChangedEvent(bool available)
@@ -156,6 +163,7 @@ public class AdsManager : Singleton<AdsManager>
     void RewardedVideoAdRewardedEvent(IronSourcePlacement placement)
     {
         Debug.Log("Ad Rewarded");
+        adTintShown = false;
         Singleton<UIManager>.Instance.AdTintPanel.Hide(true);
         AdWatched();
     }
@@ -163,6 +171,7 @@ public class AdsManager : Singleton<AdsManager>
     void RewardedVideoAdShowFailedEvent(IronSourceError error)
     {
         Debug.Log("Ad failed");
+        adTintShown = false;
         Singleton<UIManager>.Instance.AdTintPanel.Hide(false);
     }
 }
