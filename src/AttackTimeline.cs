@@ -107,7 +107,10 @@ public class AttackTimeline : MonoBehaviour
                 int count = currentAttackSetup.Sequence.Count;
                 for (int ii = 0; ii < count; ++ii)
                 {
-                    currentAttackSetup.Sequence[ii].Attack.StopAttack();
+                    if (currentAttackSetup.Sequence[ii].Attack != null)
+                    {
+                        currentAttackSetup.Sequence[ii].Attack.StopAttack();
+                    }
                 }
                 currentAttackSetup.BasicAttack.StopAttack();
             }
