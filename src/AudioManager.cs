@@ -72,6 +72,10 @@ public class AudioManager : Singleton<AudioManager>, ISaveable
     {
         if (!isMusicOn)
         {
+            if (audioTween != null)
+            {
+                audioTween.Kill();
+            }
             AudioController.GetCategory("BGM").Volume = 0;
         }
         else
