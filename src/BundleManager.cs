@@ -118,7 +118,7 @@ public class BundleManager : Singleton<BundleManager>
 
         if (callback != null)
         {
-            loadBundleEvent();
+            callback();
             loadBundleEvent -= callback;
         }
     }
@@ -151,7 +151,7 @@ public class BundleManager : Singleton<BundleManager>
 
         if (callback != null)
         {
-            loadObjectEvent();
+            callback();
             loadObjectEvent -= callback;
         }
     }
