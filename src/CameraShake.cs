@@ -27,14 +27,13 @@ public class CameraShake : Singleton<CameraShake>
 	private Vector3 OriginalPos;
 
 	void OnEnable() {
-		OriginalPos = transform.position;
+		OriginalPos = transform.localPosition;
 	}
 
 	void Update(){
         if(!_isActive) return;
 		if (ShakeDuration > 0){	
-			// The world position saved in OnEnable is written as a local position, so the two only
-			// match when the parent has no offset.
+			// The local position saved in OnEnable is the rest point the jitter is applied around.
 			transform.localPosition = OriginalPos + Random.insideUnitSphere * ShakeAmount;
 			ShakeDuration -= Time.deltaTime;
 		} 
