@@ -90,6 +90,11 @@ public class CaptainStrip : MonoBehaviour
         progressTxt.DOKill();
     }
 
+    private void OnDestroy()
+    {
+        Language.LanguageChangeEvent -= UpdateText;
+    }
+
     /// <summary>
     /// Must run before SwitchState or Update, since both read _LinkedCaptain and infoBox without a
     /// null check. Each call subscribes to the language event again and adds a new info box, so
