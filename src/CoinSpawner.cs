@@ -148,6 +148,7 @@ public class CoinSpawner : Singleton<CoinSpawner> {
 		int a = ActiveCoins.Count;
 		for(int i = 0; i < a; i++)
 		{
+			if(ActiveCoins[i].coinClicked) continue;
 			ActiveCoins[i].PlayVFX();
 			OnCoinClicked(ActiveCoins[i], 0.5f);
 		}
