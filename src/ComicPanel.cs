@@ -18,6 +18,10 @@ public class ComicPage : MonoBehaviour {
         if (Singleton<GameManager>.Instance.GameUIState != ActualUIState.Intro) {
             return;
         }
+        // Taps are ignored while the page fades in, before its first panel is revealed.
+        if (elementIndex == 0 && pageElements.Length > 0) {
+            return;
+        }
         panel.HideTapEffect();
         Singleton<AudioManager>.Instance.StopCategory("Comic", 0.25f);
         Singleton<AudioManager>.Instance.PlaySFX(AudioConstants.COMIC_TAP);
