@@ -43,7 +43,9 @@ public class DialogueBox : UIPopup
     public override void OnOpenComplete()
     {
         base.OnOpenComplete();
-        _anim.enabled = true;
+        if(_anim != null){
+            _anim.enabled = true;
+        }
         // Each finished line advances to the next until MessagesComplete unsubscribes.
         message.OnTypingComplete += ShowNextMessage;
         ShowNextMessage();
