@@ -144,15 +144,29 @@ public class DialogueHandler : MonoBehaviour
         popup.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 
         activeEnemyDialogue = popup.GetComponent<EnemyDialgogueBox>();
-        activeEnemyDialogue.OnDialogueClosed += EnemyDialogueClosed;
+        EnemyCloser closer = new EnemyCloser { owner = this, box = activeEnemyDialogue };
+        activeEnemyDialogue.OnDialogueClosed += closer.Closed;
         activeEnemyDialogue.Show(data);
     }
 
-    void EnemyDialogueClosed()
+    // Binds each enemy box to its own close handler so the box that closed is the one released.
+    private class EnemyCloser
     {
-        activeEnemyDialogue.OnDialogueClosed -= EnemyDialogueClosed;
+        public DialogueHandler owner;
+        public EnemyDialgogueBox box;
 
-        PathologicalGames.PoolManager.Pools["Popups"].Despawn(activeEnemyDialogue.transform);
-        activeEnemyDialogue = null;
+        public void Closed()
+        {
+            box.OnDialogueClosed -= Closed;
+            owner.EnemyDialogueClosed(box);
+        }
+    }
+
+    void EnemyDialogueClosed(EnemyDialgogueBox box)
+    {
+        PathologicalGames.PoolManager.Pools["Popups"].Despawn(box.transform);
+        if(activeEnemyDialogue == box){
+            activeEnemyDialogue = null;
+        }
     }
 }
