@@ -182,8 +182,8 @@ public class DistanceMeter : MonoBehaviour
         markers.RemoveAt(totalElements - 1);
         DistanceMarker tempMarker = PathologicalGames.PoolManager.Pools["Distance"].Spawn(markerPrefab.transform).GetComponent<DistanceMarker>();
         tempMarker.selfRect.SetParent(selfRect);
-        // The new row is placed at the top slot although it is inserted at index 0.
-        tempMarker.selfRect.anchoredPosition = new Vector2(0, startY + (markerGap * totalElements));
+        // The new row is placed one slot below the bottom, matching its insertion at index 0.
+        tempMarker.selfRect.anchoredPosition = new Vector2(0, startY - markerGap);
         markers.Insert(0, tempMarker);
 
         for (int i = 0; i < totalElements; i++)
@@ -195,12 +195,12 @@ public class DistanceMeter : MonoBehaviour
             //Move into position
             markers[i].selfRect.DOAnchorPosY(markerGap, tweenDuration).SetRelative();
 
-            if (i == totalElements - 2)
+            if (i == totalElements - 1)
             {
                 //Hide
                 markers[i].canvGrp.DOFade(0, tweenDuration);
             }
-            else if (i == 0)
+            else if (i == 1 && actualDist > 0)
             {
                 //Show
                 markers[i].canvGrp.DOFade(1, tweenDuration);
