@@ -235,11 +235,11 @@ public class Drone : BaseShip
     }
     public double GetCurrentShipDPS()
     {
-        return AttackTime * GetCurrentLevelDamage();
+        return GetCurrentLevelDamage() / AttackTime;
     }
     public double GetNextLevelShipDPS()
     {
-        return AttackTime * GetNextLevelDamage();
+        return GetNextLevelDamage() / AttackTime;
     }
     public double GetNextUpgradeCost()
     {
