@@ -496,8 +496,8 @@ public class EnemyShip : BaseShip
         {
             index = Random.Range(0, partPrefabs.Length);
             // Without duplicates, a new roll repeats until it differs from the last index of that
-            // part type. With only one prefab this loop never ends.
-            if (!currentSkeleton.skeleton.allowDuplicates)
+            // part type. With only one prefab no reroll is made.
+            if (!currentSkeleton.skeleton.allowDuplicates && partPrefabs.Length > 1)
             {
                 if (part.partName == PartName.Wing && lastWingIndex != -1)
                 {
@@ -558,6 +558,7 @@ public class EnemyShip : BaseShip
 
     public void SpawnSavedBoss()
     {
+        currentParts.Clear();
         currentSkeleton = currentSectorSkeleton.miniBossSkeleton;
 
         int childCount = currentSkeleton.skeleton.transform.childCount;
@@ -591,6 +592,7 @@ public class EnemyShip : BaseShip
     public void SpawnCinematicBoss()
     {
         int childCount = currentSectorSkeleton.miniBossSkeleton.skeleton.transform.childCount; // childCount would be 4 or 5
+        currentParts.Clear();
         currentSkeleton = currentSectorSkeleton.miniBossSkeleton;
 
         for (int i = 0; i < childCount; i++)
