@@ -282,8 +282,8 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
         SaveManager.Instance.WorkingGameData.Enemy.bossSkeleId = EnemyShipObject.savedBossSkeletonIndex;
         SaveManager.Instance.WorkingGameData.Enemy.LastDBossHP = LastDailyBossHP;
         SaveManager.Instance.WorkingGameData.GameSave.DBosses = NumberOfDaysInARow;
-        // Only the date part is stored, and Load parses it back with DateTime.Parse. The string
-        // must stay parseable under the current culture.
+        // Only the date part is stored, and Load parses it back with DateTime.TryParse in the
+        // current culture.
         SaveManager.Instance.WorkingGameData.GameSave.LastDBossTime = LastDailyBossTime.Date.ToString();
 
         // Boss timing stats go to PlayerPrefs rather than the save data, so they are not carried
@@ -300,8 +300,10 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
         EnemyShipObject.savedBossSkeletonIndex = SaveManager.Instance.WorkingGameData.Enemy.bossSkeleId;
         LastDailyBossHP = SaveManager.Instance.WorkingGameData.Enemy.LastDBossHP;
         NumberOfDaysInARow = SaveManager.Instance.WorkingGameData.GameSave.DBosses;
-        // DateTime.Parse throws if the saved string is empty or malformed.
-        LastDailyBossTime = DateTime.Parse(SaveManager.Instance.WorkingGameData.GameSave.LastDBossTime).Date;
+        // A saved string that is empty, malformed or saved under another culture gives
+        // DateTime.MinValue.
+        DateTime.TryParse(SaveManager.Instance.WorkingGameData.GameSave.LastDBossTime, out LastDailyBossTime);
+        LastDailyBossTime = LastDailyBossTime.Date;
 
         SectorLoader.Instance.SetSector(LevelData.SectorLevel);
         BGManager.Instance.StopAll();
