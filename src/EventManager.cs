@@ -124,9 +124,14 @@ public class EventManager : Singleton<EventManager>, ISaveable {
         request.Keys = new List<string> ();
         request.Keys.Add ("HalloweenEvent");
         PlayFabClientAPI.GetUserData (request, (result) => {
-            // Indexes the result by key, so a player with no saved event data throws here instead
-            // of reaching the error callback.
-            UpdateEventData(result.Data["HalloweenEvent"].Value, successCallback);
+            // A player with no saved event data keeps the current user data and still loads the
+            // leaderboard reset time.
+            UserDataRecord record;
+            if(result.Data != null && result.Data.TryGetValue("HalloweenEvent", out record)) {
+                UpdateEventData(record.Value, successCallback);
+            } else {
+                leaderboardManager.GetLeaderboardVersionResetTime(successCallback);
+            }
         }, (error) => {
             Debug.Log ("Error while trying to get player event data : " + error.Error);
         });
