@@ -34,8 +34,8 @@ public class ExpeditionBottomPanel : MonoBehaviour
 
     public CaptainStrip AddCaptainStrip(Captain captainObject)
     {
-        // Spawned strips are not added to availableStrips here, so RemoveAllAvailableStrips only
-        // despawns strips that were put in that list some other way.
+        // Spawned strips are added to availableStrips here, so RemoveAllAvailableStrips
+        // despawns every strip this panel has spawned.
         Transform strip_obj = PoolManager.Pools["UIPool"].Spawn(captainStripPrefab.transform, Vector3.zero, Quaternion.identity);
        
         strip_obj.SetParent(stripHolder);
@@ -43,6 +43,7 @@ public class ExpeditionBottomPanel : MonoBehaviour
 
         CaptainStrip ui_component = strip_obj.GetComponent<CaptainStrip>();
         ui_component.SetParams(captainObject);
+        availableStrips.Add(ui_component);
 
         return ui_component;
     }
