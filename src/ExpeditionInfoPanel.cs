@@ -265,7 +265,7 @@ public class ExpeditionInfoPanel : UIWindow
         }
 
 		doubleEffect.gameObject.SetActive(true);
-		doubleEffect.transform.DOScale(Vector3.one, 0.5f);
+		doubleEffectCanvas.transform.DOScale(Vector3.one, 0.5f);
 		doubleEffectCanvas.DOFade(1, 0.3f).SetEase(curve);
 		
 		// The colour change waits 1 second and the shake waits 0.75 seconds, so both land after
