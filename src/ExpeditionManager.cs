@@ -37,7 +37,7 @@ public class ExpeditionManager : Singleton<ExpeditionManager>, ISaveable
 					return notif;
 				}
 
-				if (notif == Notif.AlretType.None)
+				if (notif == Notif.AlretType.None || loop == 0 || type != Notif.AlretType.None)
 				{
 					type = notif;
 				}
