@@ -48,10 +48,9 @@ public class FeedbackBox : MonoBehaviour {
 		tween.Append (transform.DOScale (Vector3.one, 0.2f));
 		tween.Append (msg.DOFade (1, .15f));
 		if (data.hasCorners) {
-			// OnComplete fires after the whole sequence, including the 5 s drift, not right after
-			// the message fade.
-			tween.OnComplete (() => {
-				// Loops forever until Hide kills tweens on cornerHolder.
+			// Runs right after the message fade, before the 5 s drift.
+			tween.AppendCallback (() => {
+				// Loops forever until Despawn kills tweens on cornerHolder.
 				cornerHolder.DOFade (1, .25f).SetLoops (-1, LoopType.Yoyo);
 			});
 		}
@@ -81,6 +80,7 @@ public class FeedbackBox : MonoBehaviour {
 	}
 
 	private void Despawn(){
+		cornerHolder.DOKill (false);
 		PoolManager.Pools ["FeedbackPool"].Despawn (transform);
 	}
 }

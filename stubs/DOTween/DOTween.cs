@@ -112,6 +112,12 @@ namespace DG.Tweening
             return s;
         }
 
+        public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
+        {
+            s.Add(new CallTween { onComplete = callback }, s.duration);
+            return s;
+        }
+
         public static Sequence Insert(this Sequence s, float atPosition, Tween t)
         {
             s.Add(t, atPosition);
