@@ -20,6 +20,7 @@ public class FleetShip : BaseShip
     private Sprite defaultTexture;
     private Sequence fleetTweener;
     [ReadOnly] private DateTime _repairStartTime;
+    private float _totalRepairSeconds;
     private Vector3 defaultPosition;
     private Vector3 defaultScale;
     private Quaternion defaultRotation;
@@ -85,6 +86,7 @@ public class FleetShip : BaseShip
         set
         {
             _repairStartTime = value;
+            _totalRepairSeconds = UnityEngine.Random.Range(0.5f, 1.5f) * 60;
             CalculateRepairTime();
         }
     }
@@ -216,9 +218,9 @@ public class FleetShip : BaseShip
 
     private void CalculateRepairTime()
     {
-        // A fresh random duration of 30 to 90 seconds is drawn on every call, so each
-        // recalculation can move the end time. Assigning repairStartTime also calls this.
-        var totalRepairSeconds = UnityEngine.Random.Range(0.5f, 1.5f) * 60;
+        // The random duration of 30 to 90 seconds is drawn once when repairStartTime is assigned,
+        // so each recalculation keeps the same end time. Assigning repairStartTime also calls this.
+        var totalRepairSeconds = _totalRepairSeconds;
         var repairEndTime = repairStartTime.AddSeconds(totalRepairSeconds);
         var timeUntilRepairEnd = repairEndTime.Subtract(Singleton<TimeManager>.Instance.ServerTime);
         // Clamped at zero so CheckState and RepairCost never see a negative remainder.
