@@ -33,6 +33,7 @@ public class HomingMovement : BaseMovement
     [ReadOnly, SerializeField] private Vector2 RandomTarget;
     [ReadOnly, SerializeField] private Vector3 originPosition;
     private SwarmObject linkedSwarmObj;
+    private Tween targetCheckTween;
 
     /// <summary>
     /// Clears state left over from the previous pooled use so a reused shot does not steer toward
@@ -61,6 +62,11 @@ public class HomingMovement : BaseMovement
             linkedSwarmObj.OnDespawnedEvent -= SwarmDespawned;
         }
         Singleton<EnemyShipManager>.Instance.EnemyDespawnEvent -= EnemyDespawned;
+        if (targetCheckTween != null)
+        {
+            targetCheckTween.Kill();
+        }
+        targetCheckTween = null;
         linkedSwarmObj = null;
         Target = null;
     }
@@ -92,7 +98,7 @@ public class HomingMovement : BaseMovement
     {
         Target = Singleton<GameManager>.Instance.PlayerShipObject.GetTarget(originPosition);
         if(resetTargetLater)
-            DOVirtual.DelayedCall(TargetCheckDelay, CheckForTarget, true);
+            targetCheckTween = DOVirtual.DelayedCall(TargetCheckDelay, CheckForTarget, true);
     }
 
     private void CheckForTarget()
