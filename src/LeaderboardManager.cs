@@ -25,6 +25,8 @@ public class LeaderboardManager : MonoBehaviour
 	/// </summary>
 	private int myRank = -1;
 
+	private int? selfLeaderboardVersion;
+
 	private Coroutine resetCoroutine;
 
 	private Action OnLeaderboardSuccess;
@@ -229,7 +231,8 @@ public class LeaderboardManager : MonoBehaviour
 			{
 				ShowAvatarUrl = true,
 				ShowDisplayName = true
-			}
+			},
+			Version = selfLeaderboardVersion
 		};
 
 		PlayFab.PlayFabClientAPI.GetLeaderboardAroundPlayer(leaderboardRequest, OnSelfLeaderboardRecieved, OnPlayfabLeaderboardError);
@@ -295,6 +298,7 @@ public class LeaderboardManager : MonoBehaviour
 		// entry before the success callback runs.
 		if (result.Leaderboard.Find(x => x.PlayFabId == Singleton<LoginHandler>.Instance.PlayFabID) == null)
         {
+			selfLeaderboardVersion = null;
 			GetSelfLeaderboard();
         }
         else
@@ -315,6 +319,7 @@ public class LeaderboardManager : MonoBehaviour
 
 		if (result.Leaderboard.FindIndex(x => x.PlayFabId == Singleton<LoginHandler>.Instance.PlayFabID) == -1)
         {
+			selfLeaderboardVersion = result.Version;
 			GetSelfLeaderboard();
 		}
         else

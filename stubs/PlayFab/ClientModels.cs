@@ -89,6 +89,7 @@ namespace PlayFab.ClientModels
     {
         public string StatisticName;
         public int MaxResultsCount;
+        public int? Version;
         public PlayerProfileViewConstraints ProfileConstraints;
     }
 

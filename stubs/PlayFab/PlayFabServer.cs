@@ -324,7 +324,7 @@ namespace PlayFab
         internal List<PlayerLeaderboardEntry> GetLeaderboardAroundPlayer(GetLeaderboardAroundPlayerRequest request)
         {
             PlayFabAccount me = Me;
-            int version = Version;
+            int version = request.Version ?? Version;
             List<PlayFabAccount> ranked = Ranked(request.StatisticName, version);
             if (!ranked.Contains(me))
             {
