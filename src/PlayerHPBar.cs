@@ -22,8 +22,13 @@ public class PlayerHPBar : MonoBehaviour
 
     private void Awake()
     {
-        // Subscribed in Awake and never unsubscribed in this class.
+        // Subscribed in Awake and unsubscribed in OnDestroy.
         PlayerHealthInfo.HealthChangedEvent += ReduceHP;
+    }
+
+    private void OnDestroy()
+    {
+        PlayerHealthInfo.HealthChangedEvent -= ReduceHP;
     }
 
     public void Show()
