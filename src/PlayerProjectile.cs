@@ -3,8 +3,8 @@ using PathologicalGames;
 using Sirenix.OdinInspector;
 
 /// <summary>
-/// Player shots behave like fleet shots but are not spawned at all when damage is under 1, unless
-/// the auto tapper is active.
+/// Player shots behave like fleet shots but are spawned as burnt shots with no damage when damage is
+/// under 1, unless the auto tapper is active.
 /// </summary>
 public class PlayerProjectile : BaseProjectile
 {
@@ -15,9 +15,9 @@ public class PlayerProjectile : BaseProjectile
 
     public void Spawn(double dmg, bool isCrit)
     {
-        // Returning early leaves the pooled object without subscriptions or a destruction timer.
+        // Shots under 1 damage without the auto tapper become burnt projectiles with no effect.
         if (dmg < 1.0d && !AutoTapper.isActive)
-            return;
+            dmg = 0.0d;
         IsCrit = isCrit;
         base.Spawn(dmg);
     }
