@@ -332,6 +332,8 @@ public class PlayerShip : BaseShip
     public void Hide()
     {
         gameObject.SetActive(false);
+        // Deactivating stops every pending CalculateDPS coroutine, so its damage is cleared here.
+        DamageInLastTwoSeconds = 0f;
         shield.gameObject.SetActive(false);
         droneParent.gameObject.SetActive(false);
     }
