@@ -427,12 +427,12 @@ public class QuestManager : Singleton<QuestManager>
     /// the loops run, and discarding a common quest also starts assigning new ones.
     /// </summary>
     public void ClearActiveQuests() {
-        for (int i = 0; i < activeSQ.Count; i++)
+        for (int i = activeSQ.Count - 1; i >= 0; i--)
         {
             activeSQ[i].SetState(QuestState.Discarded);
         }
 
-        for (int i = 0; i < activeCQ.Count; i++)
+        for (int i = activeCQ.Count - 1; i >= 0; i--)
         {
             activeCQ[i].SetState(QuestState.Discarded);
         }
