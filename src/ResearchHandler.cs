@@ -40,9 +40,9 @@ public class ResearchHandler : Singleton<ResearchHandler>, ISaveable {
 
     public void Load() {
         ResearchLevel = (ObscuredInt) Singleton<SaveManager>.Instance.WorkingGameData.Research.lvl;
-        // DateTime.Parse reads the local-culture string written by ToString in Save, and throws on
-        // a string it cannot parse.
-        TimeSinceLastResearch = DateTime.Parse(Singleton<SaveManager>.Instance.WorkingGameData.Research.LastResearchTime);
+        // DateTime.TryParse reads the local-culture string written by ToString in Save. A string it
+        // cannot parse, such as one saved under another culture, gives DateTime.MinValue.
+        DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.Research.LastResearchTime, out TimeSinceLastResearch);
         LastResearchGameTime = Singleton<SaveManager>.Instance.WorkingGameData.Research.LastResearchGameTime;
     }
 
