@@ -15,14 +15,14 @@ public class SQ_PerformResearch : Q_PerformResearch
 
 		if (Singleton<ResearchHandler>.Instance.ResearchLevel == 0)
 		{
-			// A galaxy level below the minimum waits for unlocks. One exactly at the minimum
-			// starts at once. One above it changes no state here.
+			// A galaxy level below the minimum waits for unlocks. One at or above the minimum
+			// starts at once.
 			if (Singleton<EnemyShipManager>.Instance.LevelData.GalaxyLevel < Singleton<ResearchHandler>.Instance.Config.MinimumResearchGalaxyLevel)
 			{
 				//also start quest flow once the galaxies are unlocked
 				Singleton<EnemyShipManager>.Instance.OnGalaxyUnlockedEvent += GalaxyUnlocked;
 			}
-			else if (Singleton<EnemyShipManager>.Instance.LevelData.GalaxyLevel == Singleton<ResearchHandler>.Instance.Config.MinimumResearchGalaxyLevel)
+			else if (Singleton<EnemyShipManager>.Instance.LevelData.GalaxyLevel >= Singleton<ResearchHandler>.Instance.Config.MinimumResearchGalaxyLevel)
 			{
 				SetState (QuestState.Intro);
 			}
