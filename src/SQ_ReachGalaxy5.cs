@@ -15,7 +15,7 @@ public class SQ_ReachGalaxy5 : Q_UnlockGalaxy
 			SetState(QuestState.Discarded);
 		}
 		//handle special condition to re-trigger this quest, from having a lower level save game, getting stuck on completion
-		else if (Singleton<EnemyShipManager>.Instance.LevelData.GalaxyLevel > target - 1)
+		else if (Singleton<EnemyShipManager>.Instance.LevelData.GalaxyLevel >= target - 1)
 		{
 			ReadyQuest();
 		}
