@@ -59,6 +59,7 @@ public class SettingsWindow : UIWindow
         UpdateNotifData();
         UpdateQualityData();
         UpdateSocialData();
+        UpdateBatteryData();
         // Sets the sprite to gpgBtn here. iosBtn is not assigned anywhere in this class.
         socialConnectImg.sprite = gpgBtn;
     }
@@ -167,11 +168,11 @@ public class SettingsWindow : UIWindow
 
         Application.targetFrameRate = ObscuredPrefs.GetBool("SaveBattery") ? 30 : 60;
         UpdateBatteryData();
+        Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent(ObscuredPrefs.GetBool("SaveBattery") ? "UIEvent:BatterySaver_Enabled" : "UIEvent:BatterySaver_Disabled");
     }
 
     /// <summary>
-    /// Also raises an analytics event on each call, so calling it only to refresh the visuals would
-    /// still count as a toggle.
+    /// Only refreshes the visuals; the analytics event for a toggle is raised by SetBatterySetting.
     /// </summary>
     private void UpdateBatteryData()
     {
@@ -181,14 +182,12 @@ public class SettingsWindow : UIWindow
             // The knob sits at -21 when the saver is on and at +21 when it is off.
             batteryButtonKnob.anchoredPosition = new Vector2(-21, 0);
             batteryStateTxt.text = "ON";
-            Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("UIEvent:BatterySaver_Enabled");
         }
         else
         {
             batteryButtonBG.sprite = batteryOff_Texture;
             batteryButtonKnob.anchoredPosition = new Vector2(21, 0);
             batteryStateTxt.text = "OFF";
-            Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("UIEvent:BatterySaver_Disabled");
         }
     }
 
