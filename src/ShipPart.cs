@@ -227,12 +227,14 @@ public class ShipPart : MonoBehaviour
     }
 
     /// <summary>
-    /// Negative scale is turned into positive scale plus a tk2d flip flag; the flags are only set
-    /// here, never cleared.
+    /// Negative scale is turned into positive scale plus a tk2d flip flag; the flags are set here
+    /// from the sign of the scale on every call.
     /// </summary>
     private void Fix_2dtk_Flip()
     {
         Vector3 customScale = transform.localScale;
+        tk2dSpr.FlipX = customScale.x < 0;
+        tk2dSpr.FlipY = customScale.y < 0;
 
         if (customScale.x < 0) //Flip X
         {
