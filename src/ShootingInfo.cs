@@ -53,9 +53,9 @@ public class PlayerShipShootingInfo : ShootingInfo {
 		{
 			Transform newProj = PoolManager.Pools["Projectiles_Player"].Spawn(prefab.transform);
 			newProj.position = ShootingPositions[i].transform.position;
-			// Turns the pooled projectile from its current up toward the muzzle's up, so reuse
-			// from the pool keeps the right facing.
-			newProj.rotation = Quaternion.FromToRotation(newProj.up, ShootingPositions[i].transform.up);
+			// Sets the absolute rotation from world up to the muzzle's up, so reuse from the pool
+			// keeps the right facing.
+			newProj.rotation = Quaternion.FromToRotation(Vector3.up, ShootingPositions[i].transform.up);
 			newProj.localScale = Vector3.one * scale;
 
 			//Set the proper projectile to have the giant damage (out of all projectiles from the same turret)
@@ -114,7 +114,7 @@ public class FleetShipShootingInfo : ShootingInfo
 		{
 			Transform newProj = PoolManager.Pools["Projectiles_Player"].Spawn(prefab.transform);
 			newProj.position = ShootingPositions[i].transform.position;
-			newProj.rotation = Quaternion.FromToRotation(newProj.up, ShootingPositions[i].transform.up);
+			newProj.rotation = Quaternion.FromToRotation(Vector3.up, ShootingPositions[i].transform.up);
 			newProj.localScale = Vector3.one * scale;
 
 			//Set the proper projectile to have the giant damage (out of all projectiles from the same turret)
@@ -160,7 +160,7 @@ public class EnemyShipShootingInfo : ShootingInfo
 			Transform newProj = PoolManager.Pools["Projectiles_Enemy"].Spawn(prefab.transform);
 			newProj.position = ShootingPositions[i].transform.position;
 			// Faces each projectile down the world y axis whatever the muzzle rotation.
-			newProj.rotation = Quaternion.FromToRotation(newProj.up, -Vector3.up);
+			newProj.rotation = Quaternion.FromToRotation(Vector3.up, -Vector3.up);
 			newProj.localScale = Vector3.one * scale;
 
 			newProj.GetComponent<EnemyProjectile>().Spawn(damage);
