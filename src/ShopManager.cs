@@ -79,7 +79,8 @@ public class ShopManager : Singleton<ShopManager>
         // same index matches.
         for (int i = 0; i < boosts.Count; i++)
         {
-            if (boosts[i].Type == Singleton<SaveManager>.Instance.WorkingGameData.Shop[i].Type)
+            if (i < Singleton<SaveManager>.Instance.WorkingGameData.Shop.Count &&
+                boosts[i].Type == Singleton<SaveManager>.Instance.WorkingGameData.Shop[i].Type)
             {
                 boosts[i].SetLevel(Singleton<SaveManager>.Instance.WorkingGameData.Shop[i].lvl);
             }
