@@ -245,7 +245,7 @@ public class SimulationManager : Singleton<SimulationManager>
     {
         foreach (FleetShip fleetShip in FleetManager.Instance.Ships)
         {
-            fleetShip.StopFiring = true;
+            fleetShip.StopFiring = false;
         }
 
         // Restores real time, because Update no longer forces ChangedTimeScale once the simulation
