@@ -28,8 +28,8 @@ public class Skeleton : MonoBehaviour
                 instantiatedPart = Instantiate(partPrefab.transform);
                 instantiatedPart.SetParent(transform);
 
-                instantiatedPart.localPosition = part.transform.GetChild(i).localPosition;
-                instantiatedPart.localScale = part.transform.GetChild(i).localScale;
+                instantiatedPart.position = part.transform.GetChild(i).position;
+                instantiatedPart.localScale = Vector3.Scale(part.transform.localScale, part.transform.GetChild(i).localScale);
                 instantiatedPart.rotation = part.transform.GetChild(i).rotation;
             }
         }
