@@ -132,7 +132,7 @@ public class StarMapUIHandler : UIWindow
         RefreshStripStates();
         // An index past the last strip means every sector is done. It is clamped to sectorCount,
         // which other methods read as the final "uncharted" state.
-        if (currentSectorIndex > sectorCount) {
+        if (currentSectorIndex >= sectorCount) {
             currentSectorIndex = sectorCount;
             unchartedTerritory.SetActive(true);
             finalBoss.SetActive(false);
@@ -321,6 +321,10 @@ public class StarMapUIHandler : UIWindow
 
                     SaveManager.Instance.WorkingGameData.GalaxyDialogues[0] = 1;
                 }
+                else
+                {
+                    EnemyShipManager.Instance.SpawnNextShip();
+                }
             }
             else if (!QuestManager.Instance.isScriptedQuestComplete(ScriptedQuestType.Tap))
             {
@@ -395,7 +399,8 @@ public class StarMapUIHandler : UIWindow
     {
         for (int i = 0; i < pendingUnlocks.Count; i++)
         {
-            listItems[pendingUnlocks[i]].ClearPendingEffect();
+            if (pendingUnlocks[i] < listItems.Count)
+                listItems[pendingUnlocks[i]].ClearPendingEffect();
         }
 
         pendingUnlocks.Clear();
@@ -404,7 +409,8 @@ public class StarMapUIHandler : UIWindow
     public void ForceMoveShip()
     {
         // This assumes at least one pending unlock, or indexing [0] throws.
-        listItems[pendingUnlocks[0]].Unlock();
+        if (pendingUnlocks[0] < listItems.Count)
+            listItems[pendingUnlocks[0]].Unlock();
         lastSeenSector = currentSectorIndex > 0 ? currentSectorIndex : -1;
 
         ClearPendingUnlocks();
