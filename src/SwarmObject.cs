@@ -158,7 +158,7 @@ public class SwarmObject : MonoBehaviour
              {
                  // After arriving, the unit turns toward the player's ship over 0.25 s, and only
                  // then reports formation complete.
-                 DOTween.To(() => transform.right,
+                 FormationSequence = DOTween.To(() => transform.right,
                      x => transform.right = x,
                      (GameManager.Instance.PlayerShipObject.transform.position - transform.position).normalized, .25f)
                      .OnComplete(delegate
