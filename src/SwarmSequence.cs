@@ -200,6 +200,10 @@ public class SwarmSequence
     private void SwarmFormationComplete(SwarmObject obj)
     {
         obj.OnFormationCompleteEvent -= SwarmFormationComplete;
+        if (PathingSwarmObjects[obj] < Paths.Count - 1)
+        {
+            TriggerSequence(obj);
+        }
     }
 
     private void SwarmPathComplete(SwarmObject obj)
