@@ -138,9 +138,8 @@ public class TechElement : UIStrip
 
         RequestUpdate();
 
-        DOVirtual.DelayedCall(0.25f, ShowUnlockEffect);
         if (showUnlockFeedback)
-            ShowUnlockEffect();
+            DOVirtual.DelayedCall(0.25f, ShowUnlockEffect);
     }
 
     public void Revoke()
