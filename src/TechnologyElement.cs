@@ -72,6 +72,14 @@ public class TechnologyElement : UIStrip
         Technology.TechUnlockedEvent += Evaluate;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        Singleton<CurrencyManager>.Instance.Data.OnCurrencyChangedEvent -= Evaluate;
+        Singleton<CurrencyManager>.Instance.Crystals.OnCurrencyChangedEvent -= Evaluate;
+        Technology.TechUnlockedEvent -= Evaluate;
+    }
+
     public override void SetParams(object data)
     {
         AttachedTech = (Technology) data;
