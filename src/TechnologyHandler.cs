@@ -85,12 +85,11 @@ public class TechnologyHandler : Singleton<TechnologyHandler>, ISaveable
         {
             int index = Singleton<SaveManager>.Instance.WorkingGameData.Tech.FindIndex(
                 item => item.Stat == TechnologyList[i].Data.Stat);
-            // On an unsaved technology this adds it and stops the loop, so technologies after it
-            // are not saved this pass.
+            // On an unsaved technology this adds it and moves on to the next technology.
             if (index == -1)
             {
                 Singleton<SaveManager>.Instance.WorkingGameData.Tech.Add(TechnologyList[i].Save());
-                break;
+                continue;
             }
 
             Singleton<SaveManager>.Instance.WorkingGameData.Tech[index] = TechnologyList[i].Save();
