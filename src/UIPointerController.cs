@@ -11,6 +11,8 @@ public class UIPointerController : MonoBehaviour
 
     public bool isOverlayActive { get; private set; }
 
+    private bool isPauseRequested;
+
     private System.Collections.Generic.List<UIPointer> activePointers = new System.Collections.Generic.List<UIPointer>();
 
     public void Show(bool hasOverlay, float opacity = 0.65f)
@@ -20,6 +22,7 @@ public class UIPointerController : MonoBehaviour
             // Pausing is requested only with an overlay; Hide stops pausing under the matching
             // condition.
             Singleton<GameManager>.Instance.RequestPause(this);
+            isPauseRequested = true;
         }
 
         overlay.gameObject.SetActive(hasOverlay);
@@ -33,10 +36,11 @@ public class UIPointerController : MonoBehaviour
 
     public void Hide()
     {
-        // Pausing stops only when the overlay is active, matching the request made in Show.
-        if (overlay.gameObject.activeInHierarchy)
+        // Pausing stops only when a pause was requested, matching the request made in Show.
+        if (isPauseRequested)
         {
             Singleton<GameManager>.Instance.StopPausing(this);
+            isPauseRequested = false;
         }
 
         gameObject.SetActive(false);
@@ -57,7 +61,7 @@ public class UIPointerController : MonoBehaviour
         UIPointer pointer = new UIPointer();
         // With an overlay, a copy of the target is placed above the dimming so it stays visible
         // and clickable.
-        GameObject duplicateObj = Instantiate(targetObj, targetObj.transform.position, targetObj.transform.rotation);
+        GameObject duplicateObj = hasOverlay ? Instantiate(targetObj, targetObj.transform.position, targetObj.transform.rotation) : null;
         pointer.OnDestroyEvent += OnRemovePointer;
 
         Vector2 offset = Vector2.zero;
