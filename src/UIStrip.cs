@@ -27,6 +27,11 @@ public abstract class UIStrip : MonoBehaviour
 		_updated = false;
 	}
 
+	protected virtual void OnDestroy()
+	{
+		Language.LanguageChangeEvent -= RequestUpdate;
+	}
+
 	public virtual void RequestUpdate()
 	{
 		// Inactive rows only mark themselves as stale; OnEnable redraws them.
