@@ -109,10 +109,11 @@ public class UpgradePlayerShip : UIStrip {
     }
 
     /// <summary>
-    /// A null argument keeps the ship already attached. Every call subscribes the handlers again,
-    /// so repeated calls invoke them more than once.
+    /// A null argument keeps the ship already attached. Every call drops the previous
+    /// subscriptions before subscribing the handlers again.
     /// </summary>
     public override void SetParams (object shipToAttach) {
+        UnsubscribeEvents();
         if (shipToAttach != null) {
             attachedShip = (PlayerShip)shipToAttach;
         }
@@ -132,6 +133,27 @@ public class UpgradePlayerShip : UIStrip {
         // The number of milestone levels sets how many phases exist; ShipStates needs one sprite
         // more than this count.
         totalUpgrades = attachedShip.Config.LevelsForMultiplier.Count;
+    }
+
+    private void UnsubscribeEvents () {
+        if (attachedShip != null) {
+            attachedShip.LevelData.LevelChangedEvent -= UpdateLevelData;
+        }
+        Singleton<FleetManager>.Instance.OnUnlockShipEvent -= UpdateLevelData;
+        FleetShip.OnShipDamageChanged -= UpdateLevelData;
+        Technology.TechResearchedEvent -= UpdateLevelData;
+        Technology.TechLeveledEvent -= UpdateLevelData;
+        Technology.FleetDmgChanged -= UpdateLevelData;
+        Technology.TapDmgChanged -= UpdateLevelData;
+        Singleton<CurrencyManager>.Instance.Gold.OnCurrencyChangedEvent -= Evaluate;
+        if (infoBox != null) {
+            infoBox.OnShowButtons -= CalculateBulkUpgrades;
+        }
+    }
+
+    private void OnDestroy () {
+        base.OnDestroy();
+        UnsubscribeEvents();
     }
 
     public void Init () {
