@@ -277,7 +277,7 @@ public class WarpDrive : MonoBehaviour
     #region Enemy Reverse Warp
 
     /// <summary>
-    /// The enemy leaves instead of the player; showLoading is left as set by the last warp.
+    /// The enemy leaves instead of the player; the fade shows no loading image.
     /// </summary>
     public void BeginEnemyWarp()
     {
@@ -307,6 +307,7 @@ public class WarpDrive : MonoBehaviour
 
         _isWarping = true;
         isReverse = true;
+        showLoading = false;
     }
     #endregion
 
