@@ -33,10 +33,10 @@ public class DailyLoginHandler : Singleton<DailyLoginHandler>, ISaveable
 
 	public void Load()
 	{
-		LastLoginTime = DateTime.Parse(Singleton<SaveManager>.Instance.WorkingGameData.Login.LastLoginTime);
-		FirstLoginTime = DateTime.Parse(Singleton<SaveManager>.Instance.WorkingGameData.Login.FirstLoginTime);
-		// A stored value equal to DateTime.MinValue counts as never set and is replaced by today's
-		// server date.
+		DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.Login.LastLoginTime, out LastLoginTime);
+		DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.Login.FirstLoginTime, out FirstLoginTime);
+		// A stored value equal to DateTime.MinValue, or one that doesn't parse in the current
+		// culture, counts as never set and is replaced by today's server date.
 		if (FirstLoginTime == DateTime.MinValue)
 		{
 			FirstLoginTime = Singleton<TimeManager>.Instance.ServerTime.Date;

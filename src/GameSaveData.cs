@@ -17,7 +17,7 @@ public class GameSaveData
     public bool gotIdleGold;
 
     /// <summary>
-    /// Parsed with DateTime.Parse in SaveManager.SaveCompare, so it must stay in a
+    /// Parsed with DateTime.TryParse in SaveManager.SaveCompare, so it must stay in a
     /// DateTime-parsable format.
     /// </summary>
     public string LastSaveTime;

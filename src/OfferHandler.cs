@@ -20,7 +20,7 @@ public class OfferHandler : MonoBehaviour
         }
         else
         {
-            lastOfferStartTime = DateTime.Parse(SaveManager.Instance.WorkingGameData.GameSave.LastOfferTime);
+            DateTime.TryParse(SaveManager.Instance.WorkingGameData.GameSave.LastOfferTime, out lastOfferStartTime);
             if (ResearchHandler.Instance.ResearchLevel > 0 ||
                 EnemyShipManager.Instance.LevelData.CurrentLevel >= PurchaseManager.Instance.Config.offerMinDistance)
             {

@@ -45,7 +45,7 @@ public class QTEManager : Singleton<QTEManager>, ISaveable
 
 	public void Load()
 	{
-		LastPremiumQTE = DateTime.Parse(Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastPrem_QTETime);
+		DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastPrem_QTETime, out LastPremiumQTE);
 		Singleton<GameManager>.Instance.PlayerShipObject.OnPlayerShipSpawnedEvent += StartQTESpawning;
 	}
 

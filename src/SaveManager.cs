@@ -150,9 +150,12 @@ public class SaveManager : Singleton<SaveManager>
             }
             else
             {
-                // DateTime.Parse throws if either string fails to parse in the current culture.
-                DateTime offlineTime = DateTime.Parse(OfflineData.GameSave.LastSaveTime);
-                DateTime onlineTime = DateTime.Parse(OnlineData.GameSave.LastSaveTime);
+                // A string that fails to parse in the current culture counts as DateTime.MinValue,
+                // the older save.
+                DateTime offlineTime;
+                DateTime onlineTime;
+                DateTime.TryParse(OfflineData.GameSave.LastSaveTime, out offlineTime);
+                DateTime.TryParse(OnlineData.GameSave.LastSaveTime, out onlineTime);
 
                 if(offlineTime.CompareTo(onlineTime) > 0)
                 {

@@ -72,7 +72,7 @@ public class ShopManager : Singleton<ShopManager>
 
     public void Load()
     {
-        lastGiftTime = DateTime.Parse(Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastFreeGift);
+        DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastFreeGift, out lastGiftTime);
         _adsRemoved = Singleton<SaveManager>.Instance.WorkingGameData.GameSave.adsRemoved;
 
         // Boost levels are restored by position; a level applies only when the saved type at the

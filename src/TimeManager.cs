@@ -118,10 +118,12 @@ public class TimeManager : Singleton<TimeManager>
 
     public TimeSpan GetOfflineTime()
     {
-        if (Application.internetReachability != NetworkReachability.NotReachable)
+        // A save time that doesn't parse in the current culture counts as no time away.
+        DateTime lastSaveTime;
+        if (Application.internetReachability != NetworkReachability.NotReachable
+            && DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastSaveTime, out lastSaveTime))
         {
-            return ServerTime.Subtract(
-                DateTime.Parse(Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastSaveTime));
+            return ServerTime.Subtract(lastSaveTime);
         }
 
         return new TimeSpan();
