@@ -25,6 +25,7 @@ public abstract class BaseProjectile : MonoBehaviour
     [TabGroup("Trail"), SerializeField] private float TrailStartDelay;
     [TabGroup("Trail"), SerializeField] private float TrailDestructionDelay;
     private Tween DestructionTween;
+    private Tween TrailTween;
 
     private bool _isSpawned;
     public bool isSpawned { get { return _isSpawned; } }
@@ -68,7 +69,7 @@ public abstract class BaseProjectile : MonoBehaviour
             Quaternion rotation = transform.rotation;
             // Position and rotation are captured but unused; the trail follows the shot in
             // LateUpdate instead.
-            DOVirtual.DelayedCall(TrailStartDelay, () =>
+            TrailTween = DOVirtual.DelayedCall(TrailStartDelay, () =>
             {
                 TrailObject = PoolManager.Pools["Particles"].Spawn(TrailPrefab);
                 if (TrailObject.GetComponent<ClearTrail>() == null)
@@ -98,6 +99,11 @@ public abstract class BaseProjectile : MonoBehaviour
         Singleton<EnemyShipManager>.Instance.FailedToKillBossEvent -= DeactivateAndDespawn;
         if (projectileParticle != null)
             projectileParticle.Stop();
+        if (TrailTween != null)
+        {
+            TrailTween.Kill();
+            TrailTween = null;
+        }
         // The shot may belong to either projectile pool, so it checks which pool has it spawned
         // before returning it.
         if(PoolManager.Pools["Projectiles_Enemy"].IsSpawned(transform))
