@@ -151,6 +151,12 @@ public class TopPanel : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        PlayerHealthInfo.HealthChangedEvent -= UpdatePlayerHP;
+        Language.LanguageChangeEvent -= RefreshButtonText;
+    }
+
     /// <summary>
     /// Loads all information to the interface
     /// </summary>
