@@ -161,6 +161,9 @@ public class IdleTests
         AdsManager.Instance.ShowRewardedAd(() => paid++, "test");
         Host.Run(0.5f);
         Assert.Equal(1, paid);
+        // The close that follows the reward leaves the tint's success message.
+        Assert.Equal(GameBoot.Get<string>(UIManager.Instance.AdTintPanel, "successStr"), GameBoot.Get<TextMeshProUGUI>(UIManager.Instance.AdTintPanel, "msgTxt").text);
+        Assert.False(GameManager.Instance.IsPaused);
         Assert.Equal(1, AchievementManager.Instance.RepeatableAchievement.Progress);
 
         GameSaveData save = SaveManager.Instance.WorkingGameData.GameSave;
