@@ -1,100 +1,86 @@
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// One page of the intro comic; each tap reveals the next panel, and a tap after the last panel
-/// moves to the next page.
+/// Plays the intro pages in order, advancing only when a page calls GoToNextPage; taps are
+/// forwarded to whichever page is current.
 /// </summary>
-public class ComicPage : MonoBehaviour {
+public class ComicPanel : MonoBehaviour
+{
+    // Fields
+    [SerializeField] bool forceSkip;
+    [SerializeField] ComicPage[] pages;
+    [SerializeField] ParticleSystem tapEffect;
 
-    [SerializeField] ComicPanel panel;
-    [SerializeField] CanvasGroup canvasGrp;
-    [SerializeField] ComicPagePanel[] pageElements;
+    public static int audioClipIndex = 1; //1 is the first index
 
-    int elementIndex;
+    int comicIndex;
 
-    public void ScreenTapped() {
-        // Taps are ignored outside the intro state.
-        if (Singleton<GameManager>.Instance.GameUIState != ActualUIState.Intro) {
+    //Screen tap - pass it on to the current page
+    void ScreenTapped(Vector3 tapPos) { pages[comicIndex].ScreenTapped(); }
+
+    //Begin the comic
+    public void StartComic()
+    {
+        // With forceSkip set, the comic ends at once and still marks comicDone, so it will not be
+        // offered again.
+        if (forceSkip)
+        {
+            EndComic();
             return;
         }
-        // Taps are ignored while the page fades in, before its first panel is revealed.
-        if (elementIndex == 0 && pageElements.Length > 0) {
-            return;
-        }
-        panel.HideTapEffect();
-        Singleton<AudioManager>.Instance.StopCategory("Comic", 0.25f);
-        Singleton<AudioManager>.Instance.PlaySFX(AudioConstants.COMIC_TAP);
-        // When every panel is shown, the tap turns the page instead of indexing past the array.
-        if(elementIndex >= pageElements.Length) {
-            panel.GoToNextPage();
-            return;
-        }
-        ShowNext();
-    }
-
-    public void Show(bool delay = true) {
+        Singleton<UIManager>.Instance.introManager.Hide();
         gameObject.SetActive(true);
-        elementIndex = 0;
-        for(int i = 0; i < pageElements.Length; i++) {
-            pageElements[i].cnvGrp.alpha = 0.0f;
-        }
-        if (delay) {
-            // ShowNext reveals panel 0 once the page has faded in, so a page with no panels would
-            // fail here.
-            canvasGrp.DOFade(1.0f, 0.3f).SetDelay(0.2f).OnComplete(ShowNext);
-        }
-        else {
-            canvasGrp.DOFade(1.0f, 0.3f).OnComplete(ShowNext);
-        }
+        for (int i = 0; i < pages.Length; i++) pages[i].gameObject.SetActive(false);//Hide the pages first
+        audioClipIndex = 1;
+        // Starts at -1 so the GoToNextPage call below lands on page 0 and skips hiding a previous
+        // page.
+        comicIndex = -1;
+        // Subscribed here and removed in EndComic; calling StartComic twice without ending would
+        // add the handler twice.
+        Singleton<InputHandler>.Instance.OnScreenTappedEvent += ScreenTapped;
+        Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("FTUEEvent:Comic_Started");
+        GoToNextPage();
     }
 
-    void ShowNext () {
-        for (int i = 0; i < pageElements[elementIndex].elements.Length; i++) {
-            pageElements[elementIndex].elements[i].DOPlay();
-        }
-        // The tap prompt returns only after the panel's minimum show time, though taps themselves
-        // are still accepted earlier.
-        DOVirtual.DelayedCall(pageElements[elementIndex].minShowDuration, () => ReadyForTaps());
-        if (elementIndex == 0) {
-            pageElements[elementIndex].cnvGrp.DOFade(1.0f, 0.5f);
-        }
-        else {
-            // Later panels wait 0.5 s, giving the tap sound and page animation time to start
-            // first.
-            pageElements[elementIndex].cnvGrp.DOFade(1.0f, 0.5f).SetDelay(0.5f);
-        }        
-        elementIndex++;
-        Singleton<AudioManager>.Instance.PlaySFX("Comic_" + ComicPanel.audioClipIndex);
-        // The shared static counter keeps the audio clips numbered in order across all pages.
-        ComicPanel.audioClipIndex++;
+    //Go to the next page
+    public void GoToNextPage()
+    {
+        if (comicIndex >= 0) pages[comicIndex].Hide();
+        comicIndex++;
+        // Fires once more after the last page with an index equal to pages.Length, e.g.
+        // Comic_Page_5_Watched for five pages.
+        Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("FTUEEvent:Comic_Page_" + comicIndex + "_Watched");
+        if (comicIndex >= pages.Length) EndComic();
+        else pages[comicIndex].Show(comicIndex != 0 ? true : false);
     }
 
-    public void Hide () {
-        // elementIndex - 1 is the panel shown last; only its animations are killed.
-        if(elementIndex > 0) {
-            for (int i = 0; i < pageElements[elementIndex-1].elements.Length; i++) {
-                pageElements[elementIndex - 1].elements[i].DOKill();
-            }
-        }
-        canvasGrp.DOKill();
-        canvasGrp.DOFade(0.0f, 0.2f).OnComplete(Disable);
-    }
+    //Comic is complete - hide everything
+    public void EndComic()
+    {
+        //Hide the pages
+        for (int i = 0; i < pages.Length; i++) pages[i].Hide();
 
-    void Disable () {
+        Singleton<UIManager>.Instance.introManager.Show();
+
         gameObject.SetActive(false);
+        HideTapEffect();
+
+        Singleton<GameManager>.Instance.GameUIState = ActualUIState.HomeScreen;
+        // Unsubscribing is harmless even when StartComic never subscribed, as on the forceSkip
+        // path.
+        Singleton<InputHandler>.Instance.OnScreenTappedEvent -= ScreenTapped;
+        Singleton<SaveManager>.Instance.WorkingGameData.GameSave.comicDone = true;
     }
 
-    void ReadyForTaps() {
-        panel.ShowTapEffect();
+    public void ShowTapEffect()
+    {
+        tapEffect.gameObject.SetActive(true);
+        tapEffect.Play();
     }
-}
 
-/// <summary>
-/// One revealable panel, made of a fade group and its animations.
-/// </summary>
-public class ComicPagePanel : MonoBehaviour {
-    public CanvasGroup cnvGrp;
-    public DG.Tweening.DOTweenAnimation[] elements;
-    public float minShowDuration = 2.0f;
+    public void HideTapEffect()
+    {
+        tapEffect.Stop();
+        tapEffect.gameObject.SetActive(false);
+    }
 }
