@@ -73,23 +73,23 @@ public class CurrencyManager : Singleton<CurrencyManager>, ISaveable
 		// Hour cap: minimum hours times the duration multiplier, clamped to the configured range,
 		// so a multiplier below 1 never shortens it under the minimum. Example: min 2, multiplier
 		// 3, max 8 gives 6 hours.
-		float num = Mathf.Clamp(Config.IdleGoldOfflineHoursMinLimit * Singleton<GameManager>.Instance.Variables.IdleGoldDurationMultiplier.Value, Config.IdleGoldOfflineHoursMinLimit, Config.IdleGoldOfflineHoursMaxLimit);
-		float num2 = 3600f * num;
+		float maxOfflineHours = Mathf.Clamp(Config.IdleGoldOfflineHoursMinLimit * Singleton<GameManager>.Instance.Variables.IdleGoldDurationMultiplier.Value, Config.IdleGoldOfflineHoursMinLimit, Config.IdleGoldOfflineHoursMaxLimit);
+		float maxOfflineSeconds = 3600f * maxOfflineHours;
 		// Away time is capped at the hour limit; with a 6-hour cap, a 10-hour pause counts as
 		// 21600 seconds.
-		double num3 = Math.Min(totalSeconds, num2);
+		double awaySeconds = Math.Min(totalSeconds, maxOfflineSeconds);
 		// Absences of two minutes or less earn nothing, and no gold is added while the window is
 		// already showing.
-		if (num3 > 120.0 && !Singleton<UIManager>.Instance.idleGoldWindow.isOnScreen)
+		if (awaySeconds > 120.0 && !Singleton<UIManager>.Instance.idleGoldWindow.isOnScreen)
 		{
-			double num4 = (double)Config.IdleGoldModifier * num3 * (double)Singleton<GameManager>.Instance.Variables.IdleGoldMultiplier.Value;
+			double idleGoldFactor = Config.IdleGoldModifier * awaySeconds * Singleton<GameManager>.Instance.Variables.IdleGoldMultiplier.Value;
 			// Adds to any gold still uncollected, so earnings from several pauses pile up until
 			// collected or discarded.
-			UncollectedOfflineGold = UncollectedOfflineGold + Singleton<EnemyShipManager>.Instance.GetEnemyShipGoldValue() * num4;
+			UncollectedOfflineGold = UncollectedOfflineGold + Singleton<EnemyShipManager>.Instance.GetEnemyShipGoldValue() * idleGoldFactor;
 			// The window opens only once at least one whole gold is waiting.
 			if (UncollectedOfflineGold >= 1.0)
 			{
-				Singleton<UIManager>.Instance.idleGoldWindow.Show(num3, num);
+				Singleton<UIManager>.Instance.idleGoldWindow.Show(awaySeconds, maxOfflineHours);
 			}
 		}
 	}
@@ -101,14 +101,14 @@ public class CurrencyManager : Singleton<CurrencyManager>, ISaveable
 			return;
 		}
 		double totalSeconds = Singleton<TimeManager>.Instance.GetOfflineTime().TotalSeconds;
-		float num = Mathf.Clamp(Config.IdleGoldOfflineHoursMinLimit * Singleton<GameManager>.Instance.Variables.IdleGoldDurationMultiplier.Value, Config.IdleGoldOfflineHoursMinLimit, Config.IdleGoldOfflineHoursMaxLimit);
-		float num2 = 3600f * num;
+		float maxOfflineHours = Mathf.Clamp(Config.IdleGoldOfflineHoursMinLimit * Singleton<GameManager>.Instance.Variables.IdleGoldDurationMultiplier.Value, Config.IdleGoldOfflineHoursMinLimit, Config.IdleGoldOfflineHoursMaxLimit);
+		float maxOfflineSeconds = 3600f * maxOfflineHours;
 		// Kept in a field because the window is shown later, when the player ship spawns.
-		_gameAwayTime = Math.Min(totalSeconds, num2);
+		_gameAwayTime = Math.Min(totalSeconds, maxOfflineSeconds);
 		if (_gameAwayTime > 120.0)
 		{
-			double num4 = (double)Config.IdleGoldModifier * _gameAwayTime * (double)Singleton<GameManager>.Instance.Variables.IdleGoldMultiplier.Value;
-			UncollectedOfflineGold = UncollectedOfflineGold + Singleton<EnemyShipManager>.Instance.GetEnemyShipGoldValue() * num4;
+			double idleGoldFactor = Config.IdleGoldModifier * _gameAwayTime * Singleton<GameManager>.Instance.Variables.IdleGoldMultiplier.Value;
+			UncollectedOfflineGold = UncollectedOfflineGold + Singleton<EnemyShipManager>.Instance.GetEnemyShipGoldValue() * idleGoldFactor;
 			if (UncollectedOfflineGold >= 1.0)
 			{
 				// Showing is deferred to ship spawn; the handler removes itself after one call.
@@ -144,8 +144,8 @@ public class CurrencyManager : Singleton<CurrencyManager>, ISaveable
 	private void OnPlayerSpawn()
 	{
 		Singleton<GameManager>.Instance.PlayerShipObject.OnPlayerShipSpawnedEvent -= OnPlayerSpawn;
-		float num = Mathf.Clamp(Config.IdleGoldOfflineHoursMinLimit * Singleton<GameManager>.Instance.Variables.IdleGoldDurationMultiplier.Value, Config.IdleGoldOfflineHoursMinLimit, Config.IdleGoldOfflineHoursMaxLimit);
-		Singleton<UIManager>.Instance.idleGoldWindow.Show(_gameAwayTime, num);
+		float maxOfflineHours = Mathf.Clamp(Config.IdleGoldOfflineHoursMinLimit * Singleton<GameManager>.Instance.Variables.IdleGoldDurationMultiplier.Value, Config.IdleGoldOfflineHoursMinLimit, Config.IdleGoldOfflineHoursMaxLimit);
+		Singleton<UIManager>.Instance.idleGoldWindow.Show(_gameAwayTime, maxOfflineHours);
 	}
 
 	private void OnQuestDone(QuestBase quest)
