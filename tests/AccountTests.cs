@@ -160,6 +160,26 @@ public class AccountTests
         Assert.Equal(wiped, ObscuredPrefs.GetString("Cookie"));
     }
 
+    // A save written on a day-first device, its shop list shorter than the shop's boosts, still loads in full.
+    [Fact]
+    public void ASaveWithDayFirstDatesAndAShortShopListStillLoads()
+    {
+        // This device reads dates another way.
+        const string dayFirst = "31.12.2024 10:00:00";
+        Assert.False(DateTime.TryParse(dayFirst, out _));
+        GameBoot.StartReturning(12, save =>
+        {
+            save.GameSave.LastSaveTime = save.GameSave.LastDBossTime = save.GameSave.LastFreeGift = save.GameSave.LastPrem_QTETime = dayFirst;
+            save.GameSave.LastOfferTime = save.GameSave.LastInterstetial = dayFirst;
+            save.Login.LastLoginTime = save.Login.FirstLoginTime = save.Research.LastResearchTime = dayFirst;
+            save.Ability.ForEach(a => a.TriggerTime = dayFirst);
+            save.Shop.RemoveRange(1, save.Shop.Count - 1);
+        });
+        Assert.Equal(ActualUIState.InGame, Singleton<GameManager>.Instance.GameUIState);
+        Assert.Equal(12, (int)Singleton<EnemyShipManager>.Instance.LevelData.CurrentLevel);
+        Assert.DoesNotContain(Host.Log, line => line.Contains("Exception"));
+    }
+
     // A new device (an empty save folder) on the same server comes back from the account's cloud copy.
     [Fact]
     public void AFreshSaveFolderComesBackFromTheCloudCopy()
@@ -202,6 +222,10 @@ public class AccountTests
         Assert.Equal("cloud", Resolve(Copy("local", "1.0", 2, 5, 0), Copy("cloud", "1.0", 2, 6, 9)));
         Assert.Equal("local", Resolve(Copy("local", "1.0", 2, 5, 1), Copy("cloud", "1.0", 2, 5, 9)));
         Assert.Equal("cloud", Resolve(null, Copy("cloud", "1.0", 0, 1, 9)));
+        // A copy saved on a day-first device counts as the older one.
+        JsonNode dayFirst = JsonNode.Parse(Copy("cloud", "1.0", 2, 5, 0));
+        dayFirst["GameSave"]["LastSaveTime"] = "31.12.2024 10:00:00";
+        Assert.Equal("local", Resolve(Copy("local", "1.0", 2, 5, 9), dayFirst.ToJsonString()));
     }
 
     [Fact]
@@ -269,6 +293,46 @@ public class AccountTests
         board.CollectTrigger();
         Host.Run(3f);
         Assert.Equal(before + 500, (double)crystals.Hidden);
+    }
+
+    // A player who never joined leaves the game past the board's reset: the icon waits for their event data and comes back.
+    [Fact]
+    public void EventIconComesBackAfterTheResetForAPlayerWhoNeverJoined()
+    {
+        GameBoot.Start();
+        TimeManager time = Singleton<TimeManager>.Instance;
+        Host.Away((float)(time.ServerTime.Date.AddDays(1) - time.ServerTime).TotalSeconds + 400f);
+        Host.Run(1f);
+        // Sent to the background again, now past the reset.
+        Host.Pause(true);
+        Host.Run(1f);
+        Assert.True(GameBoot.Get<UnityEngine.UI.Button>(Singleton<UIManager>.Instance.topPanel, "leaderboardButton").interactable);
+    }
+
+    // Eleven rivals drop more candy than the player on the day's board; the next day's start shows
+    // the closed board with the player's own row from it, twelfth, and the 11-50 tier to collect.
+    [Fact]
+    public void ClosedBoardBeyondTheTopTenShowsThePlayersRankOnIt()
+    {
+        GameBoot.StartReturning(51);
+        string stat = Singleton<EventManager>.Instance.StatName;
+        // Each joins in turn on the server; the player's own login comes last, as the game's session.
+        foreach (string id in Enumerable.Range(0, 11).Select(i => "rival" + i).Append(PlayFabSettings.DeviceUniqueIdentifier))
+        {
+            PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = id, CreateAccount = true }, null, null);
+            PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "RegisterForEvent", FunctionParameter = new Dictionary<string, string> { { "statToChange", stat } } }, null, null);
+            PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "RewardHalloweenCandy", FunctionParameter = new Dictionary<string, string> { { "statToChange", stat }, { "enemyType", "Normal" }, { "rewardCount", id.StartsWith("rival") ? "50" : "5" } } }, null, null);
+        }
+        Host.Run(1f);
+        TimeManager time = Singleton<TimeManager>.Instance;
+        Host.Away((float)(time.ServerTime.Date.AddDays(1) - time.ServerTime).TotalSeconds + 400f);
+        GameBoot.Restart();
+        LeaderboardWindow board = Singleton<EventManager>.Instance.uiHandler.leaderboardWindow;
+        Assert.True(GameBoot.Get<GameObject>(board, "state_2").activeSelf);
+        Assert.Equal("100  <sprite=0>", Text(board, "rewardToCollect"));
+        string me = Singleton<LoginHandler>.Instance.PlayFabID;
+        LeaderboardStrip mine = GameBoot.Get<List<LeaderboardStrip>>(board, "activeStrips").Single(s => Text(s, "playerName") == me);
+        Assert.Equal("12. 5", Text(mine, "rank") + " " + Text(mine, "collectionCount"));
     }
 
     [Fact]
