@@ -36,6 +36,18 @@ public class CombatTests
     {
         GameBoot.StartReturning(3);
         Assert.Equal(37, (double)Enemies.CurrentHealth);
+        // A pooled shot, last fired with 5 damage, fired again under 1 damage (a volley's other muzzles) is burnt:
+        // it hits nothing and goes back to the pool.
+        PathologicalGames.SpawnPool pool = PathologicalGames.PoolManager.Pools["Projectiles_Player"];
+        Transform prefab = GameBoot.Get<GameObject[]>(GameManager.Instance.PlayerShipObject, "turretProjectilePrefabs")[0].transform;
+        Transform shot = pool.Spawn(prefab, new Vector3(100, 100, 0), Quaternion.identity);
+        shot.GetComponent<PlayerProjectile>().Spawn(5, false);
+        shot.GetComponent<PlayerProjectile>().DeactivateAndDespawn();
+        Assert.Same(shot, pool.Spawn(prefab, Enemies.EnemyShipObject.transform.position, Quaternion.identity));
+        shot.GetComponent<PlayerProjectile>().Spawn(0.5, false);
+        Host.Run(4f);
+        Assert.Equal(37, (double)Enemies.CurrentHealth);
+        Assert.False(pool.IsSpawned(shot));
         for (int i = 0; i < 20 && Enemies.CurrentHealth == 37; i++)
         {
             GameBoot.Tap();

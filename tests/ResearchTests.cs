@@ -75,7 +75,8 @@ public class ResearchTests
         Host.Run(1.5f);
     }
 
-    // Two taps research Tap Damage for 10 Data, the info window levels it for 11, two taps on Extract revoke it and refund both.
+    // Two taps research Tap Damage for 10 Data, the info window levels it for 11, two taps on Extract revoke it and refund both;
+    // a later technology's level is saved even when an earlier one has no saved entry.
     [Fact]
     public void TechnologyIsResearchedLevelledAndExtracted()
     {
@@ -116,6 +117,16 @@ public class ResearchTests
         Assert.Equal(0f, (float)stat.bonus, 4);
         Assert.Equal(1f, handler.TechDamageMultiplier);
         Assert.False(info.gameObject.activeSelf);
+
+        // A save that lacks the first technology's entry (an older save's) still keeps a later one's level.
+        Technology fleet = handler.TechnologyList[1];
+        fleet.UIComponent.ActionButtonPressed();
+        fleet.UIComponent.ActionButtonPressed();
+        fleet.UIComponent.ActionButtonPressed();
+        SaveManager.Instance.WorkingGameData.Tech.RemoveAll(t => t.Stat == tech.Data.Stat);
+        info.LevelUp(); // the spend saves
+        GameBoot.Restart();
+        Assert.Equal(2, (int)TechnologyHandler.Instance.TechnologyList[1].CurrentTechnologyLevel);
     }
 
     // A locked technology or a short balance changes nothing; the unlock price rises with the count researched.

@@ -173,6 +173,23 @@ public class UpgradeTests
         SaveManager.Instance.SaveData();
         Assert.Equal(1, SaveManager.Instance.WorkingGameData.Fleet[0].promotion);
         Assert.Equal(new[] { 1, 1, 1, 1 }, SaveManager.Instance.WorkingGameData.Fleet[0].perkLvl);
+
+        // A captured ship's repair (30 to 90 s) counts down with the server clock; each server time
+        // update on a return to the app keeps its end and never raises its cost.
+        ship.Deactivate();
+        Assert.Equal(FleetShipState.Deactivated, ship.CurrentState);
+        DateTime start = TimeManager.Instance.ServerTime;
+        float left = ship.RepairTimeLeft;
+        int cost = ship.RepairCost;
+        Assert.InRange(left, 30, 90);
+        for (int i = 0; i < 4; i++)
+        {
+            Host.Away(2f);
+            Host.Run(0.5f);
+            float expected = left - (float)(TimeManager.Instance.ServerTime - start).TotalSeconds;
+            Assert.InRange(ship.RepairTimeLeft, expected - 1, expected + 1);
+            Assert.True(ship.RepairCost <= cost);
+        }
     }
 
     // The main ship adds a share of the fleet's DPS to its damage from its first phase (level 10) on.
