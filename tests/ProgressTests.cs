@@ -142,6 +142,25 @@ public class ProgressTests
         List<QuestSaveData> saved = SaveManager.Instance.WorkingGameData.Quest.ScriptedQ;
         Assert.True(saved.Find(q => q.ID == 1).Done && saved.Find(q => q.ID == 2).Done);
         Assert.Equal(QuestState.Discarded, saved.Find(q => q.ID == 2).State);
+
+        // A pointer over the dimming, then one beside it without: the hide still ends the pause.
+        UIPointerController pointers = UIManager.Instance.pointerHandler;
+        pointers.PointAt(UIManager.Instance.bottomPanel.tabMenu.techBtn, true);
+        pointers.PointAt(UIManager.Instance.bottomPanel.tabMenu.shopBtn, false);
+        Assert.True(GameManager.Instance.IsPaused);
+        pointers.Hide();
+        Assert.False(GameManager.Instance.IsPaused);
+
+        // A player past galaxy 3 who never researched, the research tutorial still waiting in the save: it starts.
+        StartWith(save =>
+        {
+            save.Enemy.lvl = save.Enemy.maxLvl = 61;
+            QuestSaveData research = save.Quest.ScriptedQ.Find(q => q.ID == 19);
+            research.Done = false;
+            research.State = QuestState.Listening;
+        });
+        Assert.Equal(4, EnemyShipManager.Instance.LevelData.GalaxyLevel);
+        Assert.Equal(QuestState.Intro, Quest(19).CurrentState);
     }
 
     // Past the tutorial, two missions of different kinds start once a research is done; without one (below 151) none do.
@@ -159,6 +178,21 @@ public class ProgressTests
         Assert.NotEqual(active[0].GetType(), active[1].GetType());
         Assert.All(active, q => Assert.Equal(QuestState.Active, q.CurrentState));
         Assert.All(active, q => Assert.NotNull(q.UIComponent));
+
+        // At galaxy 3, both missions under way (an upgrade, then kills until each has progress): a research discards
+        // the two, and the two after start from nothing.
+        StartWith(save => { save.Research.lvl = 1; save.Enemy.lvl = save.Enemy.maxLvl = 41; save.Player.lvl = 150; save.GameSave.Gold = 1e12; });
+        active = GameBoot.Get<List<QuestBase>>(QuestManager.Instance, "activeCQ");
+        ((UpgradePlayerShip)Host.Find(typeof(UpgradePlayerShip))).OnActionButtonPressed();
+        for (int i = 0; i < 5 && active.Exists(q => q.progressAmount == 0); i++)
+        {
+            KillOne();
+        }
+        Assert.All(active, q => Assert.True(q.progressAmount > 0));
+        ResearchHandler.Instance.PerformResearch();
+        Host.Run(12f);
+        Assert.Equal(2, active.Count);
+        Assert.All(active, q => Assert.Equal(0d, q.progressAmount));
     }
 
     // A first run opens on the comic; taps turn its pages to the end, the home screen returns and comicDone is saved.
