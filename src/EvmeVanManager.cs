@@ -25,12 +25,9 @@ public class EvmeVanManager : Singleton<EvmeVanManager>
     public void ShowInterstetial(string id = "default")
     {
         // The stored time is parsed in the current culture; ShowInterstetialAd writes it with
-        // ToString. A missing or unreadable value counts as no earlier interstitial.
+        // ToString. A missing or unreadable value gives DateTime.MinValue, no earlier interstitial.
         DateTime lastTime;
-        if (!DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastInterstetial, out lastTime))
-        {
-            lastTime = DateTime.MinValue;
-        }
+        DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastInterstetial, out lastTime);
         // Positive means still inside the interval. With the default 600 s, an ad 400 s ago leaves
         // 200 s, so nothing is shown.
         double timeWait = (lastTime.AddSeconds(minInterstetialInterval) - Singleton<TimeManager>.Instance.ServerTime).TotalSeconds;

@@ -220,8 +220,7 @@ public class FleetShip : BaseShip
     {
         // The random duration of 30 to 90 seconds is drawn once when repairStartTime is assigned,
         // so each recalculation keeps the same end time. Assigning repairStartTime also calls this.
-        var totalRepairSeconds = _totalRepairSeconds;
-        var repairEndTime = repairStartTime.AddSeconds(totalRepairSeconds);
+        var repairEndTime = repairStartTime.AddSeconds(_totalRepairSeconds);
         var timeUntilRepairEnd = repairEndTime.Subtract(Singleton<TimeManager>.Instance.ServerTime);
         // Clamped at zero so CheckState and RepairCost never see a negative remainder.
         RepairTimeLeft = Mathf.Max((float)timeUntilRepairEnd.TotalSeconds, 0);

@@ -240,14 +240,12 @@ public class ShipPart : MonoBehaviour
         {
             customScale.x *= -1;
             transform.localScale = customScale;
-            tk2dSpr.FlipX = true;
         }
 
         if (customScale.y < 0) //Flip Y
         {
             customScale.y *= -1;
             transform.localScale = customScale;
-            tk2dSpr.FlipY = true;
         }
     }
 

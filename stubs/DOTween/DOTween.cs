@@ -112,11 +112,7 @@ namespace DG.Tweening
             return s;
         }
 
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
-        {
-            s.Add(new CallTween { onComplete = callback }, s.duration);
-            return s;
-        }
+        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) => s.InsertCallback(s.duration, callback);
 
         public static Sequence Insert(this Sequence s, float atPosition, Tween t)
         {
