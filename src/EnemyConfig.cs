@@ -55,13 +55,15 @@ public class EnemyConfig : ScriptableObject
         NormalGoldCoeff = newData["goldCoeff"].AsDouble;
 
         // Server values overwrite the existing array in place. A server array longer than the
-        // asset array throws IndexOutOfRangeException; a shorter one leaves the tail unchanged.
+        // asset array grows it; a shorter one leaves the tail unchanged.
         var bossHPMuls = newData["bossHPMul"].AsArray;
+        System.Array.Resize(ref BossHPMultiplier, Mathf.Max(BossHPMultiplier.Length, bossHPMuls.Count));
         for (int i = 0; i < bossHPMuls.Count; i++) {
             BossHPMultiplier[i] = bossHPMuls[i].AsDouble;
         }
 
         var bossGoldMuls = newData["bossGoldMul"].AsArray;
+        System.Array.Resize(ref BossGoldMultiplier, Mathf.Max(BossGoldMultiplier.Length, bossGoldMuls.Count));
         for (int i = 0; i < bossGoldMuls.Count; i++) {
             BossGoldMultiplier[i] = bossGoldMuls[i].AsDouble;
         }

@@ -204,6 +204,20 @@ public class SettingsTests
         Assert.False(Singleton<SaveManager>.Instance.HasGameLoaded);
     }
 
+    // The title data's config overrides the assets' values: boss multipliers beyond the asset's one entry extend it, and the
+    // configs after it are still applied.
+    [Fact]
+    public void ServerConfigOverridesTheAssetsValues()
+    {
+        GameBoot.Start(0f);
+        SetTitleData("configData", "{\"EnemyConfig\": {\"hp\": 37, \"hpCoeff\": 1.536, \"hpMul\": 1, \"goldCoeff\": 1.418, \"bossHPMul\": [8, 9], \"bossGoldMul\": [10, 20]}, \"ShopConfig\": {\"goldShipmentMul\": 3}}");
+        Host.Run(20f);
+        Assert.Equal(new double[] { 8, 9 }, EnemyShipManager.Instance.Config.BossHPMultiplier);
+        Assert.Equal(new double[] { 10, 20 }, EnemyShipManager.Instance.Config.BossGoldMultiplier);
+        Assert.Equal(3f, Singleton<ShopManager>.Instance.Config.GoldShipmentMultiplier);
+        Assert.True(SaveManager.Instance.HasGameLoaded);
+    }
+
     // Help pages turn within their bounds, credits and stats open with the current values, and the ship tab's badge follows what gold can buy.
     [Fact]
     public void HelpCreditsStatsAndBadgesShowTheGame()
