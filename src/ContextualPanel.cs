@@ -17,8 +17,8 @@ public class ContextualPanel : MonoBehaviour {
 	public Color disabledColor_darker;
 
 	/// <summary>
-	/// Static, so every panel shares this flag; it goes false at the start of Hide but true only
-	/// when Show finishes.
+	/// Static, so every panel shares this flag; it goes false at the start of Hide, after a running
+	/// Show has been completed, but true only when Show finishes.
 	/// </summary>
 	public static bool isOpen = true;
 
@@ -29,9 +29,9 @@ public class ContextualPanel : MonoBehaviour {
 
 
 	public void Hide(float duration) {
-		isOpen = false;
 		// Completing the running tween first lets its callbacks run before the new move starts.
 		selfRect.DOKill(true);
+		isOpen = false;
 		selfRect.DOAnchorPosY(contextualDockClosedPos, duration).OnComplete(()=> {
 			contextualScrollersParent.SetActive(false);
 		});
