@@ -118,9 +118,9 @@ public class Technology
 
         var techAmount = GetTechnologyAmount(level);
 
-        // This stat is shown as a raw number. All others are shown as a percentage, where 0.25
-        // becomes "25%".
-        if (Data.Stat == TechnologyType.AreaSizeReduction)
+        // These stats, whole numbers of enemies and levels, are shown as raw numbers. All others are
+        // shown as a percentage, where 0.25 becomes "25%".
+        if (Data.Stat == TechnologyType.AreaSizeReduction || Data.Stat == TechnologyType.StartDistanceReduction)
             return modifier + techAmount;
         else
             return modifier + techAmount * 100f + "%";

@@ -86,6 +86,8 @@ public class ResearchTests
         Currency data = CurrencyManager.Instance.Data;
         ModifiableStat stat = GameManager.Instance.Variables.TechPlayerShipDamageMultiplier;
         Technology tech = handler.TechnologyList[0];
+        // Warp Start's strip shows the levels it skips as a number.
+        Assert.Equal("-5", GameBoot.Get<TMPro.TextMeshProUGUI>(handler.TechnologyList[6].UIComponent, "StatAmount").text);
         PayData(100);
 
         tech.UIComponent.ActionButtonPressed();
