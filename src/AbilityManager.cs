@@ -107,9 +107,9 @@ public class AbilityManager : Singleton<AbilityManager>, ISaveable
             // order of WorkingGameData.Ability.
             int level = Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].lvl;
             float cooldownTime = Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].Cooldown;
-            // DateTime.TryParse uses the current culture and reads back the ToString form written by
-            // Save. A string it cannot parse, such as one saved under another culture, gives
-            // DateTime.MinValue.
+            // DateTime.TryParse reads back the sortable form written by Save under any culture, and an
+            // older string in the current culture. A string it cannot parse, such as an older one
+            // saved under another culture, gives DateTime.MinValue.
             System.DateTime triggerTime;
             System.DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].TriggerTime, out triggerTime);
             Abilities[i].Load(level, cooldownTime, triggerTime);
@@ -124,7 +124,7 @@ public class AbilityManager : Singleton<AbilityManager>, ISaveable
             Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].lvl = Abilities[i].CurrentLevel;
             // The cast to float can lose precision if CurrentCooldownTime is wider.
             Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].Cooldown = (float)Abilities[i].CurrentCooldownTime;
-            Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].TriggerTime = Abilities[i].triggerTime.ToString();
+            Singleton<SaveManager>.Instance.WorkingGameData.Ability[i].TriggerTime = Abilities[i].triggerTime.ToString("s");
         }
     }
 

@@ -27,8 +27,8 @@ public class DailyLoginHandler : Singleton<DailyLoginHandler>, ISaveable
 
 	public void Save()
 	{
-		Singleton<SaveManager>.Instance.WorkingGameData.Login.LastLoginTime = LastLoginTime.ToString();
-		Singleton<SaveManager>.Instance.WorkingGameData.Login.FirstLoginTime = FirstLoginTime.ToString();
+		Singleton<SaveManager>.Instance.WorkingGameData.Login.LastLoginTime = LastLoginTime.ToString("s");
+		Singleton<SaveManager>.Instance.WorkingGameData.Login.FirstLoginTime = FirstLoginTime.ToString("s");
 	}
 
 	public void Load()

@@ -282,9 +282,9 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
         SaveManager.Instance.WorkingGameData.Enemy.bossSkeleId = EnemyShipObject.savedBossSkeletonIndex;
         SaveManager.Instance.WorkingGameData.Enemy.LastDBossHP = LastDailyBossHP;
         SaveManager.Instance.WorkingGameData.GameSave.DBosses = NumberOfDaysInARow;
-        // Only the date part is stored, and Load parses it back with DateTime.TryParse in the
-        // current culture.
-        SaveManager.Instance.WorkingGameData.GameSave.LastDBossTime = LastDailyBossTime.Date.ToString();
+        // Only the date part is stored, in the sortable form, and Load parses it back with
+        // DateTime.TryParse under any culture.
+        SaveManager.Instance.WorkingGameData.GameSave.LastDBossTime = LastDailyBossTime.Date.ToString("s");
 
         // Boss timing stats go to PlayerPrefs rather than the save data, so they are not carried
         // by SaveData.

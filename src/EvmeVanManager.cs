@@ -24,8 +24,9 @@ public class EvmeVanManager : Singleton<EvmeVanManager>
 
     public void ShowInterstetial(string id = "default")
     {
-        // The stored time is parsed in the current culture; ShowInterstetialAd writes it with
-        // ToString. A missing or unreadable value gives DateTime.MinValue, no earlier interstitial.
+        // The stored time is parsed in the current culture; ShowInterstetialAd writes it in the
+        // sortable form, which every culture reads. A missing or unreadable value gives
+        // DateTime.MinValue, no earlier interstitial.
         DateTime lastTime;
         DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastInterstetial, out lastTime);
         // Positive means still inside the interval. With the default 600 s, an ad 400 s ago leaves
@@ -76,6 +77,6 @@ public class EvmeVanManager : Singleton<EvmeVanManager>
     {
         Evmevan.APCP.APCPAgent.Instance.showInterstitial(id, OnInterstitialCallback);
         // The timestamp is recorded when the show is requested, not when the ad actually appears.
-        Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastInterstetial = Singleton<TimeManager>.Instance.ServerTime.ToString();
+        Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastInterstetial = Singleton<TimeManager>.Instance.ServerTime.ToString("s");
     }
 }

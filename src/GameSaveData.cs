@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// Core economy and timer save. Times are stored as DateTime strings, so they parse with the
-/// current culture.
+/// Core economy and timer save. Times are stored as DateTime strings; the game writes them in the
+/// sortable ("s") form, which parses the same under every culture.
 /// </summary>
 [Serializable]
 public class GameSaveData
@@ -45,7 +45,7 @@ public class GameSaveData
         gotIdleGold = false;
         // A new save is stamped with the device's current time. The other timers use MinValue,
         // which means they have never fired.
-        LastSaveTime = DateTime.Now.ToString();
+        LastSaveTime = DateTime.Now.ToString("s");
         LastDBossTime = DateTime.MinValue.ToString();
         LastPrem_QTETime = DateTime.MinValue.ToString();
         LastOfferTime = DateTime.MinValue.ToString();

@@ -57,7 +57,7 @@ public class OfferHandler : MonoBehaviour
 
     public void Save()
     {
-        SaveManager.Instance.WorkingGameData.GameSave.LastOfferTime = lastOfferStartTime.ToString();
+        SaveManager.Instance.WorkingGameData.GameSave.LastOfferTime = lastOfferStartTime.ToString("s");
     }
 
 

@@ -40,7 +40,7 @@ public class QTEManager : Singleton<QTEManager>, ISaveable
 	public void Save()
 	{
 		// Stored as text; Load parses it back, so the save field must hold a parsable date.
-		Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastPrem_QTETime = LastPremiumQTE.ToString();
+		Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastPrem_QTETime = LastPremiumQTE.ToString("s");
 	}
 
 	public void Load()

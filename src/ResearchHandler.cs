@@ -40,15 +40,15 @@ public class ResearchHandler : Singleton<ResearchHandler>, ISaveable {
 
     public void Load() {
         ResearchLevel = (ObscuredInt) Singleton<SaveManager>.Instance.WorkingGameData.Research.lvl;
-        // DateTime.TryParse reads the local-culture string written by ToString in Save. A string it
-        // cannot parse, such as one saved under another culture, gives DateTime.MinValue.
+        // DateTime.TryParse reads the sortable string written in Save under any culture. A string it
+        // cannot parse, such as an older one saved under another culture, gives DateTime.MinValue.
         DateTime.TryParse(Singleton<SaveManager>.Instance.WorkingGameData.Research.LastResearchTime, out TimeSinceLastResearch);
         LastResearchGameTime = Singleton<SaveManager>.Instance.WorkingGameData.Research.LastResearchGameTime;
     }
 
     public void Save() {
         Singleton<SaveManager>.Instance.WorkingGameData.Research.lvl = (int)ResearchLevel;
-        Singleton<SaveManager>.Instance.WorkingGameData.Research.LastResearchTime = TimeSinceLastResearch.ToString();
+        Singleton<SaveManager>.Instance.WorkingGameData.Research.LastResearchTime = TimeSinceLastResearch.ToString("s");
         Singleton<SaveManager>.Instance.WorkingGameData.Research.LastResearchGameTime = LastResearchGameTime;
     }
 

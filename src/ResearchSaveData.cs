@@ -14,7 +14,7 @@ public class ResearchSaveData
     {
         this.lvl = 0;
         // The device time is taken on creation.
-        LastResearchTime = DateTime.Now.ToString();
+        LastResearchTime = DateTime.Now.ToString("s");
         LastResearchGameTime = 0;
     }
 

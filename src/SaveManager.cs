@@ -197,7 +197,7 @@ public class SaveManager : Singleton<SaveManager>
 
         // The save time uses server time rather than device time, so it can be compared with the
         // cloud copy.
-        WorkingGameData.GameSave.LastSaveTime = TimeManager.Instance.ServerTime.ToString();
+        WorkingGameData.GameSave.LastSaveTime = TimeManager.Instance.ServerTime.ToString("s");
         WorkingGameData.version = SaveVersion;
 
         SaveDataLocally();

@@ -104,7 +104,7 @@ public class ShopManager : Singleton<ShopManager>
             Singleton<SaveManager>.Instance.WorkingGameData.Shop[i].lvl = boosts[i].level;
         }
 
-        Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastFreeGift = lastGiftTime.ToString();
+        Singleton<SaveManager>.Instance.WorkingGameData.GameSave.LastFreeGift = lastGiftTime.ToString("s");
     }
 
     public void ResetParams()

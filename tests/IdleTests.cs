@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using TMPro;
 using UnityEngine;
@@ -46,16 +47,27 @@ public class IdleTests
         Assert.True(SaveManager.Instance.WorkingGameData.GameSave.gotIdleGold);
     }
 
-    // The game quit after its time ran ahead of the real time, and started again an hour later.
+    // The game quit after its time ran ahead of the real time, and started again an hour later,
+    // its save moved from a device with the Thai calendar to one with day-first dates.
     [Fact]
     public void OfflineGoldOnTheNextStartCountsTheTimeAwayOnTheServersClock()
     {
-        GameBoot.StartReturning(31);
-        Host.Run(900f, 0.5f);
-        SaveManager.Instance.SaveData();
-        GameBoot.Restart(0f);
-        Host.Away(3600f);
-        Host.Run(20f);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            GameBoot.StartReturning(31);
+            Host.Run(900f, 0.5f);
+            SaveManager.Instance.SaveData();
+            GameBoot.Restart(0f);
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            Host.Away(3600f);
+            Host.Run(20f);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.True(UIManager.Instance.idleGoldWindow.isOnScreen);
         Assert.Equal("01:00 hrs", Text(UIManager.Instance.idleGoldWindow, "timeTxt"));
     }
